@@ -1,0 +1,31 @@
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Data.Sections;
+
+namespace IXRARIX.VisualFoundation.Data.Structure
+{
+    /// <summary>
+    /// This interface provides information about the criteria in a model used for meshin
+    /// </summary>
+    public interface IModelCriteria
+    {
+        /// <summary>
+        /// What is the nodal tolerance value being used
+        /// </summary>
+        double NodalTolerance { get; }
+
+        /// <summary>
+        /// What is the vertical direction
+        /// </summary>
+        Cartesian VerticalDirection { get; }
+
+        /// <summary>
+        /// The user chosen approximate number of elements for the model
+        /// </summary>
+        int ApproximateElementCount { get; }
+
+        /// <summary>
+        /// The thickness type that provides the most unity
+        /// </summary>
+        FoundationBoundary.OverlapThickness OverlapThicknessType { get; }
+    }
+}

@@ -1,0 +1,31 @@
+using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Structure;
+using System.ComponentModel;
+
+namespace IXRARIX.VisualFoundation.Management.ViewModels.Model
+{
+	/// <summary>
+	/// A wall template.
+	/// </summary>
+	[DisplayName("Wall")]
+	public class UITemplateWall : UIWall
+	{
+		public UITemplateWall(Member p, LoadCase c)
+			: base(p, c, isGrp: false)
+		{
+		}
+
+		/// <summary>
+		/// Wall templates have no placement of their own, so the end locations and template load
+		/// are hidden.
+		/// </summary>
+		public override bool Visible(string propertyName, string categoryName)
+		{
+			if (propertyName == nameof(Location1) || propertyName == nameof(Location2) || propertyName == nameof(TemplateLoad))
+			{
+				return false;
+			}
+			return base.Visible(propertyName, categoryName);
+		}
+	}
+}
