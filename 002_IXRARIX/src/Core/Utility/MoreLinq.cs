@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+
+namespace IXRARIX.Core.Utility
+{
+	/// <summary>
+	/// Sequence helpers beyond System.Linq.
+	/// </summary>
+	public static class MoreLinq
+	{
+		public static IEnumerable<T> Enumerate<T>(params T[] items)
+		{
+			return items.Enumerate();
+		}
+
+		/// <summary>The items as a plain sequence, which callers cannot cast back to the collection.</summary>
+		public static IEnumerable<T> Enumerate<T>(this IEnumerable<T> items)
+		{
+			foreach (var item in items)
+				yield return item;
+		}
+
+		public static IEnumerable<T> SequenceOne<T>(this T item)
+		{
+			yield return item;
+		}
+
+		/// <summary>The head followed by the rest.</summary>
+		public static IEnumerable<T> cons<T>(this T head, IEnumerable<T> rest)
+		{
+			yield return head;
+			foreach (var item in rest)
+				yield return item;
+		}
+
+		/// <summary>True when the sequence holds at least two different values.</summary>
+		public static bool Varies<T>(this IEnumerable<T> items)
+		{
+			return items.Distinct().Skip(1).Any();
+		}
+
+		public static double MinOrValue(this IEnumerable<double> values, double value)
+		{
+			return values.DefaultIfEmpty(value).Min();
+		}
+
+		public static double MaxOrValue(this IEnumerable<double> values, double value)
+		{
+			return values.DefaultIfEmpty(value).Max();
+		}
+
+		public static double MaxOrValue<T>(this IEnumerable<T> items, Func<T, double> selector, double value = 0.0)
+		{
+			return items.Select(selector).MaxOrValue(value);
+		}
+
+		public static double MinOrZero(this IEnumerable<double> values)
+		{
+			return values.MinOrValue(0.0);
+		}
+
+		public static double MaxOrZero(this IEnumerable<double> values)
+		{
+			return values.MaxOrValue(0.0);
+		}
+
+		public static double MaxOrZero<T>(this IEnumerable<T> items, Func<T, double> selector)
+		{
+			return items.Select(selector).MaxOrValue(0.0);
+		}
+
+		public static ImmutableList<T> ToImmutableOrEmpty<T>(this IEnumerable<T> items)
+		{
+			return items == null ? ImmutableList<T>.Empty : items.ToImmutableList();
+		}
+
+		public static ImmutableArray<T> ToImmutableArrayOrEmpty<T>(this IEnumerable<T> items)
+		{
+			return items == null ? ImmutableArray<T>.Empty : items.ToImmutableArray();
+		}
+	}
+}
