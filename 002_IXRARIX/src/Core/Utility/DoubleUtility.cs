@@ -15,7 +15,7 @@ namespace IXRARIX.Core.Utility
 
 		public static bool Equals(double a, double b)
 		{
-			return a == b || Math.Abs(a - b) <= Tolerance * Math.Max(1.0, Math.Max(Math.Abs(a), Math.Abs(b)));
+			return a == b || System.Math.Abs(a - b) <= Tolerance * System.Math.Max(1.0, System.Math.Max(System.Math.Abs(a), System.Math.Abs(b)));
 		}
 
 		public static bool Equals(double? a, double? b)
@@ -27,7 +27,7 @@ namespace IXRARIX.Core.Utility
 
 		public static bool IsZero(this double value)
 		{
-			return Math.Abs(value) <= Tolerance;
+			return System.Math.Abs(value) <= Tolerance;
 		}
 
 		public static bool NotZero(this double value)
@@ -37,12 +37,12 @@ namespace IXRARIX.Core.Utility
 
 		public static bool IsZeroWithTolerance(double value, double tolerance)
 		{
-			return Math.Abs(value) <= tolerance;
+			return System.Math.Abs(value) <= tolerance;
 		}
 
 		public static bool EqualsWithTolerance(this double a, double b, double tolerance)
 		{
-			return a == b || Math.Abs(a - b) <= tolerance;
+			return a == b || System.Math.Abs(a - b) <= tolerance;
 		}
 
 		public static double Max(params double[] values)
@@ -57,13 +57,13 @@ namespace IXRARIX.Core.Utility
 
 		public static double ToRadians(double degrees)
 		{
-			return degrees * Math.PI / 180.0;
+			return degrees * System.Math.PI / 180.0;
 		}
 
 		/// <summary>The value of the sequence closest to the given one (the first on a tie).</summary>
 		public static double Nearest(IEnumerable<double> values, double value)
 		{
-			return values.MinBy(v => Math.Abs(v - value));
+			return values.MinBy(v => System.Math.Abs(v - value));
 		}
 
 		/// <summary>A jagged array of rows by columns, all zero.</summary>
