@@ -75,6 +75,14 @@ namespace IXRARIX.Core.Utility
 			return result;
 		}
 
+		/// <summary>The value when it lies from minimum to maximum; throws ArgumentOutOfRangeException otherwise.</summary>
+		public static double Validate(this double value, double minimum, double maximum)
+		{
+			if (!(value >= minimum && value <= maximum))
+				throw new ArgumentOutOfRangeException(nameof(value), value, $"The value must be from {minimum} to {maximum}.");
+			return value;
+		}
+
 		/// <summary>The number written in the text (invariant culture), or null when it holds none.</summary>
 		public static double? TryParse(this string text)
 		{

@@ -80,5 +80,53 @@ namespace IXRARIX.Core.Utility
 		{
 			return items == null ? ImmutableArray<T>.Empty : items.ToImmutableArray();
 		}
+
+		/// <summary>The only item that matches; default when none or several match.</summary>
+		public static T MatchOneOrDefault<T>(this IEnumerable<T> items, Func<T, bool> predicate)
+		{
+			var matches = items.Where(predicate).Take(2).ToList();
+			return matches.Count == 1 ? matches[0] : default;
+		}
+
+		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+		{
+			foreach (var item in items)
+				collection.Add(item);
+		}
+
+		/// <summary>The function of each item; throws at the first one that failed.</summary>
+		public static IEnumerable<R> Resolve<T, R>(this IEnumerable<Return<T>> values, Func<T, R> selector)
+		{
+			return values.Select(v => v.Resolve(selector));
+		}
+
+		/// <summary>Runs the action on each item as the sequence is read, passing the items on.</summary>
+		public static IEnumerable<T> TeeSequence<T>(this IEnumerable<T> items, Action<T> action)
+		{
+			foreach (var item in items)
+			{
+				action(item);
+				yield return item;
+			}
+		}
+
+		/// <summary>Runs the action on the item and returns the item.</summary>
+		public static T Tee<T>(this T item, Action<T> action)
+		{
+			action(item);
+			return item;
+		}
+
+		/// <summary>The function applied to the item.</summary>
+		public static R Map<T, R>(this T item, Func<T, R> function)
+		{
+			return function(item);
+		}
+
+		/// <summary>The function applied to the item when the condition holds, otherwise the item.</summary>
+		public static T MapIf<T>(this T item, bool condition, Func<T, T> function)
+		{
+			return condition ? function(item) : item;
+		}
 	}
 }
