@@ -1,0 +1,7 @@
+namespace IXRARIX.Core.Interfaces
+{
+	public interface IBoundsProvider
+	{
+		IBox3D Bounds { get; }
+	}
+}
