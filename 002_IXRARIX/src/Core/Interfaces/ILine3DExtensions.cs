@@ -39,6 +39,44 @@ namespace IXRARIX.Core.Interfaces
 			return overlap > tolerance ? SegmentRelation.Overlap : SegmentRelation.Collinear;
 		}
 
+		/// <summary>
+		/// True when the lines are parallel and one's start lies on the other's infinite line.
+		/// </summary>
+		public static bool IsCollinear(this ILine3D a, ILine3D b)
+		{
+			return a.IsParallel(b) && a.IsOnInfiniteLine(b.StartPoint);
+		}
+
+		public static bool IsOnInfiniteLine(this ILine3D line, IPoint3D point)
+		{
+			double tolerance = DoubleUtility.Tolerance * Math.Max(1.0, line.Length);
+			return DistanceToLine(line.StartPoint, Unit(line), point) <= tolerance;
+		}
+
+		/// <summary>
+		/// The point where the lines cross in the XY plane (Z taken along this line), or null when
+		/// they are parallel; with withinSegments only a point that lies on both segments.
+		/// </summary>
+		public static Point3D SegmentIntersection(this ILine3D a, ILine3D b, bool withinSegments)
+		{
+			double denominator = a.X * b.Y - a.Y * b.X;
+			double scale = Math.Max(1.0, a.Length * b.Length);
+			if (Math.Abs(denominator) <= DoubleUtility.Tolerance * scale)
+				return null;
+			double dx = b.StartPoint.X - a.StartPoint.X, dy = b.StartPoint.Y - a.StartPoint.Y;
+			double t = (dx * b.Y - dy * b.X) / denominator;
+			double u = (dx * a.Y - dy * a.X) / denominator;
+			if (withinSegments)
+			{
+				double ta = DoubleUtility.Tolerance * Math.Max(1.0, a.Length) / Math.Max(a.Length, double.Epsilon);
+				double tb = DoubleUtility.Tolerance * Math.Max(1.0, b.Length) / Math.Max(b.Length, double.Epsilon);
+				if (t < -ta || t > 1 + ta || u < -tb || u > 1 + tb)
+					return null;
+			}
+			IPoint3D s = a.StartPoint;
+			return new Point3D(s.X + t * a.X, s.Y + t * a.Y, s.Z + t * a.Z);
+		}
+
 		static Vector3D Unit(IVector3D v)
 		{
 			var unit = new Vector3D(v);
