@@ -1,4 +1,3 @@
-using Geo;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using Geo;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;

@@ -1,4 +1,3 @@
-using Geo;
 using IXRARIX.Core.Engineering;
 
 namespace IXRARIX.Data.Materials

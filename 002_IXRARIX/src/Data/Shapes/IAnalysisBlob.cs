@@ -3,7 +3,6 @@ using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
-using Geo;
 using IXRARIX.Data.Report;
 
 namespace IXRARIX.Data.Shapes

@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using Geo;
-using Geo.Coordinates;
 using IXRARIX.Data.Report;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
