@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Collections.Generic;
 using IXRARIX.Core.Utility.Reflection;
-using Geo;
 
 namespace IXRARIX.Data.Report
 {
