@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 
-using ActiproSoftware.Windows.Extensions;
 
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility.Reflection;

@@ -13,7 +13,6 @@ using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.UI.Graphics;
-using Ab3d.Visuals;
 using System.Windows.Media.Media3D;
 using System.Collections.Generic;
 using Point3D = System.Windows.Media.Media3D.Point3D;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using Ab3d.Visuals;
 using System.Windows.Media.Media3D;
 using Ab3d.DirectX;
 using IXRARIX.VisualFoundation.Data.Loads;

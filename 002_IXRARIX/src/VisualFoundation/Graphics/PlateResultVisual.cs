@@ -6,12 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 
-using Ab3d.Visuals;
-using Ab3d.Appearances;
-using Ab3d.Models;
-using Ab3d.Common;
-using Ab3d.Common.Cameras;
-using Ab3d.Common.EventManager3D;
 using Ab3d.Controls;
 
 using IXRARIX.UI.Graphics;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using Ab3d.Visuals;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
