@@ -7,7 +7,6 @@ namespace ActiproSoftware.Windows.Controls.Docking
 	public class ToolWindow : TabItem
 	{
 		private ToolWindowContainer mHome;
-		private int mHomeIndex;
 
 		public string Title
 		{
@@ -32,10 +31,16 @@ namespace ActiproSoftware.Windows.Controls.Docking
 			get { return mHome; }
 		}
 
+		/// <summary>
+		/// The window's place in its container as the layout first held it.
+		/// </summary>
+		internal int HomeOrder { get; private set; }
+
 		internal void Attach(DockSite site, ToolWindowContainer home)
 		{
 			DockSite = site;
 			mHome = home;
+			HomeOrder = home != null ? home.Items.IndexOf(this) : 0;
 		}
 
 		/// <summary>
@@ -46,14 +51,14 @@ namespace ActiproSoftware.Windows.Controls.Docking
 			if (State != DockingWindowState.Docked || DockSite == null || mHome == null)
 				return;
 
-			mHomeIndex = mHome.Items.IndexOf(this);
 			mHome.RemoveWindow(this);
 			State = DockingWindowState.AutoHide;
 			DockSite.AddAutoHideTab(this);
 		}
 
 		/// <summary>
-		/// Puts an auto-hidden window back where it was in its container.
+		/// Puts an auto-hidden window back in its container, in its first place among the windows
+		/// there.
 		/// </summary>
 		public void Dock()
 		{
@@ -62,7 +67,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
 			DockSite.RemoveAutoHideTab(this);
 			State = DockingWindowState.Docked;
-			mHome.InsertWindow(mHomeIndex, this);
+			mHome.InsertWindow(this);
 		}
 
 		/// <summary>

@@ -1,4 +1,5 @@
 // Stand-in for the docking library's tool window container: a tab control of its docked windows.
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -20,9 +21,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
 			UpdateVisibility();
 		}
 
-		internal void InsertWindow(int index, ToolWindow window)
+		internal void InsertWindow(ToolWindow window)
 		{
-			Items.Insert(System.Math.Min(index, Items.Count), window);
+			Items.Insert(Items.OfType<ToolWindow>().Count(w => w.HomeOrder < window.HomeOrder), window);
 			window.IsSelected = true;
 			UpdateVisibility();
 		}
