@@ -202,7 +202,7 @@ namespace IXRARIX.Core.Units
 			set
 			{
 				if (value < 0 || value > DisplayPrecision.MaxDecimals)
-					throw new ArgumentOutOfRangeException(nameof(value), value, $"Decimal places must be from 0 to {DisplayPrecision.MaxDecimals}.");
+					throw new ArgumentOutOfRangeException("value", value, $"Decimal places must be from 0 to {DisplayPrecision.MaxDecimals}.");
 				sDecimals = value;
 				Save();
 			}

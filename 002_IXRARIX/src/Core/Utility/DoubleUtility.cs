@@ -79,7 +79,7 @@ namespace IXRARIX.Core.Utility
 		public static double Validate(this double value, double minimum, double maximum)
 		{
 			if (!(value >= minimum && value <= maximum))
-				throw new ArgumentOutOfRangeException(nameof(value), value, $"The value must be from {minimum} to {maximum}.");
+				throw new ArgumentOutOfRangeException("value", value, $"The value must be from {minimum} to {maximum}.");
 			return value;
 		}
 

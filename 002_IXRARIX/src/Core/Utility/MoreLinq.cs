@@ -94,6 +94,29 @@ namespace IXRARIX.Core.Utility
 				collection.Add(item);
 		}
 
+		/// <summary>
+		/// Every way of taking one item from each sequence, the first sequence changing slowest:
+		/// {a, b} and {1, 2} give (a, 1), (a, 2), (b, 1), (b, 2).
+		/// </summary>
+		public static IEnumerable<IEnumerable<T>> CartesianProduct<T>(this IEnumerable<IEnumerable<T>> sequences)
+		{
+			IEnumerable<IEnumerable<T>> result = new[] { Enumerable.Empty<T>() };
+			foreach (var sequence in sequences)
+			{
+				var items = sequence.ToList();
+				var previous = result;
+				result = previous.SelectMany(combination => items.Select(item => combination.Append(item)));
+			}
+			return result;
+		}
+
+		/// <summary>Adds the entry and returns the dictionary, so that adding can be part of an expression.</summary>
+		public static Dictionary<K, V> AddExpression<K, V>(this Dictionary<K, V> dictionary, K key, V value)
+		{
+			dictionary.Add(key, value);
+			return dictionary;
+		}
+
 		/// <summary>The function of each item; throws at the first one that failed.</summary>
 		public static IEnumerable<R> Resolve<T, R>(this IEnumerable<Return<T>> values, Func<T, R> selector)
 		{
