@@ -229,6 +229,20 @@ namespace IXRARIX.Core.Geometry
 			return crossings;
 		}
 
+		/// <summary>
+		/// A point where the segment crosses a side, or null when it crosses none.
+		/// </summary>
+		public IPoint3D SegmentIntersection(ILine3D line)
+		{
+			for (int i = 0; i < mCorners.Count; i++)
+			{
+				var crossing = Side(i).SegmentIntersection(line, true);
+				if (crossing != null)
+					return crossing;
+			}
+			return null;
+		}
+
 		public bool Overlaps(IPolygon3D other)
 		{
 			List<Polygon3D> common;

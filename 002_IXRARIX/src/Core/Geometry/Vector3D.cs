@@ -112,7 +112,7 @@ namespace IXRARIX.Core.Geometry
 				case VectorDirection.MinusY: MoveTo(new Vector3D(0, -1, 0)); break;
 				case VectorDirection.PlusZ: MoveTo(GlobalZ); break;
 				case VectorDirection.MinusZ: MoveTo(new Vector3D(0, 0, -1)); break;
-				default: throw new ArgumentException("A skewed direction names no axis.", nameof(direction));
+				default: throw new ArgumentException("A skewed direction names no axis.", "direction");
 			}
 		}
 
