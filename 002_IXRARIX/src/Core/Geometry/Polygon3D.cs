@@ -217,6 +217,17 @@ namespace IXRARIX.Core.Geometry
 			return inside;
 		}
 
+		public bool IsPointOnBoundary(IPoint3D point)
+		{
+			double tol = DefaultTolerance();
+			for (int i = 0, n = mCorners.Count; i < n; i++)
+			{
+				if (DistanceToSegment(point, mCorners[i], mCorners[(i + 1) % n]) <= tol)
+					return true;
+			}
+			return false;
+		}
+
 		public List<IPoint3D> GetAllBoundaryCrossings(ILine3D line, bool withinSegment)
 		{
 			var crossings = new List<IPoint3D>();

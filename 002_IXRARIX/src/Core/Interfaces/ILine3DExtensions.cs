@@ -13,6 +13,22 @@ namespace IXRARIX.Core.Interfaces
 		}
 
 		/// <summary>
+		/// The plan ends in display units without unit names, "(x1, y1)-(x2, y2)".
+		/// </summary>
+		public static string PrintLine(this ILine3D line)
+		{
+			return line.StartPoint.PrintXY(-1, false) + "-" + line.EndPoint.PrintXY(-1, false);
+		}
+
+		/// <summary>
+		/// True when the segments lie on one line and share a stretch of length.
+		/// </summary>
+		public static bool IsOverlapping(this ILine3D a, ILine3D b)
+		{
+			return a.SegmentCompare(b) == SegmentRelation.Overlap;
+		}
+
+		/// <summary>
 		/// True when the lines run in the same or the opposite direction.
 		/// </summary>
 		public static bool IsParallel(this ILine3D a, ILine3D b)

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.Core.Interfaces
@@ -52,6 +54,22 @@ namespace IXRARIX.Core.Interfaces
 				case Cartesian.Y: return point.Y;
 				default: return point.Z;
 			}
+		}
+
+		/// <summary>
+		/// The coordinates in the display units of model lengths, as "(x, y, z)" or, with xyOnly,
+		/// "(x, y)"; a precision of -1 takes the display precision.
+		/// </summary>
+		public static string Print(this IPoint3D point, int precision = -1, bool showUnit = true, bool xyOnly = false)
+		{
+			var coordinates = xyOnly ? new[] { point.X, point.Y } : new[] { point.X, point.Y, point.Z };
+			var show = showUnit ? ETShowUnit.SHOW_UNIT : ETShowUnit.NO_UNIT;
+			return "(" + string.Join(", ", coordinates.Select(c => Unit.show(ETUnit.LENGTH_LARGE_UNIT, c, ETUnitFormat.NICE_UNIT, precision, show))) + ")";
+		}
+
+		public static string PrintXY(this IPoint3D point, int precision = -1, bool showUnit = true)
+		{
+			return point.Print(precision, showUnit, true);
 		}
 
 		public static ImmutablePoint3D ToImmutable(this IPoint3D point)

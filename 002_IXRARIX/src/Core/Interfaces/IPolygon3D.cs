@@ -35,6 +35,11 @@ namespace IXRARIX.Core.Interfaces
 		bool IsPointContained(IPoint3D point, bool includeBoundary = true, double? tolerance = null);
 
 		/// <summary>
+		/// True when the point lies on a side (within the default tolerance of IsPointContained).
+		/// </summary>
+		bool IsPointOnBoundary(IPoint3D point);
+
+		/// <summary>
 		/// The points where the line crosses the sides, in the order of the sides; with
 		/// withinSegment only the points between the line's ends, otherwise those of the infinite
 		/// line.

@@ -1,5 +1,6 @@
 using System;
 using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Units;
 
 namespace IXRARIX.Core.Interfaces
 {
@@ -13,6 +14,16 @@ namespace IXRARIX.Core.Interfaces
 		public static double Dot(this IVector3D a, IVector3D b)
 		{
 			return a.X * b.X + a.Y * b.Y + a.Z * b.Z;
+		}
+
+		/// <summary>
+		/// The components as plain numbers, "&lt;x, y, z&gt;"; a precision of -1 takes the display
+		/// precision.
+		/// </summary>
+		public static string PrintVector(this IVector3D v, int precision = -1)
+		{
+			string show(double c) => Unit.show(ETUnit.UNITLESS_UNIT, c, ETUnitFormat.NICE_UNIT, precision, ETShowUnit.NO_UNIT);
+			return "<" + show(v.X) + ", " + show(v.Y) + ", " + show(v.Z) + ">";
 		}
 
 		public static Vector3D WithMultiply(this IVector3D v, double factor)
