@@ -157,6 +157,17 @@ namespace IXRARIX.Core.Geometry
 			}
 		}
 
+		public double LongestSide
+		{
+			get
+			{
+				double longest = 0;
+				for (int i = 0, n = mCorners.Count; i < n; i++)
+					longest = Math.Max(longest, mCorners[i].DistanceTo(mCorners[(i + 1) % n]));
+				return longest;
+			}
+		}
+
 		public bool HasClockwiseOrdering => Area < 0;
 
 		public bool IsWellDefined => IsWellDefinedWithin(null);

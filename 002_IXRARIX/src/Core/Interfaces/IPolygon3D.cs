@@ -21,6 +21,7 @@ namespace IXRARIX.Core.Interfaces
 		double Area { get; }
 		IPoint3D Centroid { get; }
 		double Perimeter { get; }
+		double LongestSide { get; }
 		bool HasClockwiseOrdering { get; }
 
 		/// <summary>

@@ -26,6 +26,11 @@ namespace IXRARIX.Core.Interfaces
 			return "<" + show(v.X) + ", " + show(v.Y) + ", " + show(v.Z) + ">";
 		}
 
+		public static ImmutableVector ToImmutable(this IVector3D v)
+		{
+			return v as ImmutableVector ?? new ImmutableVector(v.X, v.Y, v.Z);
+		}
+
 		public static Vector3D WithMultiply(this IVector3D v, double factor)
 		{
 			return new Vector3D(v.X * factor, v.Y * factor, v.Z * factor);
