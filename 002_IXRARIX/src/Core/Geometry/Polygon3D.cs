@@ -244,7 +244,7 @@ namespace IXRARIX.Core.Geometry
 			var crossings = new List<IPoint3D>();
 			for (int i = 0; i < mCorners.Count; i++)
 			{
-				var crossing = Side(i).SegmentIntersection(line, withinSegment);
+				var crossing = ILine3DExtensions.Crossing(Side(i), line, true, withinSegment);
 				if (crossing != null && !crossings.Any(c => c.IsSameLocation(crossing)))
 					crossings.Add(crossing);
 			}

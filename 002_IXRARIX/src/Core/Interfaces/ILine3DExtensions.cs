@@ -75,6 +75,15 @@ namespace IXRARIX.Core.Interfaces
 		/// </summary>
 		public static Point3D SegmentIntersection(this ILine3D a, ILine3D b, bool withinSegments)
 		{
+			return Crossing(a, b, withinSegments, withinSegments);
+		}
+
+		/// <summary>
+		/// The crossing point in the XY plane (Z taken along a), or null when the lines are
+		/// parallel or the point falls off a line that is bounded to its segment.
+		/// </summary>
+		internal static Point3D Crossing(ILine3D a, ILine3D b, bool boundA, bool boundB)
+		{
 			double denominator = a.X * b.Y - a.Y * b.X;
 			double scale = Math.Max(1.0, a.Length * b.Length);
 			if (Math.Abs(denominator) <= DoubleUtility.Tolerance * scale)
@@ -82,15 +91,20 @@ namespace IXRARIX.Core.Interfaces
 			double dx = b.StartPoint.X - a.StartPoint.X, dy = b.StartPoint.Y - a.StartPoint.Y;
 			double t = (dx * b.Y - dy * b.X) / denominator;
 			double u = (dx * a.Y - dy * a.X) / denominator;
-			if (withinSegments)
-			{
-				double ta = DoubleUtility.Tolerance * Math.Max(1.0, a.Length) / Math.Max(a.Length, double.Epsilon);
-				double tb = DoubleUtility.Tolerance * Math.Max(1.0, b.Length) / Math.Max(b.Length, double.Epsilon);
-				if (t < -ta || t > 1 + ta || u < -tb || u > 1 + tb)
-					return null;
-			}
+			if ((boundA && !WithinSegment(t, a.Length)) || (boundB && !WithinSegment(u, b.Length)))
+				return null;
 			IPoint3D s = a.StartPoint;
 			return new Point3D(s.X + t * a.X, s.Y + t * a.Y, s.Z + t * a.Z);
+		}
+
+		/// <summary>
+		/// True when the parameter (0 at the start, 1 at the end) lies on the segment, its ends
+		/// widened by the tolerance.
+		/// </summary>
+		static bool WithinSegment(double parameter, double length)
+		{
+			double slack = DoubleUtility.Tolerance * Math.Max(1.0, length) / Math.Max(length, double.Epsilon);
+			return parameter >= -slack && parameter <= 1 + slack;
 		}
 
 		static Vector3D Unit(IVector3D v)
