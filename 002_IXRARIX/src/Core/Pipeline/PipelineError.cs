@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+
+namespace IXRARIX.Core.Pipeline
+{
+	/// <summary>
+	/// Why a pipeline task failed: a one-line heading and the lines that explain it.
+	/// </summary>
+	public class PipelineError
+	{
+		private readonly string mHeading;
+		private readonly ImmutableList<string> mDetails;
+
+		public PipelineError(string heading, IEnumerable<string> details)
+		{
+			mHeading = heading;
+			mDetails = details == null ? ImmutableList<string>.Empty : details.Where(d => !string.IsNullOrEmpty(d)).ToImmutableList();
+		}
+
+		public string Heading => mHeading;
+
+		public IReadOnlyList<string> Details => mDetails;
+	}
+}

@@ -1,0 +1,7 @@
+namespace IXRARIX.Core.Pipeline
+{
+	public enum TaskName
+	{
+		DesignSlab
+	}
+}

@@ -1,0 +1,12 @@
+namespace IXRARIX.Core.Pipeline
+{
+	public enum TaskStatus
+	{
+		NotStarted,
+		Running,
+		WaitingForInput,
+		Error,
+		Cancelled,
+		Completed
+	}
+}
