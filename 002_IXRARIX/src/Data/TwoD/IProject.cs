@@ -1,0 +1,9 @@
+namespace IXRARIX.Data.TwoD
+{
+	/// <summary>
+	/// A project whose data the engineering steps work on.
+	/// </summary>
+	public interface IProject
+	{
+	}
+}
