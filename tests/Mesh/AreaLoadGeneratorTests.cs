@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Engineering.MemberMesh;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
@@ -30,23 +31,26 @@ namespace IXRARIX.Tests.Mesh
 			public double CalculateResultant(ILoadCriteria criteria) => (Pressure + Slope * 5) * 110 * 120;
 		}
 
-		class Plate : IXRARIX.Core.Engineering.Plate.IPlate
+		class Node : Point3D, INode
 		{
-			public Plate(params IPoint3D[] corners) { CornerPoints = corners; }
-			public string Name => "P";
-			public int NodeCount => CornerPoints.Count();
-			public IPoint3D Centroid => null;
-			public IEnumerable<IPoint3D> CornerPoints { get; }
+			public Node(double x, double y) : base(x, y, 0) { }
+			public int ID => 0;
+		}
+
+		class Plate : IPlate
+		{
+			public Plate(params INode[] nodes) { Nodes = nodes; }
+			public IEnumerable<INode> Nodes { get; }
 		}
 
 		// A 100 by 100 slab of 25-inch squares, each split into two triangles.
 		static IEnumerable<IDPlate> Plates() =>
 			from i in Enumerable.Range(0, 4)
 			from j in Enumerable.Range(0, 4)
-			let a = new Point3D(25 * i, 25 * j, 0)
-			let b = new Point3D(25 * i + 25, 25 * j, 0)
-			let c = new Point3D(25 * i + 25, 25 * j + 25, 0)
-			let d = new Point3D(25 * i, 25 * j + 25, 0)
+			let a = new Node(25 * i, 25 * j)
+			let b = new Node(25 * i + 25, 25 * j)
+			let c = new Node(25 * i + 25, 25 * j + 25)
+			let d = new Node(25 * i, 25 * j + 25)
 			from p in new[] { new Plate(a, b, c), new Plate(a, c, d) }
 			select new IDPlate(p, 8 * i + 2 * j);
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Engineering.Plate;
+using IXRARIX.Core.Engineering.MemberMesh;
 
 namespace IXRARIX.FEA.LoadGeneration
 {
@@ -15,7 +15,7 @@ namespace IXRARIX.FEA.LoadGeneration
 		public IDPlate(IPlate plate, int id)
 		{
 			ID = id;
-			Corners = plate.CornerPoints.Select(p => (IPoint3D)new Point3D(p.X, p.Y, p.Z)).ToList();
+			Corners = plate.Nodes.Select(p => (IPoint3D)new Point3D(p.X, p.Y, p.Z)).ToList();
 		}
 
 		public int ID { get; }

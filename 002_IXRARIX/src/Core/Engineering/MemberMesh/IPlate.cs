@@ -7,6 +7,9 @@ namespace IXRARIX.Core.Engineering.MemberMesh
 	/// </summary>
 	public interface IPlate
 	{
+		/// <summary>
+		/// The corner nodes in the plate's node order.
+		/// </summary>
 		IEnumerable<INode> Nodes { get; }
 	}
 }
