@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using IXRARIX.Core.Utility;
+
+namespace IXRARIX.Core.Engineering.Plate
+{
+	public static class PlanarLocations
+	{
+		/// <summary>
+		/// The zero-based index of a corner location's node.
+		/// </summary>
+		public static int NodeIndex(this PlanarLocation location)
+		{
+			if (location == PlanarLocation.Centroid)
+			{
+				throw new IXRARIXException("The centroid of a plate is not one of its nodes.");
+			}
+			return (int)location;
+		}
+
+		/// <summary>
+		/// The plate's corner locations in node order, then its centroid.
+		/// </summary>
+		public static IEnumerable<PlanarLocation> ResultLocations(this IPlate plate)
+		{
+			for (int i = 0; i < plate.NodeCount; i++)
+			{
+				yield return (PlanarLocation)i;
+			}
+			yield return PlanarLocation.Centroid;
+		}
+	}
+}

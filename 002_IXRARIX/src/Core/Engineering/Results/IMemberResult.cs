@@ -1,0 +1,6 @@
+namespace IXRARIX.Core.Engineering.Results
+{
+	public interface IMemberResult : ILineResult<MemberForce>, ILineResult<MemberDisplacement>, ILineResult<MemberStress>
+	{
+	}
+}
