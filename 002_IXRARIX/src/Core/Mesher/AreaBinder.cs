@@ -9,16 +9,16 @@ using IXRARIX.Core.Utility;
 namespace IXRARIX.Core.Mesher
 {
 	/// <summary>
-	/// Turns overlapping slab outlines and holes into mesh areas that do not overlap: the plane is
-	/// cut into the pieces covered by the same slabs, a piece covered by several takes the
-	/// largest thickness (and that slab's material), and holes are cut out.
+	/// Turns overlapping slab outlines and holes into mesh areas of one thickness that do not
+	/// overlap: the plane is cut into the pieces covered by the same slabs, a piece covered by
+	/// several takes the largest thickness (and that slab's material), and holes are cut out.
 	/// </summary>
 	public class AreaBinder
 	{
 		private readonly bool mMergeEqualRegions;
 
-		/// <param name="mergeEqualRegions">True joins touching or overlapping pieces of one
-		/// thickness and material into one mesh area; false keeps each piece apart.</param>
+		/// <param name="mergeEqualRegions">True joins touching pieces of one thickness into one
+		/// mesh area; false keeps each piece apart.</param>
 		public AreaBinder(bool mergeEqualRegions)
 		{
 			mMergeEqualRegions = mergeEqualRegions;
@@ -57,13 +57,16 @@ namespace IXRARIX.Core.Mesher
 				.Where(p => PolygonMath.Area(p.Item1) > 0)
 				.ToList();
 
-			// Pieces that become one mesh area: with merging, all of one thickness and material.
+			// Pieces that become one mesh area. With merging, the pieces under slabs all of one
+			// thickness join those of that thickness; a piece under slabs of several thicknesses
+			// stays apart, so that the mesh follows the edges of such overlaps.
 			var groups = new List<List<(PathsD Paths, List<int> Slabs, int Top)>>();
 			foreach (var (paths, covering) in pieces)
 			{
 				var top = covering.OrderByDescending(s => slabs[s].Item4).First();
-				var group = mMergeEqualRegions
-					? groups.FirstOrDefault(g => ReferenceEquals(slabs[g[0].Top].Item5, slabs[top].Item5) && DoubleUtility.Equals(slabs[g[0].Top].Item4, slabs[top].Item4))
+				var uniform = covering.All(s => DoubleUtility.Equals(slabs[s].Item4, slabs[top].Item4));
+				var group = mMergeEqualRegions && uniform
+					? groups.FirstOrDefault(g => g[0].Slabs.All(s => DoubleUtility.Equals(slabs[s].Item4, slabs[top].Item4)))
 					: null;
 				if (group == null)
 					groups.Add(group = new List<(PathsD, List<int>, int)>());
