@@ -121,12 +121,11 @@ namespace IXRARIX.Data
 		}
 
 		/// <summary>
-		/// Called when the project drops the object: it is no longer selected or shown.
+		/// Called when the project drops the object, which is then no longer selected.
 		/// </summary>
 		public virtual void PrivateProjectDelete()
 		{
 			mSelected = false;
-			mVisual = null;
 		}
 
 		/// <summary>

@@ -222,17 +222,18 @@ namespace IXRARIX.Data.UI
 		}
 
 		/// <summary>
-		/// The box holding the point, a point outside the extent taken to the nearest box; without
-		/// lines every point is in the same empty box at the origin.
+		/// The box holding the point as a rectangle from its lower left corner; a point outside the
+		/// extent is taken to the nearest box, and without lines every point is in the same empty
+		/// box at the origin.
 		/// </summary>
-		public IBox3D BoundingBox( IPoint3D point )
+		public Polygon3D BoundingBox( IPoint3D point )
 		{
 			var boxes = Boxes().ToList();
 			if( boxes.Count == 0 )
-				return new Box3D( new Point3D( 0, 0 ), new Point3D( 0, 0 ) );
+				return Rectangle( 0, 0, 0, 0 );
 			double Distance( double v, double lo, double hi ) => v < lo ? lo - v : v > hi ? v - hi : 0;
 			var box = boxes.OrderBy( b => Distance( point.X, b.X0, b.X1 ) + Distance( point.Y, b.Y0, b.Y1 ) ).First();
-			return new Box3D( new Point3D( box.X0, box.Y0 ), new Point3D( box.X1, box.Y1 ) );
+			return Rectangle( box.X0, box.Y0, box.X1, box.Y1 );
 		}
 
 		#endregion

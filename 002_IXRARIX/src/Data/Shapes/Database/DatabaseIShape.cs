@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using IXRARIX.Data.Shapes.Parametric;
 
@@ -6,19 +5,17 @@ namespace IXRARIX.Data.Shapes.Database
 {
 	/// <summary>
 	/// A rolled I-shape of the shape database: dimensions and the published properties, which
-	/// include the fillets that the drawn outline leaves out. Database shapes never change, so
-	/// holders share one instance.
+	/// include the fillets that the drawn outline leaves out.
 	/// </summary>
-	public class DatabaseIShape : SectionBase, I_IShape
+	public class DatabaseIShape : DB_Base, I_IShape
 	{
-		readonly string mName;
 		readonly double mDepth, mWidth, mFlange, mWeb;
 		readonly SectionProperties mPublished;
 
 		public DatabaseIShape( string name, double depth, double width, double flangeThickness, double webThickness,
 			double area, double ix, double zx, double iy, double zy, double j, double cw )
+			: base( name )
 		{
-			mName = name;
 			mDepth = depth;
 			mWidth = width;
 			mFlange = flangeThickness;
@@ -30,16 +27,8 @@ namespace IXRARIX.Data.Shapes.Database
 			};
 		}
 
-		public override string Name => mName;
-		public override ShapeSource Source => ShapeSource.Database;
-		public override string SectionName => mName;
-
 		public double FlangeThickness => mFlange;
 		public double WebThickness => mWeb;
-
-		public override bool IsSameShape( ISection shape ) => shape is DatabaseIShape other && string.Equals( other.mName, mName, StringComparison.OrdinalIgnoreCase );
-
-		public override ISection CloneIfMutable() => this;
 
 		protected override SectionProperties Calculate() => mPublished;
 

@@ -20,9 +20,9 @@ namespace IXRARIX.Data.Shapes.Database
 		static Task<IReadOnlyList<BaseDataError>> sLoading;
 		static ShapeDatabase sDB;
 
-		readonly List<ISection> mShapes;
+		readonly List<DB_Base> mShapes;
 
-		ShapeDatabase( List<ISection> shapes )
+		ShapeDatabase( List<DB_Base> shapes )
 		{
 			mShapes = shapes;
 		}
@@ -44,12 +44,12 @@ namespace IXRARIX.Data.Shapes.Database
 			}
 		}
 
-		public IReadOnlyList<ISection> Shapes => mShapes;
+		public IReadOnlyList<DB_Base> Shapes => mShapes;
 
 		/// <summary>
 		/// Null when no shape has the name; ignoreCase and ignoreSpaces relax the comparison.
 		/// </summary>
-		public ISection FindShape( string name, bool ignoreCase, bool ignoreSpaces )
+		public DB_Base FindShape( string name, bool ignoreCase, bool ignoreSpaces )
 		{
 			string Key( string s ) => ignoreSpaces ? new string( s.Where( c => !char.IsWhiteSpace( c ) ).ToArray() ) : s;
 			var comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
@@ -63,7 +63,7 @@ namespace IXRARIX.Data.Shapes.Database
 		static IReadOnlyList<BaseDataError> Load( string path )
 		{
 			var errors = new List<BaseDataError>();
-			var shapes = new List<ISection>();
+			var shapes = new List<DB_Base>();
 			try
 			{
 				foreach( var e in XDocument.Load( path ).Root.Elements( "IShape" ) )
