@@ -157,6 +157,17 @@ namespace IXRARIX.Core.Geometry
 			}
 		}
 
+		public double LongestSide
+		{
+			get
+			{
+				double longest = 0;
+				for (int i = 0, n = mCorners.Count; i < n; i++)
+					longest = Math.Max(longest, mCorners[i].DistanceTo(mCorners[(i + 1) % n]));
+				return longest;
+			}
+		}
+
 		public bool HasClockwiseOrdering => Area < 0;
 
 		public bool IsWellDefined => IsWellDefinedWithin(null);
@@ -217,6 +228,17 @@ namespace IXRARIX.Core.Geometry
 			return inside;
 		}
 
+		public bool IsPointOnBoundary(IPoint3D point)
+		{
+			double tol = DefaultTolerance();
+			for (int i = 0, n = mCorners.Count; i < n; i++)
+			{
+				if (DistanceToSegment(point, mCorners[i], mCorners[(i + 1) % n]) <= tol)
+					return true;
+			}
+			return false;
+		}
+
 		public List<IPoint3D> GetAllBoundaryCrossings(ILine3D line, bool withinSegment)
 		{
 			var crossings = new List<IPoint3D>();
@@ -227,6 +249,20 @@ namespace IXRARIX.Core.Geometry
 					crossings.Add(crossing);
 			}
 			return crossings;
+		}
+
+		/// <summary>
+		/// A point where the segment crosses a side, or null when it crosses none.
+		/// </summary>
+		public IPoint3D SegmentIntersection(ILine3D line)
+		{
+			for (int i = 0; i < mCorners.Count; i++)
+			{
+				var crossing = Side(i).SegmentIntersection(line, true);
+				if (crossing != null)
+					return crossing;
+			}
+			return null;
 		}
 
 		public bool Overlaps(IPolygon3D other)
