@@ -17,6 +17,14 @@ namespace IXRARIX.Tests.FEA
 {
 	public class AnalysisTests
 	{
+		/// <summary>
+		/// As the program's structure type names it.
+		/// </summary>
+		private enum StructureType
+		{
+			SpaceFrame
+		}
+
 		private const double E = 3600.0;
 		private const double Subgrade = 0.1;
 

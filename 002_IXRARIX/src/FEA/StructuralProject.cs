@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Utility;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.FEA.Engine;
 using IXRARIX.FEA.Load;
@@ -19,14 +19,23 @@ namespace IXRARIX.FEA
 		private readonly List<StaticLoadCase> mLoadCases = new List<StaticLoadCase>();
 		private readonly List<ResultCase> mResults = new List<ResultCase>();
 
+		/// <param name="structureType">The program's structure type: an enum value named PlaneTruss,
+		/// PlaneFrame, SpaceTruss or SpaceFrame. A truss only stretches its members, a frame also
+		/// bends them; a plane structure moves only in the global X-Y plane.</param>
 		/// <param name="lockUnstableDOFs">Fix the degrees of freedom nothing stiffens (and log
 		/// them); otherwise such a model stops the analysis.</param>
 		/// <param name="supportAction">How the supported translations along the vertical act: a
 		/// compression-only support lets its node lift off.</param>
-		public StructuralProject(AnalysisCriteria criteria, StructureType type, TaskProgress progress, Action checkForCancel, bool lockUnstableDOFs, OneWayAction supportAction)
+		public StructuralProject(AnalysisCriteria criteria, Enum structureType, TaskProgress progress, Action checkForCancel, bool lockUnstableDOFs, OneWayAction supportAction)
 		{
 			Criteria = criteria;
-			Type = type;
+			string type = structureType.ToString();
+			IsPlane = type == "PlaneTruss" || type == "PlaneFrame";
+			IsTruss = type == "PlaneTruss" || type == "SpaceTruss";
+			if (!IsPlane && !IsTruss && type != "SpaceFrame")
+			{
+				throw new IXRARIXException("Unknown structure type " + type + ".");
+			}
 			Progress = progress;
 			CheckForCancel = checkForCancel ?? (() => { });
 			LockUnstableDOFs = lockUnstableDOFs;
@@ -36,7 +45,15 @@ namespace IXRARIX.FEA
 
 		public AnalysisCriteria Criteria { get; }
 
-		public StructureType Type { get; }
+		/// <summary>
+		/// The structure moves only in the global X-Y plane.
+		/// </summary>
+		public bool IsPlane { get; }
+
+		/// <summary>
+		/// The members only stretch.
+		/// </summary>
+		public bool IsTruss { get; }
 
 		public TaskProgress Progress { get; }
 

@@ -198,8 +198,8 @@ namespace IXRARIX.FEA.Engine
 		{
 			int n = mModel.Nodes.Count;
 			mFixed = new bool[6 * n];
-			bool plane = mProject.Type == StructureType.PlaneFrame || mProject.Type == StructureType.PlaneTruss;
-			bool truss = mProject.Type == StructureType.PlaneTruss || mProject.Type == StructureType.SpaceTruss;
+			bool plane = mProject.IsPlane;
+			bool truss = mProject.IsTruss;
 			int vertical = (int)mCriteria.VerticalDirection;
 			for (int i = 0; i < n; i++)
 			{
@@ -231,7 +231,7 @@ namespace IXRARIX.FEA.Engine
 
 		private void Build()
 		{
-			bool truss = mProject.Type == StructureType.PlaneTruss || mProject.Type == StructureType.SpaceTruss;
+			bool truss = mProject.IsTruss;
 			foreach (var member in mModel.Members)
 			{
 				mBeamIndex[member] = mBeams.Count;

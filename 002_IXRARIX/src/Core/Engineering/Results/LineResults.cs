@@ -1,9 +1,21 @@
 using System;
+using System.Collections.Generic;
 
 namespace IXRARIX.Core.Engineering.Results
 {
 	public static class LineResults
 	{
+		/// <summary>
+		/// The value at every station, in order.
+		/// </summary>
+		public static IEnumerable<double> Values<T>(this ILineResult<T> result, T type)
+		{
+			for (int i = 0; i < result.Locations; i++)
+			{
+				yield return result[type, i];
+			}
+		}
+
 		/// <summary>
 		/// The value at a fraction of the length (0 at the start, 1 at the end), interpolated
 		/// linearly between the stations on either side.
