@@ -18,6 +18,11 @@ namespace IXRARIX.Core.Pipeline
 			mDetails = details == null ? ImmutableList<string>.Empty : details.Where(d => !string.IsNullOrEmpty(d)).ToImmutableList();
 		}
 
+		/// <summary>
+		/// An error that is only a heading.
+		/// </summary>
+		public static implicit operator PipelineError(string heading) => new PipelineError(heading, null);
+
 		public string Heading => mHeading;
 
 		public IReadOnlyList<string> Details => mDetails;

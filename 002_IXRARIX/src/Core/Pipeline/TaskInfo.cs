@@ -81,7 +81,7 @@ namespace IXRARIX.Core.Pipeline
 
 		public TaskInfo WithError(string message)
 		{
-			return new TaskInfo(mName, TaskStatus.Error, new PipelineError(message, null), mWarnings, mLog);
+			return new TaskInfo(mName, TaskStatus.Error, message, mWarnings, mLog);
 		}
 
 		public TaskInfo WithWarning(string warning)

@@ -7,7 +7,7 @@ namespace IXRARIX.FEA.Model
 	/// </summary>
 	public class MemberShape
 	{
-		public MemberShape(double area, double i1, double i2, double j, double cw, double s2Plus, double s2Minus, double s1Plus, double s1Minus, double shearAreaY, double shearAreaZ, string name)
+		public MemberShape(double area, double i1, double i2, double j, double? cw, double s2Plus, double s2Minus, double s1Plus, double s1Minus, double shearAreaY, double shearAreaZ, string name)
 		{
 			Area = area;
 			I1 = i1;
@@ -23,7 +23,7 @@ namespace IXRARIX.FEA.Model
 			Name = name;
 		}
 
-		public MemberShape(double area, double i1, double i2, double j, double cw, double s2Plus, double s2Minus, double s1Plus, double s1Minus)
+		public MemberShape(double area, double i1, double i2, double j, double? cw, double s2Plus, double s2Minus, double s1Plus, double s1Minus)
 			: this(area, i1, i2, j, cw, s2Plus, s2Minus, s1Plus, s1Minus, 0.0, 0.0, null)
 		{
 		}
@@ -37,9 +37,9 @@ namespace IXRARIX.FEA.Model
 		public double J { get; }
 
 		/// <summary>
-		/// Warping constant.
+		/// Warping constant; null when the shape does not give one.
 		/// </summary>
-		public double Cw { get; }
+		public double? Cw { get; }
 
 		public double S2Plus { get; }
 

@@ -19,6 +19,14 @@ namespace IXRARIX.Core.Engineering.Results
 			Dy = MemberForceSummary.Range(results.ToList(), MemberDisplacement.Dy, ETUnit.LENGTH_SMALL_UNIT);
 		}
 
+		/// <summary>
+		/// The envelope of the summaries; a zero "empty" range when there are none.
+		/// </summary>
+		public MemberDisplacementSummary(IEnumerable<MemberDisplacementSummary> summaries)
+		{
+			Dy = ResultRange.EnvelopeOrEmpty(summaries.Select(s => s.Dy), ETUnit.LENGTH_SMALL_UNIT);
+		}
+
 		public ResultRange Dy { get; }
 	}
 }

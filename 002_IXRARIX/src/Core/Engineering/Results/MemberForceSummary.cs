@@ -23,6 +23,18 @@ namespace IXRARIX.Core.Engineering.Results
 			Mz = Range(list, MemberForce.Mz, ETUnit.MOMENT_UNIT);
 		}
 
+		/// <summary>
+		/// The envelope of the summaries; zero "empty" ranges when there are none.
+		/// </summary>
+		public MemberForceSummary(IEnumerable<MemberForceSummary> summaries)
+		{
+			var list = summaries.ToList();
+			Fx = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Fx), ETUnit.FORCE_UNIT);
+			Vy = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Vy), ETUnit.FORCE_UNIT);
+			Mx = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Mx), ETUnit.MOMENT_UNIT);
+			Mz = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Mz), ETUnit.MOMENT_UNIT);
+		}
+
 		public ResultRange Fx { get; }
 
 		public ResultRange Vy { get; }
