@@ -31,7 +31,7 @@ namespace IXRARIX.FEA
 			InstabilityRatio = instabilityRatio;
 			MaximumIterations = maximumIterations;
 			VerticalDirection = verticalDirection;
-			MemberStations = memberStations < 2 ? 2 : memberStations;
+			MemberStations = memberStations;
 		}
 
 		public StaticAnalysisMethod Method { get; }

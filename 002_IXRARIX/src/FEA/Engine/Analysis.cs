@@ -152,7 +152,8 @@ namespace IXRARIX.FEA.Engine
 				var problem = member.Shape.Problem();
 				if (problem != null || !(member.Material.E > 0.0))
 				{
-					throw Stop("The model has a member that cannot be analysed.", $"The section of member {member.ProductID} {problem ?? "has a material with no stiffness"}.");
+					string section = member.Shape.Name == null ? "The section" : "The section " + member.Shape.Name;
+					throw Stop("The model has a member that cannot be analysed.", $"{section} of member {member.ProductID} {problem ?? "has a material with no stiffness"}.");
 				}
 			}
 
@@ -444,6 +445,10 @@ namespace IXRARIX.FEA.Engine
 
 		private NonlinearStaticResultCase SolveCase(StaticLoadCase loadCase)
 		{
+			if (loadCase.Model != mModel)
+			{
+				throw Stop("The analysis has a load case of another model.", $"Load case {loadCase.Name} was made for another model.");
+			}
 			var beamLoads = mBeams.Select(b => new List<BeamElement.Distributed>()).ToArray();
 			var loads = Loads(loadCase, beamLoads, out var selfWeight, out var selfWeightLocation);
 			if (loadCase.Combination.Count > 0)
@@ -486,7 +491,7 @@ namespace IXRARIX.FEA.Engine
 				? $"{loadCase.Name}: solved in {iteration} iteration(s); {lifted} one-way spring(s) out of action."
 				: $"{loadCase.Name}: one-way elements still changed state after {iteration} iterations.");
 
-			return Results(loadCase, converged ? 1.0 : 0.0, iteration, u, loads, beamLoads, springActive, beamActive, selfWeight, selfWeightLocation);
+			return Results(loadCase, converged ? 1.0 : 0.0, u, loads, beamLoads, springActive, beamActive, selfWeight, selfWeightLocation);
 		}
 
 		private SparseSystem Current(bool[] springActive, bool[] beamActive)
@@ -677,7 +682,7 @@ namespace IXRARIX.FEA.Engine
 			return f;
 		}
 
-		private NonlinearStaticResultCase Results(StaticLoadCase loadCase, double scale, int iterations, double[] u, double[] loads,
+		private NonlinearStaticResultCase Results(StaticLoadCase loadCase, double scale, double[] u, double[] loads,
 			List<BeamElement.Distributed>[] beamLoads, bool[] springActive, bool[] beamActive, IVector3D selfWeight, IPoint3D selfWeightLocation)
 		{
 			var when = new StringWhen(loadCase.Name);
@@ -720,7 +725,7 @@ namespace IXRARIX.FEA.Engine
 			var springResults = mSprings.Select((s, i) => (s, i)).Where(p => p.s.Spring != null).Select(p =>
 				new SpringResult(p.s.Spring, !springActive[p.i], new ImmutableSpringResult(springForce[p.i], u.Skip(6 * p.s.Node).Take(6).ToArray()))).ToList();
 
-			return new NonlinearStaticResultCase(loadCase, scale, iterations, mCriteria.Method != StaticAnalysisMethod.FirstOrder, mIndex, u,
+			return new NonlinearStaticResultCase(loadCase, scale, mCriteria.Method != StaticAnalysisMethod.FirstOrder, mIndex, u,
 				plateResults, memberResults, springResults, Statics(u, loads, springForce, springActive, beamActive), selfWeight, selfWeightLocation);
 		}
 

@@ -19,7 +19,5 @@ namespace IXRARIX.FEA.Model
 		public int ID { get; }
 
 		public string ProductID { get; set; }
-
-		public override string ToString() => ProductID;
 	}
 }

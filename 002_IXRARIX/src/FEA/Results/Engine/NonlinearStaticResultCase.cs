@@ -12,18 +12,15 @@ namespace IXRARIX.FEA.Results.Engine
 	{
 		private readonly bool mGeometric;
 
-		public NonlinearStaticResultCase(StaticLoadCase owner, double scale, int iterations, bool includesGeometricK, Dictionary<Node, int> nodeIndex, double[] displacements,
+		public NonlinearStaticResultCase(StaticLoadCase owner, double scale, bool includesGeometricK, Dictionary<Node, int> nodeIndex, double[] displacements,
 			IReadOnlyList<PlateResult> plateResults, IReadOnlyList<MemberResult> memberResults, IReadOnlyList<SpringResult> springResults,
 			StaticsCheck staticsCheck, IVector3D selfWeight, IPoint3D selfWeightLocation)
 			: base(owner, scale, nodeIndex, displacements, plateResults, memberResults, springResults, staticsCheck)
 		{
-			Iterations = iterations;
 			mGeometric = includesGeometricK;
 			SelfWeight = selfWeight;
 			SelfWeightLocation = selfWeightLocation;
 		}
-
-		public int Iterations { get; }
 
 		public override bool IsNonlinear => true;
 
