@@ -8,7 +8,7 @@ namespace IXRARIX.Core.Engineering.Results
 	/// <summary>
 	/// Extreme global Z displacement over the stations of members or the corners of plates.
 	/// </summary>
-	public class GlobalDisplacementSummary
+	public class GlobalDisplacementSummary : ResultSummary
 	{
 		public GlobalDisplacementSummary(IEnumerable<IMemberResult> results)
 		{

@@ -7,7 +7,7 @@ namespace IXRARIX.Core.Engineering.Results
 	/// <summary>
 	/// Extreme local y displacement over every station of the given members.
 	/// </summary>
-	public class MemberDisplacementSummary
+	public class MemberDisplacementSummary : ResultSummary
 	{
 		public MemberDisplacementSummary(IMemberResult result)
 			: this(new[] { result })

@@ -7,7 +7,7 @@ namespace IXRARIX.Core.Engineering.Results
 	/// <summary>
 	/// Extreme internal forces over every station of the given members.
 	/// </summary>
-	public class MemberForceSummary
+	public class MemberForceSummary : ResultSummary
 	{
 		public MemberForceSummary(IMemberResult result)
 			: this(new[] { result })

@@ -7,7 +7,7 @@ namespace IXRARIX.Core.Engineering.Results
 	/// <summary>
 	/// Smallest and largest combined stress over every station of the given members.
 	/// </summary>
-	public class MemberStressSummary
+	public class MemberStressSummary : ResultSummary
 	{
 		public MemberStressSummary(IEnumerable<IMemberResult> results)
 		{
