@@ -1,7 +1,7 @@
 namespace IXRARIX.Core.Engineering.Results
 {
 	/// <summary>
-	/// Base of the summaries of extreme results over members.
+	/// Base of the summaries of extreme results.
 	/// </summary>
 	public abstract class ResultSummary
 	{
