@@ -157,6 +157,17 @@ namespace IXRARIX.Core.Geometry
 			}
 		}
 
+		public double LongestSide
+		{
+			get
+			{
+				double longest = 0;
+				for (int i = 0, n = mCorners.Count; i < n; i++)
+					longest = Math.Max(longest, mCorners[i].DistanceTo(mCorners[(i + 1) % n]));
+				return longest;
+			}
+		}
+
 		public bool HasClockwiseOrdering => Area < 0;
 
 		public bool IsWellDefined => IsWellDefinedWithin(null);
@@ -233,7 +244,7 @@ namespace IXRARIX.Core.Geometry
 			var crossings = new List<IPoint3D>();
 			for (int i = 0; i < mCorners.Count; i++)
 			{
-				var crossing = Side(i).SegmentIntersection(line, withinSegment);
+				var crossing = ILine3DExtensions.Crossing(Side(i), line, true, withinSegment);
 				if (crossing != null && !crossings.Any(c => c.IsSameLocation(crossing)))
 					crossings.Add(crossing);
 			}
