@@ -6,7 +6,7 @@ using System.Linq;
 using IXRARIX.Core.Interfaces;
 
 using System.Collections.Immutable;
-using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.Data.Load;
 
 namespace IXRARIX.VisualFoundation.Data.Design
 {

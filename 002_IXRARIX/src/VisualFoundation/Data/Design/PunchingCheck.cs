@@ -11,7 +11,7 @@ using IXRARIX.Design;
 using IXRARIX.Design.Plates;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.Design.Results;
-using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.Data.Load;
 
 namespace IXRARIX.VisualFoundation.Data.Design
 {

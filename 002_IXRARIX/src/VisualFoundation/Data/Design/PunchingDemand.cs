@@ -6,9 +6,9 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         private readonly double mAppliedLoad;
         private readonly double mSoilFooting;
-        private readonly Loads.FactoredCombinationInfo mInfo;
+        private readonly IXRARIX.Data.Load.FactoredCombinationInfo mInfo;
 
-        public PunchingDemand(double appliedLoad, double soilFooting, Loads.FactoredCombinationInfo info)
+        public PunchingDemand(double appliedLoad, double soilFooting, IXRARIX.Data.Load.FactoredCombinationInfo info)
         {
             mAppliedLoad = appliedLoad;
             mSoilFooting = soilFooting;
@@ -22,6 +22,6 @@ namespace IXRARIX.VisualFoundation.Data.Design
         public double Vu => Math.Abs(AppliedLoad - SoilFooting);
         public double AppliedLoad => mAppliedLoad;
         public double SoilFooting => mSoilFooting;
-        public Loads.FactoredCombinationInfo Info => mInfo;
+        public IXRARIX.Data.Load.FactoredCombinationInfo Info => mInfo;
     }
 }

@@ -1,6 +1,6 @@
 using IXRARIX.Data.Load;
 
-namespace IXRARIX.VisualFoundation.Data.Loads
+namespace IXRARIX.Data.Load
 {
     /// <summary>
     /// Read-only description of one factored load combination: its type, name, display equation and
