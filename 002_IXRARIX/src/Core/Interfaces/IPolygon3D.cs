@@ -21,6 +21,7 @@ namespace IXRARIX.Core.Interfaces
 		double Area { get; }
 		IPoint3D Centroid { get; }
 		double Perimeter { get; }
+		double LongestSide { get; }
 		bool HasClockwiseOrdering { get; }
 
 		/// <summary>
@@ -33,6 +34,11 @@ namespace IXRARIX.Core.Interfaces
 		/// when includeBoundary is set. A null tolerance takes one scaled to the polygon's size.
 		/// </summary>
 		bool IsPointContained(IPoint3D point, bool includeBoundary = true, double? tolerance = null);
+
+		/// <summary>
+		/// True when the point lies on a side (within the default tolerance of IsPointContained).
+		/// </summary>
+		bool IsPointOnBoundary(IPoint3D point);
 
 		/// <summary>
 		/// The points where the line crosses the sides, in the order of the sides; with
