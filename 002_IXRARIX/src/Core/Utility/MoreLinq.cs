@@ -110,6 +110,12 @@ namespace IXRARIX.Core.Utility
 			return result;
 		}
 
+		/// <summary>The items in reverse order when the condition holds, otherwise as they are.</summary>
+		public static IEnumerable<T> ReverseIf<T>(this IEnumerable<T> items, bool condition)
+		{
+			return condition ? items.Reverse() : items;
+		}
+
 		/// <summary>Adds the entry and returns the dictionary, so that adding can be part of an expression.</summary>
 		public static Dictionary<K, V> AddExpression<K, V>(this Dictionary<K, V> dictionary, K key, V value)
 		{
