@@ -9,5 +9,12 @@ namespace IXRARIX.Core.Utility
 		/// Records the object as removed by the edit.
 		/// </summary>
 		void Remove(object item);
+
+		/// <summary>
+		/// True when the edit failed; ErrorMsg then says why.
+		/// </summary>
+		bool HasError { get; }
+
+		string ErrorMsg { get; }
 	}
 }

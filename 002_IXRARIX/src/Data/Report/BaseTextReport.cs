@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
+using IXRARIX.Data.Annotations;
 using IXRARIX.Data.Preferences;
 
 namespace IXRARIX.Data.Report
@@ -25,6 +26,29 @@ namespace IXRARIX.Data.Report
 		public static readonly PhysicalPreference RightMargin = new PhysicalPreference( "Right Margin", 0.5, ETUnit.LENGTH_SMALL_UNIT, 0.0, 4.0 );
 		public static readonly PhysicalPreference TopMargin = new PhysicalPreference( "Top Margin", 0.5, ETUnit.LENGTH_SMALL_UNIT, 0.0, 4.0 );
 		public static readonly PhysicalPreference BottomMargin = new PhysicalPreference( "Bottom Margin", 0.5, ETUnit.LENGTH_SMALL_UNIT, 0.0, 4.0 );
+
+		public static readonly FontPreference PageTitleFont = new FontPreference( "Report Page Titles", new IXRARIXFont( "Arial", 14, IXRARIXFontStyle.Bold ), false );
+		public static readonly FontPreference TableTitleFont = new FontPreference( "Report Table Titles", new IXRARIXFont( "Arial", 11, IXRARIXFontStyle.Bold ), false );
+		public static readonly FontPreference TableTextFont = new FontPreference( "Report Table Text", new IXRARIXFont( "Arial", 9, IXRARIXFontStyle.Regular ), false );
+		public static readonly FontPreference ExtremesFont = new FontPreference( "Report Extreme Values", new IXRARIXFont( "Arial", 9, IXRARIXFontStyle.Bold ), false );
+		public static readonly FontPreference HeaderFont = new FontPreference( "Report Page Header", new IXRARIXFont( "Arial", 9, IXRARIXFontStyle.Regular ), false );
+		public static readonly FontPreference FooterFont = new FontPreference( "Report Page Footer", new IXRARIXFont( "Arial", 8, IXRARIXFontStyle.Regular ), false );
+
+		/// <summary>
+		/// An image shown in the page header, such as a company logo; empty for none.
+		/// </summary>
+		public static readonly StringPreference CustomImageFilePath = new StringPreference( "Report Header Image", "" );
+		public static readonly OptionPreference CustomImageAlignment = new OptionPreference( "Report Header Image Alignment", 0, JustificationNames );
+		public static readonly PhysicalPreference HeaderHeight = new PhysicalPreference( "Report Header Height", 1.0, ETUnit.LENGTH_SMALL_UNIT, 0.0, 4.0 );
+
+		/// <summary>
+		/// The justification new text and number columns take; the options are the Justification
+		/// names in order.
+		/// </summary>
+		public static readonly OptionPreference ColumnJustificationText = new OptionPreference( "Text Column Justification", (int)Justification.Left, JustificationNames );
+		public static readonly OptionPreference ColumnJustificationPhysical = new OptionPreference( "Number Column Justification", (int)Justification.Right, JustificationNames );
+
+		static string[] JustificationNames => Enum.GetNames( typeof( Justification ) );
 
 		const int Version = 20240601;
 

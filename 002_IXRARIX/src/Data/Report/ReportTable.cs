@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using IXRARIX.Core.Units;
+using IXRARIX.Data.Preferences;
 
 namespace IXRARIX.Data.Report
 {
@@ -18,6 +19,16 @@ namespace IXRARIX.Data.Report
 	/// </summary>
 	public abstract class ReportTable : IReportTable
 	{
+		/// <summary>
+		/// The number of places along a member its results are reported at, in a new table.
+		/// </summary>
+		public static readonly IntPreference DefaultMemberOffsetsCount = new IntPreference( "Member Result Offsets", 5, 2, 201 );
+
+		/// <summary>
+		/// The most pages a printed report may have before it is cut short with a warning.
+		/// </summary>
+		public static readonly IntPreference DefaultMaximumPageCount = new IntPreference( "Maximum Report Pages", 500, 1, 100000 );
+
 		readonly List<TableColumn> mColumns = new List<TableColumn>();
 		List<TableColumn> mIncluded = new List<TableColumn>();
 		List<TableRow> mRows = new List<TableRow>();
@@ -35,7 +46,7 @@ namespace IXRARIX.Data.Report
 			IsPrimary = isPrimary;
 			EchoInput = true;
 			ShowColumnHeaders = true;
-			MemberResultLocations = 5;
+			MemberResultLocations = DefaultMemberOffsetsCount.IntValue;
 			ExtremeFilter = ExtremeFilter.ShowAllDefault;
 			NeedsGeneration = true;
 		}

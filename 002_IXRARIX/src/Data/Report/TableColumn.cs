@@ -51,11 +51,12 @@ namespace IXRARIX.Data.Report
 		}
 
 		/// <summary>
-		/// Numbers are right aligned, text left aligned.
+		/// As the report preferences set for text and for number columns.
 		/// </summary>
 		internal void ResetJustification()
 		{
-			Justification = ColumnType == ColumnType.Text ? Justification.Left : Justification.Right;
+			var preference = ColumnType == ColumnType.Text ? BaseTextReport.ColumnJustificationText : BaseTextReport.ColumnJustificationPhysical;
+			Justification = (Justification)preference.CurrentOption;
 		}
 	}
 }
