@@ -100,7 +100,8 @@ namespace IXRARIX.Data.Management
 		/// Opens a project file; without a path the user picks one, in the examples folder when
 		/// isExample. rememberFile makes it the project's file and a recent file; otherwise, and
 		/// for an example, the project stays untitled. askToSave asks about saving the open
-		/// project, which is otherwise dropped. The open project stays when nothing is opened.
+		/// project, which is otherwise dropped. The open project stays when no file is chosen or
+		/// the user cancels its close; it is gone when the chosen file cannot be read.
 		/// </summary>
 		public bool OpenProject(string filePath, bool isExample, bool rememberFile, bool askToSave)
 		{
@@ -405,7 +406,7 @@ namespace IXRARIX.Data.Management
 		/// </summary>
 		protected bool CheckErrors(IEnumerable<BaseDataError> errors)
 		{
-			var list = errors?.ToList() ?? new List<BaseDataError>();
+			var list = errors.ToList();
 			foreach (var e in list)
 			{
 				if (e.IsFatal)
