@@ -167,8 +167,9 @@ namespace IXRARIX.Data.Report
 			get => mServiceCaseNameFilter;
 			set
 			{
+				var names = value?.ToList() ?? new List<string>();
 				mServiceCaseNameFilter.Clear();
-				mServiceCaseNameFilter.AddRange( value ?? Array.Empty<string>() );
+				mServiceCaseNameFilter.AddRange( names );
 			}
 		}
 
@@ -177,8 +178,9 @@ namespace IXRARIX.Data.Report
 			get => mResultCaseNameFilterList;
 			set
 			{
+				var names = value?.ToList() ?? new List<string>();
 				mResultCaseNameFilterList.Clear();
-				mResultCaseNameFilterList.AddRange( value ?? Array.Empty<string>() );
+				mResultCaseNameFilterList.AddRange( names );
 			}
 		}
 
