@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 
@@ -162,6 +164,14 @@ namespace IXRARIX.Data
 		void Cascade( DataChangeEventArgs cause, DataState state )
 		{
 			cause.CascadingEffects.Add( Raise( new DataChangeEventArgs( this, state ) ) );
+		}
+
+		/// <summary>
+		/// The objects whose handlers are subscribed to this object's changes.
+		/// </summary>
+		public IEnumerable<object> GetObservers()
+		{
+			return ChangeEvent?.GetInvocationList().Select( d => d.Target ).Where( t => t != null ) ?? Enumerable.Empty<object>();
 		}
 
 		DataChangeEventArgs Raise( DataChangeEventArgs args )
