@@ -1,7 +1,4 @@
 using IXRARIX;
-using IXRARIX.GenericImplementations;
-using IXRARIX.Geometry;
-using IXRARIX.StudyObjects.Wpf;
 using IXRARIX.UI.Graphics;
 
 namespace IXRARIX.VisualFoundation

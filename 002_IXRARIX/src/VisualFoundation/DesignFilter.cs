@@ -12,14 +12,11 @@ using IXRARIX.Data;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
 using IXRARIX.Design.Members.Results;
-using IXRARIX.Systems;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.Graphic;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using Math3D.Extensions;
 
 namespace IXRARIX.VisualFoundation
 {

@@ -1,4 +1,3 @@
-using IXRARIX.Core.Enums;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;

@@ -18,8 +18,6 @@ using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 using System.Collections.Immutable;
-using CFS14.Wood;
-using IXRARIX.Theme;
 using IXRARIX.Core.Engineering.Results;
 
 namespace IXRARIX.VisualFoundation

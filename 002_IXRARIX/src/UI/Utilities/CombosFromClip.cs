@@ -1,5 +1,4 @@
 using IXRARIX.Core.Utility;
-using IXRARIX.Database.Extensions;
 using IXRARIX.Data;
 using IXRARIX.UI.Services;
 using IXRARIX.UI.Utilities;

@@ -8,15 +8,12 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Preferences;
-using IXRARIX.Data.TableReference;
 using IXRARIX.Design.Members;
 using IXRARIX.FEA;
 using IXRARIX.FEA.LoadGeneration;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Database;
-using IXRARIX.VisualFoundation.Interfaces;
 using Microsoft.Win32;
 using static IXRARIX.VisualFoundation.Data.Structure.FoundationBoundary;
 

@@ -7,7 +7,6 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.TwoD;
-using IXRARIX.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Meshing;
 using IXRARIX.Data.Materials;

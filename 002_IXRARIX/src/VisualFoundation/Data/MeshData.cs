@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.IO;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Writers;
 using IXRARIX.VisualFoundation.Data.Meshing;
 using IXRARIX.VisualFoundation.Data.Structure;
 

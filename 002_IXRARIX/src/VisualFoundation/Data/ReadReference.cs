@@ -5,7 +5,6 @@ using System.Linq;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.Interfaces;
 using IXRARIX.Data.Materials;
 using IXRARIX.VisualFoundation.Data.Structure;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Data;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Engines;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Preferences;

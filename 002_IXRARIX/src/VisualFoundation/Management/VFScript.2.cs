@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using IXRARIX.VisualFoundation.UI;
-using IXRARIX.VisualAnalysis.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Geometry.Primitives;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
@@ -19,15 +16,8 @@ using IXRARIX.Data.TwoD;
 
 using IXRARIX.Design.Members.Concrete;
 using IXRARIX.Design.Plates.Concrete;
-using VF = IXRARIX.VisualFoundation.UI.VFFrame;
-using VA = IXRARIX.VisualAnalysis.UI.VAFrame;
-using IXRARIX.VisualAnalysis.Data;
 using static IXRARIX.Core.Interfaces.IPoint3DExtensions;
-using static IXRARIX.VisualAnalysis.Data.TextImport;
-using static IXRARIX.Core.MathExtensions;
 using static IXRARIX.Core.Utility.MoreLinq;
-using static IXRARIX.VisualAnalysis.Data.StructureUtil;
-using static IXRARIX.VisualFoundation.Data.Structure.StructureConstants;
 using static IXRARIX.Data.Materials.MaterialDatabase;
 
 

@@ -411,7 +411,7 @@ namespace IXRARIX.VisualFoundation.Management
       if (obj == null) return CouldntFind(modelObject);
       // Loads are matched by reference to the found object, so only loads attached to that exact
       // model instance are removed. If none match, an empty list is passed to Delete.
-      var loads = sc.Loads.Where(l => ReferenceEquals(obj, l.AppliedTo)).ToList();
+      var loads = sc.Loads.Where(l => ReferenceEquals(obj, l.DataElement)).ToList();
       if (!VF.Controller.Delete(loads))
         return "Failed";
 

@@ -16,9 +16,6 @@ using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Results;
-using IXRARIX.VisualFoundation.Main.Models.Runner;
-using IXRARIX.VisualFoundation.Service;
-using IXRARIX.VisualFoundation.Design;
 
 namespace IXRARIX.VisualFoundation.Management
 {

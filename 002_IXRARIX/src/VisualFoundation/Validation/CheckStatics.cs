@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Engineering;
-using IXRARIX.Core.Extensions;
 using IXRARIX.Core.Utility;
 using IXRARIX.FEA.Results;
 using IXRARIX.VisualFoundation.Data.Results;

@@ -11,7 +11,6 @@ using IXRARIX.Design.Members.Model.CtoC;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Members.Steel;
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.ResultDefinition;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.Design.Members.Model;

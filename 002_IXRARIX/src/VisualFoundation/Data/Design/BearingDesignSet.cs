@@ -2,7 +2,6 @@ using System.Collections.Immutable;
 using IXRARIX.Core.Engineering.MeshResults;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Load;
-using IXRARIX.VisualFoundation.Data.Analysis;
 
 
 namespace IXRARIX.VisualFoundation.Data.Design

@@ -12,7 +12,6 @@ using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.Core.Engineering.Plate;
 using IXRARIX.Design.Model;
-using IXRARIX.Core.Extensions;
 
 namespace IXRARIX.VisualFoundation.Data.Design
 {

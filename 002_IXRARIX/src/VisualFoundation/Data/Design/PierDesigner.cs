@@ -14,8 +14,7 @@ using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Model;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Design;
-using static IXRARIX.VisualFoundation.Design.DesignController;
+using static IXRARIX.VisualFoundation.Data.Design.DesignController;
 
 namespace IXRARIX.VisualFoundation.Data.Design
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using IXRARIX.Core.Utility;
 using System.Linq;
 
-using IXRARIX.Analysis.Geometry;
 
 using IXRARIX.Core.Interfaces;
 

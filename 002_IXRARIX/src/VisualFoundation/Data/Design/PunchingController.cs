@@ -11,7 +11,6 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.Design.Plates.Concrete.SlabDesign.Punching;
 using System.Threading;
-using IXRARIX.Data.BaseStructureMeshA;
 
 namespace IXRARIX.VisualFoundation.Data.Design
 {

@@ -12,7 +12,6 @@ using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
 using IXRARIX.Design.Members.Concrete.ConcreteCodes;
 using IXRARIX.Design.Plates.Concrete;
-using IXRARIX.PLUSDocument;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Design

@@ -11,7 +11,6 @@ using IXRARIX.Design.Members.Model;
 using IXRARIX.Design.Model;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Design;
 using Enum = System.Enum;
 
 namespace IXRARIX.VisualFoundation.Data.Design

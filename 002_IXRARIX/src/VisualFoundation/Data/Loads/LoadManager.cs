@@ -8,7 +8,6 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
-using IXRARIX.VisualFoundation.Data.Cheetah;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Loads

@@ -9,8 +9,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
-using IXRARIX.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Analysis;
 
 namespace IXRARIX.VisualFoundation.Data.Loads
 {

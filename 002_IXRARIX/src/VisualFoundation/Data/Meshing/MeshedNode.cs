@@ -1,13 +1,8 @@
 using System.IO;
 using System.Windows;
-using IXRARIX.Core.IDObjects;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Labels;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.ViewWinLib;
 using IXRARIX.Data;
-using IXRARIX.Data.UnitList;
-using IXRARIX.UnitConversion;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Meshing

@@ -4,16 +4,10 @@ using System.Collections.Immutable;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using IXRARIX.Core.Colors;
-using IXRARIX.Core.IDObjects;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Labels;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.ViewWinLib;
 using IXRARIX.Data;
-using IXRARIX.Data.UnitList;
 using IXRARIX.Data.Materials;
-using IXRARIX.UnitConversion;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Meshing

@@ -2,7 +2,6 @@ using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Utility;
 
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.Utility;
 
 using static IXRARIX.Core.Utility.Debugging;
 

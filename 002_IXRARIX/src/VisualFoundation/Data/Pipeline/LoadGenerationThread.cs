@@ -2,7 +2,6 @@ using IXRARIX.Core.Pipeline;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.LoadGeneration;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Utility;
 
 using System;
 using System.Linq;

@@ -1,6 +1,5 @@
 using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualFoundation.Data.Engine.Structure;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 using System.Linq;

@@ -1,7 +1,5 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
-using IXRARIX.Data.Base;
-using IXRARIX.VisualFoundation.Data.Base;
 
 namespace IXRARIX.VisualFoundation.Data.Results
 {

@@ -1,7 +1,6 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.VisualFoundation.Data.Base;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Results

@@ -7,12 +7,10 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Load;
-using IXRARIX.Data.Project;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Framework;
 
 namespace IXRARIX.VisualFoundation.Data.Stability
 {

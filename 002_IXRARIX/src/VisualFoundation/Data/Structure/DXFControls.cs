@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Utility.DXFSupport;
-using IXRARIX.VisualFoundation.Management.ViewModels.Structure;
+using static IXRARIX.Core.Utility.DXFSupport;
 
 namespace IXRARIX.VisualFoundation.Data.Structure
 {

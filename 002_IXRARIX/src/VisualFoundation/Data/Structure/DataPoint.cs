@@ -8,10 +8,8 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.Interfaces;
 using IXRARIX.Data.Preferences;
 using IXRARIX.Data.TwoD;
-using IXRARIX.VisualFoundation.Data.Effects;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Data.Sections;
 
 namespace IXRARIX.VisualFoundation.Data.Structure
 {

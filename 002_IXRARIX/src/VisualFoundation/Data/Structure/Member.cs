@@ -8,7 +8,6 @@ using IXRARIX.Data.Materials;
 using IXRARIX.Data.Shapes.Parametric;
 using IXRARIX.FEA.Model;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Interfaces.Visuals;
 using IXRARIX.Core.Engineering.MemberMesh;
 using IXRARIX.Core.Engineering;
 

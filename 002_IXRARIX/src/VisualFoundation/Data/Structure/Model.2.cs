@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Infrastructure;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Tools;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.UI;
-using IXRARIX.Data.Utility;
 using Point3D = IXRARIX.Core.Geometry.Point3D;
 using Vector3D = IXRARIX.Core.Geometry.Vector3D;
 using Media3D = System.Windows.Media.Media3D;
@@ -478,7 +475,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
       {
         foreach (var vert in vertices)
         {
-          if (a.Type != Area.ETType.Boundary)
+          if (a.Type != Area.AreaType.CustomizedVertexList)
           {
             if (a.UsesVertex(vert))
             {
@@ -629,7 +626,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
           }
         }
 
-        newBound.ModifyOutsideBoundary(verts, (b.Type != Area.ETType.Boundary));
+        newBound.ModifyOutsideBoundary(verts, (b.Type != Area.AreaType.CustomizedVertexList));
 
         mAreaModel.ModifyArea(b, newBound, change);
         if (change.ErrorMsg != null)

@@ -281,7 +281,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
                     // Triangle areas are defined by their vertices alone; other area types also
                     // carry a center vertex, which must move with them.
-                    if (area.Type != ETArea.TRIANGLE && area.Center != null)
+                    if (area.Type != Area.AreaType.CustomizedVertexList && area.Center != null)
                     {
                         if (!vertices.Contains(area.Center))
                         {
@@ -862,7 +862,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 Area area = (Area)o;
                 // Triangles are rebuilt from moved vertices; other area types are rebuilt from a
                 // moved center and control points together with the original's thickness.
-                if (area.Type == ETArea.TRIANGLE)
+                if (area.Type == Area.AreaType.CustomizedVertexList)
                 {
                     List<Point3D> newPts = new List<Point3D>();
                     foreach (Vertex pt in area.Vertices)

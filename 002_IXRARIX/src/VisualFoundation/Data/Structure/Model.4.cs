@@ -2,22 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using IXRARIX.Core.FileSupport;
 using IXRARIX.Core.Geometry;
-using IXRARIX.Core.Geometry.Intersection;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.Observability;
-using IXRARIX.Core.Policies;
-using IXRARIX.Core.Scheduling;
-using IXRARIX.Core.Serialization;
-using IXRARIX.Core.Settings;
-using IXRARIX.Core.Settings.Policies;
 using IXRARIX.Core.Utility;
-using IXRARIX.VisualFoundation.Data.ViewModel;
-using WW.Cad.Drawing;
-using WW.Cad.Drawing.GDI;
-using WW.Math;
-using WW.Math.Geometry;
 
 namespace IXRARIX.VisualFoundation.Data.Structure
 {

@@ -7,17 +7,12 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
 using IXRARIX.Data;
-using IXRARIX.Data.Analysis;
-using IXRARIX.Data.Analysis.RCWallFP;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
-using IXRARIX.Data.Meshes;
 using IXRARIX.Data.Preferences;
-using IXRARIX.Data.Selection;
 using IXRARIX.Data.TwoD;
-using IXRARIX.Data.Units;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Utility.DXFSupport;
+using static IXRARIX.Core.Utility.DXFSupport;
 using IXRARIX.VisualFoundation.Data.Loads;
 
 namespace IXRARIX.VisualFoundation.Data.Structure
@@ -533,7 +528,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                             int nnInMesh = 0;
                             foreach (var a in mAreas)
                             {
-                                if (a.HitTest(p) != PolynomialAreaDefinition.HitResult.None)
+                                if (a.HitTest(p) != ETAreaHit.NO_HIT)
                                     ++nnInMesh;
                             }
                             if (nnInMesh == 0)

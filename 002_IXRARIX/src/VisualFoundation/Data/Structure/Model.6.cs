@@ -32,8 +32,8 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             {
                 // Customized areas have their own vertices edited directly by ModifyVertices, so
                 // only the other area types can be moved as a whole.
-                Debugging.AssertCondition(original.Type != Area.AreaType.Customized, "Can modify customized area center");
-                if (original.Type == Area.AreaType.Customized)
+                Debugging.AssertCondition(original.Type != Area.AreaType.CustomizedVertexList, "Can modify customized area center");
+                if (original.Type == Area.AreaType.CustomizedVertexList)
                 {
                     change.ErrorMsg = "Tried to modify a customized area\'s center";
                     return;
@@ -113,8 +113,8 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
                         // Customized areas follow the vertex edit. All other area types are
                         // shifted as a whole by the same offset, so their shape stays the same.
-                        var usingBags = mAreas.Where(a => a.Type == Area.AreaType.Customized && a.UsesVertex(orig));
-                        var usingHoles = mAreas.Where(a => a.Type != Area.AreaType.Customized && a.UsesVertex(orig));
+                        var usingBags = mAreas.Where(a => a.Type == Area.AreaType.CustomizedVertexList && a.UsesVertex(orig));
+                        var usingHoles = mAreas.Where(a => a.Type != Area.AreaType.CustomizedVertexList && a.UsesVertex(orig));
                         foreach (var h in usingHoles)
                         {
                             // Each area is recorded once. If several of its vertices changed, the

@@ -5,7 +5,6 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Management;
-using IXRARIX.VisualFoundation.Elements;
 
 namespace IXRARIX.VisualFoundation.Data.Structure {
     public partial class Model : IReadonlyModel {

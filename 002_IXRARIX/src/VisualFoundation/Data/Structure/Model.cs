@@ -1,20 +1,15 @@
-using IXRARIX.VisualFoundation.Services.BSE;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Collections;
 using System.IO;
-using IXRARIX.VisualFoundation.Services.Mesher;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Engineering.MemberMesh;
-using IXRARIX.VisualFoundation.Services.Backup;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.VisualFoundation.Services.ToVisualFoundations;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.Data;
-using IXRARIX.Data.IO;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Preferences;
 

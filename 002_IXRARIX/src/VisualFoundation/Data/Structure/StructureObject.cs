@@ -1,8 +1,6 @@
 using System;
 using IXRARIX.Data;
-using IXRARIX.Data.DataStructure;
 using IXRARIX.Data.Preferences;
-using IXRARIX.Core.Database;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Engineering.Plate;
