@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Data;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Properties;
 using IXRARIX.Core.Utility;

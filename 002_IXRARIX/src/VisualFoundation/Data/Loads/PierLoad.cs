@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 
 namespace IXRARIX.VisualFoundation.Data.Loads

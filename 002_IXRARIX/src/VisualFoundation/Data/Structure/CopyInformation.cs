@@ -1,4 +1,5 @@
 using IXRARIX.Core;
+using Units = IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.VisualFoundation.Data;

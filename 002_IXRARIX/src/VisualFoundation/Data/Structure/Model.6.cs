@@ -15,7 +15,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
     public partial class Model : IReadonlyModel
     {
         # region AreaModel
-        partial class AreaModel
+        partial class AreaModel : IAreaCreationObserver
         {
             public void AddVertices(IEnumerable<IPoint3D> locations, Change change)
             {

@@ -13,7 +13,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure {
             /// Private contract for the model's collections, so each can be queried for the
             /// structural objects it lets the user select.
             /// </summary>
-            private interface IModelCollection : IManagingCollection {
+            public interface IModelCollection : IManagingCollection {
                 IEnumerable<StructureObject> SelectableChildren { get; }
             }
         #endregion

@@ -36,6 +36,10 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         private static double mLastWidth = 6.0;
         private static double mLastHeight = 6.0;
         private static double mLastRadius = 3.0;
+        public Pier() : this("new pier", new Core.Geometry.Point3D())
+        {
+        }
+
         public Pier(string name, IPoint3D location) : base(name, location)
         {
             mShape = mLastShape;

@@ -38,6 +38,10 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         private static bool mLastCustomK = false;
         private static double mLastStiffness = 87e3;
 
+        public Pile() : this("new pile", new Core.Geometry.Point3D())
+        {
+        }
+
         public Pile(string name, IPoint3D node) : base(name, node)
         {
             mCapacityType = mLastCapacityType;
