@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using IXRARIX.Core.Units;
+using IXRARIX.Design.Results;
+
+namespace IXRARIX.Design.Members.Concrete
+{
+	/// <summary>
+	/// A design strength worked out by a specification: the factored capacity, the strength
+	/// reduction factor in it, the clause and the working.
+	/// </summary>
+	public sealed class Strength
+	{
+		private readonly ImmutableList<Detail> mDetails;
+
+		public Strength(double capacity, double phi, string reference, IEnumerable<Detail> details)
+		{
+			Capacity = capacity;
+			Phi = phi;
+			Reference = reference;
+			mDetails = details.ToImmutableList();
+		}
+
+		public double Capacity { get; }
+
+		public double Phi { get; }
+
+		public string Reference { get; }
+
+		public IReadOnlyList<Detail> Details => mDetails;
+
+		public double? Detail(string name) => mDetails.Find(d => d.Name == name) is PhysicalDetail p ? p.Value : (double?)null;
+
+		/// <summary>
+		/// The unity of a demand against this strength, with its working.
+		/// </summary>
+		public CheckUnity Check(double demand, ETUnit unit)
+		{
+			var unity = CheckUnity.FromDemand(demand, Capacity, unit, Reference);
+			foreach (var d in mDetails)
+			{
+				unity = unity.WithDetail(d);
+			}
+			return unity;
+		}
+	}
+}
