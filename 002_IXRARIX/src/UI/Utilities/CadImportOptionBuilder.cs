@@ -6,7 +6,6 @@ using IXRARIX.Core.Units;
 using IXRARIX.Data;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Materials;
-using IXRARIX.UI.Services;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.UI.Dialogs.Materials;
 

@@ -1,0 +1,10 @@
+using System.Windows.Media;
+using IXRARIX.Data.Preferences;
+
+namespace IXRARIX.UI.Utilities
+{
+    public static class ColorUtility
+    {
+        public static Color ToMediaColor(IXRARIXColor color) => Color.FromArgb(color.A, color.R, color.G, color.B);
+    }
+}
