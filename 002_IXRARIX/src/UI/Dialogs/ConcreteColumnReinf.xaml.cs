@@ -12,7 +12,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Design.Members.Concrete.Column;
 
-using static IXRARIX.Core.Utility.Reflection;
+using IXRARIX.Core.Utility.Reflection;
 
 using IXRARIX.Design.Members.Concrete;
 

@@ -4,7 +4,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Data.UI;
-using IXRARIX.UI.DataGrid;
 using IXRARIX.UI.Inspector;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading.Tasks;
+
+namespace IXRARIX.UI.Validation
+{
+    /// <summary>
+    /// A command of a validation script. Its name is the script line's first token; the whole
+    /// line's tokens are handed to ValidateAsync, which answers null when the check passes and
+    /// the reason otherwise.
+    /// </summary>
+    public abstract class ActionCommand
+    {
+        /// <summary>
+        /// The largest absolute difference ValidateValue accepts.
+        /// </summary>
+        private const double cAbsoluteTolerance = 1e-3;
+
+        /// <summary>
+        /// The largest difference ValidateValueRelative accepts, as a share of the expected value.
+        /// </summary>
+        private const double cRelativeTolerance = 1e-3;
+
+        protected ActionCommand(string command)
+        {
+            Command = command;
+        }
+
+        public string Command { get; }
+
+        public abstract Task<string> ValidateAsync(IReadOnlyList<string> tokens);
+
+        protected string Fail(string message) => Command + ": " + message;
+
+        /// <summary>
+        /// Null when the line has exactly count tokens, the command name included.
+        /// </summary>
+        protected string CheckNumberOfTokens(IReadOnlyList<string> tokens, int count)
+            => tokens.Count == count ? null : Fail($"Expected {count} tokens but found {tokens.Count}.");
+
+        protected string ValidateValue(double expected, double actual)
+            => Math.Abs(actual - expected) <= cAbsoluteTolerance ? null : Mismatch(expected, actual);
+
+        protected string ValidateValueRelative(double expected, double actual)
+            => Math.Abs(actual - expected) <= cRelativeTolerance * Math.Abs(expected) || Math.Abs(actual - expected) <= double.Epsilon
+                ? null : Mismatch(expected, actual);
+
+        private string Mismatch(double expected, double actual)
+            => Fail(string.Format(CultureInfo.InvariantCulture, "Expected {0:G6} but the result is {1:G6}.", expected, actual));
+    }
+
+    /// <summary>
+    /// A command whose check runs at once.
+    /// </summary>
+    public abstract class SynchronousActionCommand : ActionCommand
+    {
+        protected SynchronousActionCommand(string command) : base(command)
+        {
+        }
+
+        protected abstract string Validate(IReadOnlyList<string> tokens);
+
+        public override Task<string> ValidateAsync(IReadOnlyList<string> tokens) => Task.FromResult(Validate(tokens));
+    }
+}
