@@ -240,7 +240,7 @@ namespace IXRARIX.VisualFoundation
             switch(UI_Graphics.BaseGraphics.ActiveViewType)
             {
                 case UI_Graphics.GraphicMode.Model:
-                    return table.Group == TableGroup.Structure || table.Group == TableGroup.Loads;
+                    return table.Group == TableGroup.Model || table.Group == TableGroup.Loads;
                 case UI_Graphics.GraphicMode.Results:
                     return table.Group == TableGroup.Results;
                 case UI_Graphics.GraphicMode.Design:
@@ -358,7 +358,7 @@ namespace IXRARIX.VisualFoundation
             if (table.IsPrimary == false) return false;
             switch(table.Group)
             {
-                case TableGroup.Structure:
+                case TableGroup.Model:
                 case TableGroup.Loads:
                 case TableGroup.Results:
                 case TableGroup.Design:

@@ -65,8 +65,8 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override bool IsAvailableForProject(IReadOnlyProject project) => project.Design.DesignPlates.Any();
         public override bool IsAvailableDesignTable(DesignViewResult designType, ReinforcingPatternBoundary pattern) =>
-            pattern == ReinforcingPatternBoundary.LocationBased &&
-            (designType == DesignViewResult.RebarRequired || designType == DesignViewResult.SteelSuggested);
+            pattern == ReinforcingPatternBoundary.BySlab &&
+            (designType == DesignViewResult.SteelRequired || designType == DesignViewResult.SteelSuggested);
 
         private void ModifyHeaders(IProgramTextReport report)
         {

@@ -12,7 +12,7 @@ using Area = IXRARIX.VisualFoundation.Data.Structure.Area;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting;
 
-public class SlabFlexureDesignTable : BaseReportTable {
+public partial class SlabFlexureDesignTable : BaseReportTable {
   public enum ETBarLayer {
     Top,
     Bottom,
@@ -132,7 +132,7 @@ public class SlabFlexureDesignTable : BaseReportTable {
   }
 
   public override bool IsAvailableDesignTable(DesignViewResult designType, ReinforcingPatternBoundary pattern) {
-    return pattern == ReinforcingPatternBoundary.ByPlates && (designType == DesignViewResult.Steel || designType == DesignViewResult.SteelSuggested);
+    return pattern == ReinforcingPatternBoundary.ByPlates && (designType == DesignViewResult.SteelRequired || designType == DesignViewResult.SteelSuggested);
   }
 
   private void AddFlexureRow(DesignPlate plate, PlateFlexureCheck fc, PlateDesign check, IProgramTextReport report) {

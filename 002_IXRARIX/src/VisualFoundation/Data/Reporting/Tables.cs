@@ -4,27 +4,12 @@ using System.Data;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using IXRARIX.Core.Interfaces;
-using IXRARIX.Core.LEqn;
-using IXRARIX.Core.Math;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
-using IXRARIX.ExtendedMath.FRQ;
-using IXRARIX.Data.Loads;
-using IXRARIX.Data.Metrics;
-using IXRARIX.Data.Project;
 using IXRARIX.Data.Report;
-using IXRARIX.Data.ShearWall;
-using IXRARIX.Data.Smart;
-using IXRARIX.Data.Strings;
-using IXRARIX.Data.Structure;
-using IXRARIX.Data.Structure.Interfaces;
-using IXRARIX.Data.Structure.Utility;
-using IXRARIX.Data.Structure.Utility.Enums;
-using IXRARIX.Data.ThreeD;
 using IXRARIX.Data.TwoD;
 using IXRARIX.VisualFoundation.Data.Structure;
 using Ab3d.Meshes;
-using IXRARIX.Core.EngineIO;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
 {
@@ -271,56 +256,33 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
       /// </summary>
       private static readonly Type[] mTables = 
       {
-         typeof(ProjectSettingsTable), typeof(ModelSummaryTable), typeof(DesignSummaryTable),
-         typeof(JointTable), typeof(NodeTable), typeof(BeamTable),typeof(ColumnTable),
-         typeof(VertexTable), typeof(AreaTable), typeof(WallTable),
+         typeof(TableOfContentsTable), typeof(ProjectSettingsTable), typeof(WarningsTable), typeof(ServiceCaseTable),
+         typeof(FactoredCombinationTable),
 
-         typeof(HoleCutTable), typeof(PierTable), typeof(RegionTable), typeof(LineConnectionTable),
+         typeof(ModelSummaryTable), typeof(VertexTable), typeof(AreaTable), typeof(GradeBeamTable), typeof(WallTable),
+         typeof(CompoundWallTable), typeof(PierTable), typeof(PileTable),
 
-         typeof(BeamTensionLoadTable), typeof(BeamCompressionLoadTable),
-         typeof(BeamTorsionLoadTable),typeof(BeamMomentLoadTable),typeof(BeamPunchingLoadTable),
-         typeof(BeamTensionLoadPreTable),typeof(BeamCompressionLoadPreTable),
-         typeof(BeamTorsionLoadPreTable), typeof(BeamMomentLoadPreTable), typeof(BeamPunchingLoadPreTable),
-         typeof(ColumnTensionLoadTable),typeof(ColumnCompressionLoadTable),
-         typeof(ColumnTorsionLoadTable), typeof(ColumnMomentLoadTable), typeof(ColumnPunchingLoadTable),
-         typeof(ColumnLoadTable), typeof(ColumnServiceLoadTable), typeof(ColumnServiceLoadPreTable), 
-         typeof(BeamLoadTable), typeof(BeamServiceLoadTable), typeof(BeamServiceLoadPreTable),
-         typeof(WallLoadTable), typeof(WallServiceLoadTable), typeof(WallServiceLoadPreTable),
-         typeof(SlabLoadTable), typeof(SlabServiceLoadTable), typeof(SlabServiceLoadPreTable),
+         typeof(UniformAreaLoadTable), typeof(LinearAreaLoadTable), typeof(GradeBeamLoadTable), typeof(WallLoadTable),
+         typeof(CompoundWallLoadTable), typeof(PierLoadTable),
 
-         typeof(DesignSettingsTable), typeof(DesignPairingAssignmentTable), typeof(DesignStrategyTable),
+         typeof(ResultCaseTable), typeof(AnalysisLogTable), typeof(StaticsCheckTable), typeof(PlateBearingPressuresSummaryTable),
+         typeof(PlateBearingPressuresTable), typeof(PlateGlobalForcesTable), typeof(GradeBeamForcesTable),
+         typeof(GradeBeamDisplacementsTable), typeof(PierResultTable), typeof(PileResultTable),
 
-         typeof(BeamTensionDesignTable),
-         typeof(BeamCompressionDesignTable), typeof(BeamTorsionDesignTable),typeof(BeamMomentDesignTable),
-         typeof(BeamPunchingDesignTable),typeof(ColumnTensionDesignTable),typeof(ColumnCompressionDesignTable),
-         typeof(ColumnTorsionDesignTable),typeof(ColumnMomentDesignTable),typeof(ColumnPunchingDesignTable),
-         typeof(WallFlexGravityDesignTable), typeof(WallFlexWindDesignTable), typeof(WallFlexMomentDesignTable), typeof(WallFlexShearDesignTable), typeof(WallFlexInteractionDesignTable),
-         typeof(WallCompressionDesignTable), typeof(WallTornadoDesignTable), typeof(WallShearDesignTable), typeof(WallFatigueDesignTable), 
-         typeof(WallPrestressDesignTable), typeof(WallInterfaceDesignTable),
-         typeof(SlabFlexGravityDesignTable), typeof(SlabFlexWindDesignTable), typeof(SlabFlexMomentDesignTable), typeof(SlabFlexShearDesignTable),
-         typeof(SlabFlexInteractionDesignTable),
-         typeof(SlabPrestressDesignTable), typeof(SlabPunchingDesignTable),
-         typeof(IndeterminateTable), typeof(IndividualReactionTable), typeof(TotalReactionTable), typeof(TotalReactionResultsTable),
+         typeof(SlidingStabilityTable), typeof(UpliftStabilityTable), typeof(OverturningStabilityTable),
 
-         typeof(NodalTable), typeof(PlateMetricTable), typeof(TwoDMetricTable), typeof(WallDiagram1Table), typeof(WallDiagram2Table),
-         typeof(SlewRateTable), typeof(TimeHistoryVelocityTable), typeof(TimeHistoryAccelTable), typeof(TimeHistorySummaryTable),
-         typeof(BeamStressTable), typeof(ColumnStressTable), typeof(WallStressTable), typeof(SlabStressTable),
-         typeof(BeamSelfWeightTable), typeof(SlabSelfWeightTable), typeof(WindAreaTable), typeof(WindPressureTable),
-         typeof(WindLoadTable), typeof(JointRestrainTable), typeof(JointDisplacementTable), typeof(SpringForceTable),
-         typeof(SpringDeformationTable), typeof(BeamStressDetailTable), typeof(PrestressLossTable), typeof(BeamStressHeightTable),
-         typeof(TendonProfileTable), typeof(TendonEffectTable), typeof(ColumnStressDetailTable),
-         typeof(ColumnInteractionTable), typeof(ColumnPMMTable), typeof(CoreInteractionTable), typeof(CorePMMTable), typeof(WallStressDetailTable), typeof(WallStressHeightTable),
-         typeof(SlabStressDetailTable), typeof(SlabStressHeightTable), typeof(ShearHeightTable), typeof(TensionForceTable),
-         typeof(BeamConditionTable), typeof(BeamPunchingForceTable), typeof(BeamPunchingShearTable), typeof(ColumnPunchingForceTable),
-         typeof(ColumnPunchingShearTable), typeof(ColumnPunchingBalanceTable), typeof(WallPrestressStressTable),
-         typeof(WallPrestressForceTable), typeof(WallPrestressKernTable), typeof(WallTornadoStressTable), typeof(WallShearDetailTable),
-         typeof(WallShearHeightTable), typeof(WallSlipTable), typeof(WallFatigueFactorTable), typeof(WallFatigueStressTable),
-         typeof(WallFlexInteractionTable), typeof(WallFatigueInteractionTable),
-         typeof(WallHEFForceTable), typeof(WallPrestressInteractionTable), typeof(WallShearInteractionTable), typeof(WallTornadoForceTable),
-         typeof(WallTornadoInteractionTable),
-         typeof(GustDiagramTable), typeof(UnlinkedJointForceTable), typeof(SlabPrestressStressTable), typeof(SlabPrestressForceTable),
-         typeof(SlabPrestressKernTable), typeof(SlabPunchingRatioTable), typeof(SlabPunchingShearTable), typeof(SlabPunchingBalanceTable),
-         typeof(ImpactLoadTable), typeof(SeismicShearWallLoadTable)
+         typeof(DesignSummaryTable), typeof(DesignSettingsTable), typeof(PlateDesignErrors),
+         typeof(SlabFlexureDesignTable), typeof(SlabTopXFlexureDesignTable), typeof(SlabTopYFlexureDesignTable),
+         typeof(SlabBottomXFlexureDesignTable), typeof(SlabBottomYFlexureDesignTable), typeof(SlabSingleXFlexureDesignTable),
+         typeof(SlabSingleYFlexureDesignTable), typeof(AreaFlexureDesignTable), typeof(ColumnLineFlexureDesignTable),
+         typeof(SlabShearDesignTable), typeof(PunchingShearDesignTable), typeof(BearingDesignTable), typeof(BearingDesignBySlabTable),
+         typeof(BeamDesignSummaryTable), typeof(BeamLimitStateSummaryTable), typeof(BeamDesignParametersTable),
+         typeof(BeamFlexureDesignTable), typeof(BeamShearDesignTable), typeof(BeamTorsionStrengthTable), typeof(BeamMinSteelTable),
+         typeof(BeamTransverseMinSteelAreaTable), typeof(BeamTransverseMinSteelSpacingTable),
+         typeof(PierDesignSummaryTable), typeof(PierDesignTable), typeof(PileDesignSummaryTable), typeof(PileDesignTable),
+         typeof(PierAndPileInteraction),
+
+         typeof(GraphicTable), typeof(ClipboardGraphics)
       };
 
       public FullReport(IReadOnlyProject project, IDictionary<Type, IEnumerable<BitmapSource>> images,  IEnumerable<TableGroup> groups)

@@ -174,7 +174,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class MessageTable<T> : SubTable<T, StringRow>
+	partial class MessageTable<T> : SubTable<T, StringRow>
 		where T : BaseData
 	{
 		readonly Func<IProgramTextReport, IEnumerable<T>> mGetItems;
@@ -194,7 +194,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class ParametersTable : SubTable
+	partial class ParametersTable : SubTable
 	{
 		readonly BaseData mData;
 		readonly IXRARIX.Design.Members.ParametersBuilder mParameters;
@@ -392,7 +392,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class StrengthTable<T> : SubTable<T, StrengthRow>
+	partial class StrengthTable<T> : SubTable<T, StrengthRow>
 		where T : BaseData
 	{
 		readonly CheckResult mTemplate;

@@ -1,0 +1,15 @@
+using IXRARIX.Data.Report;
+
+namespace IXRARIX.VisualFoundation.Data.Reporting
+{
+	public partial class ClipboardGraphics
+	{
+		/// <summary>
+		/// Holds no image of its own; the table factory lists it by this form.
+		/// </summary>
+		public ClipboardGraphics()
+			: base(mName, TableGroup.Graphic)
+		{
+		}
+	}
+}
