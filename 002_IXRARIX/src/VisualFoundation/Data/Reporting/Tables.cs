@@ -306,9 +306,9 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
          if (groups.Contains(TableGroup.Design))
          {
-            // Only tables whose data type is DesignTable are added here; the rest of the Design
+            // Only tables whose data type is IReadOnlyReport are added here; the rest of the Design
             // group is added by AddDesignTables, so the two calls together cover the whole group.
-            AddByGroup(project, r => r.Group == TableGroup.Design && r.DataType == typeof(DesignTable));
+            AddByGroup(project, r => r.Group == TableGroup.Design && r.DataType == typeof(IReadOnlyReport));
             AddDesignTables(project, images);
          }
 
@@ -345,12 +345,12 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
       private void AddDesignTables(IReadOnlyProject project, IDictionary<Type, IEnumerable<BitmapSource>> images)
       {
          // Design tables are split three ways: those with images, those whose data type is
-         // DesignTable, and the rest. A table that has images and is also a DesignTable falls in
+         // IReadOnlyReport, and the rest. A table that has images and is also an IReadOnlyReport falls in
          // both of the first two sets, and Except removes it from the rest.
          var designResults = GetTables(project, r => r.Group == TableGroup.Design);
 
          var designImages = designResults.Where(t => images.ContainsKey(t.GetType()));
-         var designSettings = designResults.Where(t => t.DataType == typeof(DesignTable));
+         var designSettings = designResults.Where(t => t.DataType == typeof(IReadOnlyReport));
          var designOthers = designResults.Except(designImages.Concat(designSettings));
 
          // A new DesignSettingsTable is put at the head of this run, so it carries the page break
