@@ -1,6 +1,4 @@
 using System;
-using System.CAD.DrawingOperations;
-using System.CAD.Model;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXRARIX.Conversions;
 using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.UI;

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using IXRARIX.Core.Utility.Reflection;
 using System.Windows;
-using IXRARIX.Core.Utility.Units;
-using IXRARIX.Core.Utility.Forms;
 using IXRARIX.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Utility;
 using IXRARIX.VisualFoundation.Dialogs;
 using System.Linq;
 using IXRARIX.Data.Report;
-using IXRARIX.VisualFoundation.Utility.Template;
 using System.Windows.Forms;
 using IXRARIX.VisualFoundation.Data.Reporting;
 

@@ -1,14 +1,10 @@
 using IXRARIX.FEA;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.Core.DataTypes;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
-using IXRARIX.Data.Base;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.Base;
-using IXRARIX.VisualFoundation.Data.Design.PierCaps.Reinforcing;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
 {

@@ -2,16 +2,13 @@ using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.Design.Members.Concrete;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Base;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
 using IXRARIX.Design.Members;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.Design.PierCaps.Reinforcing;
 
-using DataGridCell = IXRARIX.Core.DataTypes.GridDatas.DataGridCell;
 using DataType = System.Type;
 using CustomUnit = IXRARIX.Core.Units.ETUnit;
 using TypeGrid = System.Collections.Generic.List<System.Collections.Generic.List<System.Type>>;

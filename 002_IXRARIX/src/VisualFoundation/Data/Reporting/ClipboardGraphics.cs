@@ -4,17 +4,14 @@ using System.Windows.Media.Imaging;
 using System.Drawing;
 
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Base;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data.Report;
 
-using DataGridCell = IXRARIX.Core.DataTypes.GridDatas.DataGridCell;
 using DataType = System.Type;
 using CustomUnit = IXRARIX.Core.Units.ETUnit;
 using TypeGrid = System.Collections.Generic.List<System.Collections.Generic.List<System.Type>>;
 using System;
 using System.Drawing.Imaging;
-using IXRARIX.Data.Report.Base;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
 {

@@ -4,7 +4,6 @@ using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Report;
-using IXRARIX.Data.Sections;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Results;

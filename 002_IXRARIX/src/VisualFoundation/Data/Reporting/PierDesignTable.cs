@@ -1,5 +1,4 @@
 using IXRARIX.Core.Utility;
-using IXRARIX.Data.Element;
 using IXRARIX.Data.Report;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Results;

@@ -3,7 +3,6 @@ using System.Linq;
 
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.RuntimeExceptions;
 using IXRARIX.Data.Report;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;

@@ -3,12 +3,10 @@ using System.Linq;
 
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.RuntimeExceptions;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Results;
 
-using IXRARIX.Core.Enumerations;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Interfaces;
 

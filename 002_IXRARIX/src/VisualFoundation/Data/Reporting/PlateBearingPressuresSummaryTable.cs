@@ -4,7 +4,6 @@ using System.Linq;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.RuntimeExceptions;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Results;
 

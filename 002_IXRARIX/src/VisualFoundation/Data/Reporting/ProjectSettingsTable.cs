@@ -6,14 +6,9 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.TwoD;
 using IXRARIX.Data.Report;
-using IXRARIX.Data.RuntimeExceptions;
-using IXRARIX.VisualFoundation.Data.Analysis;
 using IXRARIX.VisualFoundation.Data.Loads;
-using IXRARIX.VisualFoundation.Data.Loads.VerticalLoads;
-using IXRARIX.VisualFoundation.Data.Material;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Structure.SoilLayering;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
 {

@@ -8,6 +8,9 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Properties;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
+using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Stability;
+using IXRARIX.VisualFoundation.Data.Structure;
 #endregion
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
@@ -87,7 +90,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                     // or holds stability results or model type at all, since those can depend on
                     // any model data.
                     return mActiveTextReport.IncludedTables.Any(tb => change.AddedModifiedOrRemoved.Any(d => tb.TableContains(d.GetType(), true)) || tb.TableContains(typeof (StabilityResult), true)
-                                                                                                                                             || tb.TableContains(typeof (ModelType), true));
+                                                                                                                                             || tb.TableContains(typeof (Project), true));
                 case ChangeType.Selection:
                     return mActiveTextReport.HasSelectionFilter;
                 case ChangeType.StabilityDone:
@@ -161,14 +164,14 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                     break;
                 case ChangeType.Data:
                     dirty = includedTables.Any(tb =>
-                                               change.AddedModifiedOrRemoved.Any(d => tb.TableContains(d.GetType(), true)) || tb.TableContains(typeof (StabilityResult), true) || tb.TableContains(typeof (ModelType), true));
+                                               change.AddedModifiedOrRemoved.Any(d => tb.TableContains(d.GetType(), true)) || tb.TableContains(typeof (StabilityResult), true) || tb.TableContains(typeof (Project), true));
                     break;
                 case ChangeType.MeshingDone:
-                    dirty = includedTables.Any(tb => tb.TableContains(typeof (FrameMember), true));
-                    dirty |= includedTables.Any(tb => tb.TableContains(typeof (QuadPlate), true));
+                    dirty = includedTables.Any(tb => tb.TableContains(typeof (Member), true));
+                    dirty |= includedTables.Any(tb => tb.TableContains(typeof (Plate), true));
                     break;
                 case ChangeType.MemberMeshingDone:
-                    dirty = includedTables.Any(tb => tb.TableContains(typeof (FrameMember), true));
+                    dirty = includedTables.Any(tb => tb.TableContains(typeof (Member), true));
                     break;
                 case ChangeType.ReportSettings:
                 case ChangeType.ReportCreated:
@@ -180,12 +183,10 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                     break;
                 case ChangeType.AnalysisDone:
                     dirty = includedTables.Any(tb => tb.TableContains(typeof (StabilityResult), true)) ||
-                            includedTables.Any(tb => tb.TableContains(typeof (NodeResult), true));
+                            includedTables.Any(tb => tb.Group == TableGroup.Results);
                     break;
                 case ChangeType.DesignDone:
-                    dirty = includedTables.Any(tb => tb.TableContains(typeof (CapacityCheckResultsInfo), false)) ||
-                            includedTables.Any(tb => tb.TableContains(typeof (CheckResults), false));
-                    dirty |= includedTables.Any(tb => tb.TableContains(typeof (DesignResults), false));
+                    dirty = includedTables.Any(tb => tb.Group == TableGroup.Design);
                     break;
                 //Things that purposelly don't affect any tables:
                 case ChangeType.Save:
@@ -204,17 +205,15 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
             // Delete flags are applied after the switch and OR'd in, so they can dirty a table
             // even for change types that are otherwise ignored, such as Save.
-            dirty |= change.DeleteAnalysisResults && includedTables.Any(tb => tb.TableContains(typeof (NodeResult), true));
+            dirty |= change.DeleteAnalysisResults && includedTables.Any(tb => tb.Group == TableGroup.Results);
             dirty |= change.DeleteAnalysisResults && includedTables.Any(tb => tb is StaticsCheckTable);
-            dirty |= change.DeleteUnityChecks && (includedTables.Any(tb => tb.TableContains(typeof (CapacityCheckResultsInfo), false)) ||
-                                                  includedTables.Any(tb => tb.TableContains(typeof (CheckResults), false)));
-            dirty |= change.DeleteUnityChecks && includedTables.Any(tb => tb.TableContains(typeof (DesignResults), false));
+            dirty |= change.DeleteUnityChecks && includedTables.Any(tb => tb.Group == TableGroup.Design);
             dirty |= change.DeleteAreaLoads && includedTables.Any(tb => tb.TableContains(typeof (AreaLoad), true));
-            // A member mesh delete checks FrameMember with false, while a full mesh delete checks
+            // A member mesh delete checks Member with false, while a full mesh delete checks
             // it with true, so the two flags can match different tables.
-            dirty |= change.DeleteMemberMesh && includedTables.Any(tb => tb.TableContains(typeof (FrameMember), false));
-            dirty |= change.DeleteMesh && includedTables.Any(tb => tb.TableContains(typeof (FrameMember), true));
-            dirty |= change.DeleteMesh && includedTables.Any(tb => tb.TableContains(typeof (QuadPlate), true));
+            dirty |= change.DeleteMemberMesh && includedTables.Any(tb => tb.TableContains(typeof (Member), false));
+            dirty |= change.DeleteMesh && includedTables.Any(tb => tb.TableContains(typeof (Member), true));
+            dirty |= change.DeleteMesh && includedTables.Any(tb => tb.TableContains(typeof (Plate), true));
 
             return dirty;
         }

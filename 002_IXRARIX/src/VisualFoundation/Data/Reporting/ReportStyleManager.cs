@@ -5,7 +5,6 @@ using System.Xml.Linq;
 
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
-using IXRARIX.Data.RuntimeExceptions;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting
 {

@@ -5,7 +5,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Results;
-using IXRARIX.VisualFoundation.Core;
 using IXRARIX.VisualFoundation.Data.Design;
 using static IXRARIX.VisualFoundation.Data.Reporting.SlabFlexureDesignTable;
 using Area = IXRARIX.VisualFoundation.Data.Structure.Area;

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using IXRARIX.Core.Utility;
-using IXRARIX.Data.IO;
+using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Materials;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.Data.Design.Geotech;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Properties;
