@@ -88,6 +88,14 @@ namespace IXRARIX.Core.Utility
 			return matches.Count == 1 ? matches[0] : default;
 		}
 
+		/// <summary>True with the only item that matches; false, with default, when none or several match.</summary>
+		public static bool SingleOrFalse<T>(this IEnumerable<T> items, Func<T, bool> predicate, out T single)
+		{
+			var matches = items.Where(predicate).Take(2).ToList();
+			single = matches.Count == 1 ? matches[0] : default;
+			return matches.Count == 1;
+		}
+
 		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
 		{
 			foreach (var item in items)

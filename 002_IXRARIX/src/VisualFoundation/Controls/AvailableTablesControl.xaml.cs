@@ -258,10 +258,8 @@ namespace IXRARIX.VisualFoundation.Controls
                 {
                     case ChangeType.Project:
                     case ChangeType.Window:
-                    case ChangeType.ReportAdded:
-                    case ChangeType.ReportRemoved:
-                    case ChangeType.ReportReordered:
-                    case ChangeType.ReportFiltered:
+                    case ChangeType.ReportTables:
+                    case ChangeType.ReportSettings:
                     case ChangeType.ReportCreated:
                         ResetLists();
                         break;
@@ -399,7 +397,7 @@ namespace IXRARIX.VisualFoundation.Controls
         }
     }
 
-    public class UIReportGroup : TreeViewItemBase
+    public partial class UIReportGroup : TreeViewItemBase
     {
         private string mName;
         private System.Collections.ObjectModel.ObservableCollection<UIReportTableItem> mItems;

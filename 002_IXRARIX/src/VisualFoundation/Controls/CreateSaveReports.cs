@@ -78,8 +78,8 @@ namespace IXRARIX.VisualFoundation.Controls
                         break;
                     // Adding a style or table does not rebuild the tree. It only republishes the
                     // flags worked out above.
-                    case ChangeType.ReportAddStyle:
-                    case ChangeType.ReportAddTable:
+                    case ChangeType.ReportTemplate:
+                    case ChangeType.ReportTables:
                         UpdateUI();
                         break;
                 }

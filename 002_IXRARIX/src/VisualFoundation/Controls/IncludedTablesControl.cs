@@ -84,9 +84,8 @@ namespace IXRARIX.VisualFoundation.Controls
                 {
                     case ChangeType.Project:
                     case ChangeType.Window:
-                    case ChangeType.ReportRemoveTable:
-                    case ChangeType.ReportRemoveAllTables:
-                    case ChangeType.ReportUpdated:
+                    case ChangeType.ReportTables:
+                    case ChangeType.ReportSettings:
                     case ChangeType.ReportCreated:
                         ResetLists();
                         break;

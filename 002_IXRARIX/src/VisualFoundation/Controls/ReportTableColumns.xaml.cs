@@ -74,8 +74,8 @@ namespace IXRARIX.VisualFoundation.Controls
                 switch (change.Type)
                 {
                     case ChangeType.ReportCreated:
-                    case ChangeType.ReportAdded:
-                    case ChangeType.ReportColumnsChanged:
+                    case ChangeType.ReportTableSelect:
+                    case ChangeType.ReportSettings:
                     case ChangeType.Project:
                     case ChangeType.Window:
                         ResetList(table);
