@@ -12,6 +12,7 @@ using IXRARIX.Data.UI;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Reporting;
+using IXRARIX.VisualFoundation.Data.Stability;
 using IXRARIX.VisualFoundation.Graphics;
 using IXRARIX.VisualFoundation.Management;
 using IXRARIX.VisualFoundation.Properties;
@@ -183,7 +184,7 @@ namespace IXRARIX.VisualFoundation.Controls
 
                         // Any table holding stability results goes to the stability group whatever
                         // its own Group says, so it never appears under Design as well.
-                        if (t.TableContains(typeof (IStabilityResult), false))
+                        if (t.TableContains(typeof (StabilityResult), false))
                             mStabilityGroup.Add(t, hasData);
                         else
                         {
@@ -435,7 +436,7 @@ namespace IXRARIX.VisualFoundation.Controls
                         // stability results; an empty group also gets the stability icon.
                         return mItems.All(t =>
                                                 t.Table.TableContains(typeof(
-                                                    IStabilityResult), false))
+                                                    StabilityResult), false))
                                                             ? "/VisualFoundation;component/Resources/stabilityreportitems.png"
                                                             : "/VisualFoundation;component/Resources/designview.png";
                     case TableGroup.Graphic:

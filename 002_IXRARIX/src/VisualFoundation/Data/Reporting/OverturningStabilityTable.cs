@@ -43,7 +43,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override Type DataType
         {
-            get { return typeof(StabilityCheck); }
+            get { return typeof(StabilityResult); }
         }
 
         protected override bool GenerateTable(IProgramTextReport report, Boolean testOnly)

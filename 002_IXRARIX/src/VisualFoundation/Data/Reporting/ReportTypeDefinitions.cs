@@ -33,7 +33,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         public override string Description => "Displays one row per combination case with sliding stability results.";
 
         public override ReportTable CloneDefault() => new SlidingStabilityTable();
-        public override Type DataType => typeof(string);
+        public override Type DataType => typeof(VisualFoundation.Data.Stability.StabilityResult);
 
         /// <summary>
         /// With testOnly set, any StabilityResult answers true before its checks are filtered, so
@@ -125,7 +125,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         public override string Description => "Displays one row per combination case with uplift stability results.";
 
         public override ReportTable CloneDefault() => new UpliftStabilityTable();
-        public override Type DataType => typeof(string);
+        public override Type DataType => typeof(VisualFoundation.Data.Stability.StabilityResult);
 
         protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
         {
