@@ -5,14 +5,13 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.Report;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Results;
-using IXRARIX.VisualFoundation.Core;
 using IXRARIX.VisualFoundation.Data.Design;
 using static IXRARIX.VisualFoundation.Data.Reporting.SlabFlexureDesignTable;
 using Area = IXRARIX.VisualFoundation.Data.Structure.Area;
 
 namespace IXRARIX.VisualFoundation.Data.Reporting;
 
-public class SlabFlexureDesignTable : BaseReportTable {
+public partial class SlabFlexureDesignTable : BaseReportTable {
   public enum ETBarLayer {
     Top,
     Bottom,
@@ -132,7 +131,7 @@ public class SlabFlexureDesignTable : BaseReportTable {
   }
 
   public override bool IsAvailableDesignTable(DesignViewResult designType, ReinforcingPatternBoundary pattern) {
-    return pattern == ReinforcingPatternBoundary.ByPlates && (designType == DesignViewResult.Steel || designType == DesignViewResult.SteelSuggested);
+    return pattern == ReinforcingPatternBoundary.ByPlates && (designType == DesignViewResult.SteelRequired || designType == DesignViewResult.SteelSuggested);
   }
 
   private void AddFlexureRow(DesignPlate plate, PlateFlexureCheck fc, PlateDesign check, IProgramTextReport report) {

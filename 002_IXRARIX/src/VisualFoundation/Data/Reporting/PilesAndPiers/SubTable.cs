@@ -2,16 +2,11 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using IXRARIX.Core.Utility;
-using IXRARIX.Core.Utility.BridgeServices;
 using IXRARIX.Core.Utility.Reporting;
-using IXRARIX.Core.Utility.Reporting.Checks;
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
-using IXRARIX.Design.Productivity;
-using IXRARIX.Design.Productivity.UI;
 using IXRARIX.Design.Results;
 using IXRARIX.Design.Members.Results;
-using IXRARIX.Design.Setup;
 using IXRARIX.Data.Materials;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.Load;
@@ -174,7 +169,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class MessageTable<T> : SubTable<T, StringRow>
+	partial class MessageTable<T> : SubTable<T, StringRow>
 		where T : BaseData
 	{
 		readonly Func<IProgramTextReport, IEnumerable<T>> mGetItems;
@@ -194,7 +189,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class ParametersTable : SubTable
+	partial class ParametersTable : SubTable
 	{
 		readonly BaseData mData;
 		readonly IXRARIX.Design.Members.ParametersBuilder mParameters;
@@ -392,7 +387,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 		}
 	}
 
-	class StrengthTable<T> : SubTable<T, StrengthRow>
+	partial class StrengthTable<T> : SubTable<T, StrengthRow>
 		where T : BaseData
 	{
 		readonly CheckResult mTemplate;
