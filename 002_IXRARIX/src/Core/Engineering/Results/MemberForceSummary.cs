@@ -7,7 +7,7 @@ namespace IXRARIX.Core.Engineering.Results
 	/// <summary>
 	/// Extreme internal forces over every station of the given members.
 	/// </summary>
-	public class MemberForceSummary
+	public class MemberForceSummary : ResultSummary
 	{
 		public MemberForceSummary(IMemberResult result)
 			: this(new[] { result })
@@ -21,6 +21,18 @@ namespace IXRARIX.Core.Engineering.Results
 			Vy = Range(list, MemberForce.Vy, ETUnit.FORCE_UNIT);
 			Mx = Range(list, MemberForce.Mx, ETUnit.MOMENT_UNIT);
 			Mz = Range(list, MemberForce.Mz, ETUnit.MOMENT_UNIT);
+		}
+
+		/// <summary>
+		/// The envelope of the summaries; zero "empty" ranges when there are none.
+		/// </summary>
+		public MemberForceSummary(IEnumerable<MemberForceSummary> summaries)
+		{
+			var list = summaries.ToList();
+			Fx = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Fx), ETUnit.FORCE_UNIT);
+			Vy = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Vy), ETUnit.FORCE_UNIT);
+			Mx = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Mx), ETUnit.MOMENT_UNIT);
+			Mz = ResultRange.EnvelopeOrEmpty(list.Select(s => s.Mz), ETUnit.MOMENT_UNIT);
 		}
 
 		public ResultRange Fx { get; }
