@@ -5,6 +5,6 @@ namespace IXRARIX.UI.Utilities
 {
     public static class ColorUtility
     {
-        public static Color ToMediaColor(IXRARIXColor color) => Color.FromArgb(color.A, color.R, color.G, color.B);
+        public static Color ToMediaColor(this IXRARIXColor color) => Color.FromArgb(color.A, color.R, color.G, color.B);
     }
 }
