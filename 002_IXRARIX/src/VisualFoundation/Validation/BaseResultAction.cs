@@ -5,7 +5,7 @@ using IXRARIX.Data;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Plates.Results;
 using IXRARIX.UI.Validation;
-using IXRARIX.UI.Validation.Validator;
+using static IXRARIX.UI.Validation.Validator;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Results;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using IXRARIX.UI.Validation.Validator;
+using static IXRARIX.UI.Validation.Validator;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Management;

@@ -10,7 +10,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.TwoD;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
-using IXRARIX.Design.Members.Concrete.ConcreteCodes;
+using static IXRARIX.Design.Members.Concrete.ConcreteCodes;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualFoundation.Data.Structure;
 

@@ -8,7 +8,7 @@ using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
-using IXRARIX.Design.Members.Concrete.ConcreteCodes;
+using static IXRARIX.Design.Members.Concrete.ConcreteCodes;
 
 namespace IXRARIX.VisualFoundation.Data.Design.Beams
 {
