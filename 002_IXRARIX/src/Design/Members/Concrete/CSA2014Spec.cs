@@ -148,6 +148,8 @@ namespace IXRARIX.Design.Members.Concrete
 
 		public override double SteelFactor => PhiS;
 
+		public override double UltimateStrain => 0.0035;
+
 		public override double AxialFlexurePhi(double epsT, double fy, bool spiral) => 1.0;
 
 		public override string InteractionReference => Ref("10.1");

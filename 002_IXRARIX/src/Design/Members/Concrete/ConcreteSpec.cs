@@ -91,6 +91,11 @@ namespace IXRARIX.Design.Members.Concrete
 		public abstract (double Stress, double Beta1) StressBlock(double fc);
 
 		/// <summary>
+		/// The concrete strain at the extreme compression fiber at failure.
+		/// </summary>
+		public virtual double UltimateStrain => 0.003;
+
+		/// <summary>
 		/// The factor on reinforcement stresses (the material factor where the code has one).
 		/// </summary>
 		public virtual double SteelFactor => 1.0;
