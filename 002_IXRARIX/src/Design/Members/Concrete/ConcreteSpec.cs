@@ -1,6 +1,8 @@
 using System;
 using IXRARIX.Design.Plates.Concrete;
 
+using IXRARIX.Design.Results;
+
 namespace IXRARIX.Design.Members.Concrete
 {
 	/// <summary>

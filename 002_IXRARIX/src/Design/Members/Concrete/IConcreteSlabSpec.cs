@@ -1,3 +1,5 @@
+using IXRARIX.Design.Results;
+
 namespace IXRARIX.Design.Members.Concrete
 {
 	/// <summary>

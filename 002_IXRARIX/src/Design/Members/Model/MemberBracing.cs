@@ -29,6 +29,23 @@ namespace IXRARIX.Design.Members.Model
 		public bool IsContinuous(BraceLocation location) => mContinuous.Contains(location);
 
 		/// <summary>
+		/// The braces on either side of the offset (the whole member when continuous, whose
+		/// unbraced length is zero).
+		/// </summary>
+		public (double Start, double End) Segment(BraceLocation location, double offset)
+		{
+			var points = mPoints.TryGetValue(location, out var p) ? p : Points(mLength, Enumerable.Empty<double>());
+			for (int i = 1; i < points.Length; i++)
+			{
+				if (offset <= points[i] || i == points.Length - 1)
+				{
+					return (points[i - 1], points[i]);
+				}
+			}
+			return (0.0, mLength);
+		}
+
+		/// <summary>
 		/// The length between the braces on either side of the offset; zero when continuous.
 		/// </summary>
 		public double UnbracedLength(BraceLocation location, double offset)
@@ -37,28 +54,8 @@ namespace IXRARIX.Design.Members.Model
 			{
 				return 0.0;
 			}
-			var points = mPoints.TryGetValue(location, out var p) ? p : Points(mLength, Enumerable.Empty<double>());
-			for (int i = 1; i < points.Length; i++)
-			{
-				if (offset <= points[i] || i == points.Length - 1)
-				{
-					return points[i] - points[i - 1];
-				}
-			}
-			return mLength;
-		}
-
-		/// <summary>
-		/// The longest unbraced segment of that location.
-		/// </summary>
-		public double LongestUnbracedLength(BraceLocation location)
-		{
-			if (IsContinuous(location))
-			{
-				return 0.0;
-			}
-			var points = mPoints.TryGetValue(location, out var p) ? p : Points(mLength, Enumerable.Empty<double>());
-			return Enumerable.Range(1, points.Length - 1).Select(i => points[i] - points[i - 1]).DefaultIfEmpty(mLength).Max();
+			var (start, end) = Segment(location, offset);
+			return end - start;
 		}
 	}
 }

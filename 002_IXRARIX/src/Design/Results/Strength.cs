@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using IXRARIX.Core.Units;
-using IXRARIX.Design.Results;
 
-namespace IXRARIX.Design.Members.Concrete
+namespace IXRARIX.Design.Results
 {
 	/// <summary>
 	/// A design strength worked out by a specification: the factored capacity, the strength
