@@ -4,7 +4,6 @@ using System.Linq;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.Data.RuntimeExceptions;
 using IXRARIX.Data.Report;
 using IXRARIX.VisualFoundation.Data.Stability;
 
@@ -44,7 +43,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override Type DataType
         {
-            get { return typeof(StabilityCheck); }
+            get { return typeof(StabilityResult); }
         }
 
         protected override bool GenerateTable(IProgramTextReport report, Boolean testOnly)

@@ -5,7 +5,6 @@ using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data.Management;
-using IXRARIX.VisualFoundation.Elements;
 
 namespace IXRARIX.VisualFoundation.Data.Structure {
     public partial class Model : IReadonlyModel {
@@ -14,7 +13,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure {
             /// Private contract for the model's collections, so each can be queried for the
             /// structural objects it lets the user select.
             /// </summary>
-            private interface IModelCollection : IManagingCollection {
+            public interface IModelCollection : IManagingCollection {
                 IEnumerable<StructureObject> SelectableChildren { get; }
             }
         #endregion
