@@ -16,7 +16,6 @@ using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Dialogs.Materials;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Graphics.Plotting;
-using IXRARIX.UI.Graphics.Shapes;
 using IXRARIX.UI.Scripting;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Controls;

@@ -1,9 +1,8 @@
 using IXRARIX.UI.Inspector;
-using IXRARIX.UI.Panel;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Inspectors;
-using IXRARIX.VisualFoundation.Management.VF;
+using static IXRARIX.VisualFoundation.Management.VF;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;

@@ -6,9 +6,7 @@ using System.Windows.Input;
 using IXRARIX.Core.Units.Support;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Utilities;
-using IXRARIX.VisualFoundation.VFUI;
 
-using VisualFoundation.UI;
 
 using static System.Globalization.CultureInfo;
 

@@ -1,16 +1,13 @@
-using System;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.Data.Management
 {
 	/// <summary>
 	/// The user interface a controller talks to: the messenger's calls, and the changes of the
-	/// project, which it passes on to its views and to MessageEvent.
+	/// project, which it passes on to its views.
 	/// </summary>
 	public interface IMessageBroadcaster<T> : IMessenger
 	{
-		event EventHandler<T> MessageEvent;
-
 		void BroadcastChangeMessage(T change);
 	}
 }

@@ -75,7 +75,6 @@ namespace IXRARIX.VisualFoundation.Controls
             if (si == null) return 0;
             switch (si.StatusType)
             {
-                case StatusType.Info:    return 0;
                 case StatusType.Failure: return -1;
                 case StatusType.Warning: return 1;
                 case StatusType.Okay:    return 2;

@@ -196,6 +196,16 @@ namespace IXRARIX.VisualFoundation.Controls
         readonly TextDecorationCollection mStatusDecorations;
         readonly Cursor mStatusCursor;
 
+        public StabilityItem(Data.Stability.IStabilityItem item) : base(item.Text, null, item.FlyOverText, item.Tables)
+        {
+            mStatusType = MapStabilityStatus(item.Status);
+            mStatusImage = GetImage(StatusType);
+            mStatusFontWeight = GetFontWeight(StatusType);
+            mStatusColor = GetStatusColor(StatusType);
+            mStatusDecorations = GetDecorations();
+            mStatusCursor = GetCursor(Decorations);
+        }
+
         public override StatusType StatusType => mStatusType;
 
         public override string? ImageName => mStatusImage;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
-using IXRARIX.Data.Pipeline;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Pipeline;
 using IXRARIX.VisualFoundation.Management;

@@ -1,5 +1,4 @@
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Mechanics.Data.Viewings;
 using System;
 using System.Linq;
 using System.Windows;

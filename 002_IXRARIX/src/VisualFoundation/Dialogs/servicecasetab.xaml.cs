@@ -1,4 +1,3 @@
-using FoundationFramework.WPF;
 using IXRARIX.Data.Load;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Data.Loads;

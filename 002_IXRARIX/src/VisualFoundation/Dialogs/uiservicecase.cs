@@ -7,7 +7,7 @@ using IXRARIX.VisualFoundation.Data.Loads;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using static IXRARIX.Core.Utility.Reflection;
+using IXRARIX.Core.Utility.Reflection;
 
 namespace IXRARIX.VisualFoundation.Dialogs
 {

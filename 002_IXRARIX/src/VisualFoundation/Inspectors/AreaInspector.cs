@@ -8,7 +8,7 @@ using IXRARIX.UI.Inspector;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Management.VF;
+using static IXRARIX.VisualFoundation.Management.VF;
 using IXRARIX.VisualFoundation.Management.ViewModels;
 
 namespace IXRARIX.VisualFoundation.Inspectors

@@ -8,7 +8,6 @@ using IXRARIX.VisualFoundation.Data.Structure;
 
 using IXRARIX.VisualFoundation.Management.ViewModels;
 
-using Loads = ModelFilter.Filter;
 
 namespace IXRARIX.VisualFoundation.Inspectors
 {
@@ -35,7 +34,7 @@ namespace IXRARIX.VisualFoundation.Inspectors
 
         private static IEnumerable<UIMemberLoad> GetUIMemberLoads()
         {
-            LoadCase currentCase = Loads.VisibleServiceCase;
+            LoadCase currentCase = ModelFilter.Filter.VisibleServiceCase;
 
             if (Management.VF.Controller.IsProjectOpen && currentCase != null)
                 return currentCase.MemberLoads.Where(d => d.IsSelected).Select(d => new UIMemberLoad(d, false)).ToList();

@@ -5,9 +5,8 @@ using IXRARIX.Data;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Management.VF;
+using static IXRARIX.VisualFoundation.Management.VF;
 using IXRARIX.VisualFoundation.Management.ViewModels;
-using ModelFilter;
 using IXRARIX.VisualFoundation.Data.Results;
 
 namespace IXRARIX.VisualFoundation.Inspectors

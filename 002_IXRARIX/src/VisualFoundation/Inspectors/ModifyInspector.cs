@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Controls;
 using IXRARIX.Data;
-using IXRARIX.VisualFoundation.Management.ViewModels.AxialForceStiffness;
 
 namespace IXRARIX.VisualFoundation.Inspectors
 {

@@ -3,7 +3,6 @@ using IXRARIX.UI.Inspector;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 using IXRARIX.VisualFoundation.Management.ViewModels.Model;
-using IXRARIX.VisualFoundation.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using IXRARIX.UI.Dialogs.Materials;

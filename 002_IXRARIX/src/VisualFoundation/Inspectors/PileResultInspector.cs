@@ -5,6 +5,7 @@
   using IXRARIX.VisualFoundation.Management;
   using IXRARIX.VisualFoundation.Data.Results;
   using IXRARIX.VisualFoundation.Data;
+  using IXRARIX.Data;
 
   namespace IXRARIX.VisualFoundation.Inspectors;
   /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using IXRARIX.Core.Mesher;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.Data.Materials;
-using IXRARIX.Core.Constraints;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Dialogs;
 using IXRARIX.UI.Dialogs.Materials;

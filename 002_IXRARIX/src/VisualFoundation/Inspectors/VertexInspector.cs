@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IXRARIX.Core.Settings;
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
 using IXRARIX.VisualFoundation.Data.Structure;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
-using IXRARIX.Core.Collections;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Core.Units;

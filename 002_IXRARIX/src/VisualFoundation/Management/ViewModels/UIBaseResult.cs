@@ -2,7 +2,6 @@ using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.VisualFoundation.Data.Functionality;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data;
 

@@ -1,5 +1,4 @@
 using System;
-using WW.Cad.Model.DGN;
 using IXRARIX.Core.Engineering.ModelObjects;
 using IXRARIX.Data;
 using IXRARIX.Core.Interfaces;

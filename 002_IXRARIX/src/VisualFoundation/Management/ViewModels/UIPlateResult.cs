@@ -8,7 +8,6 @@ using IXRARIX.Core.Engineering.ModelObjects;
 using IXRARIX.Core.Utility.Reflection;
 using System.ComponentModel;
 using IXRARIX.Core.Units;
-using IXRARIX.VisualFoundation.Management.Controller;
 
 namespace IXRARIX.VisualFoundation.Management.ViewModels
 {

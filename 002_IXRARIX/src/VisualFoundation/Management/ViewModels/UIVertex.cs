@@ -1,11 +1,6 @@
-using IXRARIX.Core.Eventing;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.VisualFoundation.Data.AppModelBuilders;
-using IXRARIX.VisualFoundation.Data.Functionality;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.LinearModel;
-using IXRARIX.VisualFoundation.Management.Events;
 using IXRARIX.VisualFoundation.Management.ViewModels;
 using System.Windows.Media.Media3D;
 using System.ComponentModel;
