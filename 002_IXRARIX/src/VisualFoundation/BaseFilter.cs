@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Runtime.CompilerServices;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
@@ -245,7 +246,7 @@ namespace IXRARIX.VisualFoundation
 		/// <summary>
 		/// A null objectType falls back to the runtime type of this filter.
 		/// </summary>
-		protected void OnFilterPropertyChanged(string propertyName, Type objectType)
+		protected void OnFilterPropertyChanged([CallerMemberName] string propertyName = "", Type objectType = null)
 		{
 			OnPropertyChanged(propertyName);
 			if (objectType == null)

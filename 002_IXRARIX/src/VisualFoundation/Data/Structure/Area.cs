@@ -146,7 +146,10 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
         public IReadOnlyList<Vertex> Vertices => mVertices;
 
-        public IEnumerator<Vertex> GetEnumerator() => mVertices.GetEnumerator();
+        /// <summary>
+        /// Every vertex the area uses: the outline's, then the center.
+        /// </summary>
+        public IEnumerator<Vertex> GetEnumerator() => AllVertices().GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
@@ -491,6 +494,12 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             mSideCount = other.mSideCount;
             mTheta = other.mTheta;
             SetBoundary(other.mCenter, other.mVertices, mObserving);
+        }
+
+        public override void PrivateProjectDelete()
+        {
+            base.PrivateProjectDelete();
+            Unobserve();
         }
 
         protected override void CreateVisual() => GraphicsFactory?.Invoke(this);

@@ -333,11 +333,16 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             return null;
         }
 
+        /// <summary>
+        /// True when the wall is centred at pt (within DoubleUtility's tolerance).
+        /// </summary>
+        public bool IsEqual(IPoint3D pt) => mCenter.IsSameLocation(pt);
+
         public static Action<CompoundWall> GraphicsFactory;
 
         protected override void CreateVisual()
         {
-            GraphicsFactory.Invoke(this);
+            GraphicsFactory?.Invoke(this);
         }
 
 

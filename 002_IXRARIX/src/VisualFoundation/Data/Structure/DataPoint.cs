@@ -286,6 +286,11 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             }
         }
 
+        /// <summary>
+        /// True when the point stands at pt (within DoubleUtility's tolerance).
+        /// </summary>
+        public bool IsEqual(IPoint3D pt) => this.IsSameLocation(pt);
+
         protected void ResetBoundary()
         {
             // Passing true makes the lazy boundary thread-safe. GetBoundary runs again on the next

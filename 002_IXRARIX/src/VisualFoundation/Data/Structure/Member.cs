@@ -143,6 +143,20 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 			mWallMaterial = Concrete.Default;
 		}
 
+		/// <summary>
+		/// A template member of the given kind with that kind's default dimensions and no nodes.
+		/// </summary>
+		public Member(MemberSource source)
+			: base("template member")
+		{
+			mSource = source;
+			mGradeBeamOffsetType = ETBeamOffset.DropppedBelowConcreteModel;
+			mAdditionalSelfWeight = true;
+			mWidth = source == MemberSource.GradeBeam ? defaultGradeBeamWidth : defaultWallThickness;
+			mHeight = source == MemberSource.GradeBeam ? defaultGradeBeamHeight : defaultWallHeight;
+			mWallMaterial = Concrete.Default;
+		}
+
 		// copy constructor
 		public Member(Member toCopy)
 			: base(toCopy)
@@ -178,9 +192,9 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 		protected override void CreateVisual()
 		{
 			if(Source == MemberSource.GradeBeam)
-				GradeBeam.GraphicsFactory(this);
+				GradeBeam.GraphicsFactory?.Invoke(this);
 			else if(Source == MemberSource.Wall)
-				Wall.GraphicsFactory(this);
+				Wall.GraphicsFactory?.Invoke(this);
 		}
 
 		#region IMember Members
@@ -779,5 +793,32 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 			BoundaryCreator.CreateRectangle(StartPoint, EndPoint, Width, ref ret);
 			return new Polygon3D(ret);
 		}
+
+		/// <summary>
+		/// The plan rectangle of the given width centred on the member line.
+		/// </summary>
+		public Polygon3D ToRectangle(double width)
+		{
+			var ret = new List<IPoint3D>();
+			BoundaryCreator.CreateRectangle(StartPoint, EndPoint, width, ref ret);
+			return new Polygon3D(ret);
+		}
+
+		/// <summary>
+		/// The point on the member line at ratio 0 (start) to 1 (end).
+		/// </summary>
+		public Point3D PointAtRatio(double ratio)
+			=> new Point3D(StartPoint.X + ratio * (EndPoint.X - StartPoint.X), StartPoint.Y + ratio * (EndPoint.Y - StartPoint.Y), StartPoint.Z + ratio * (EndPoint.Z - StartPoint.Z));
+
+		public IEnumerable<Node> Nodes
+		{
+			get
+			{
+				yield return mReferencedNode1;
+				yield return mReferencedNode2;
+			}
+		}
+
+		public bool HasMemberAttached(Node node) => mReferencedNode1 == node || mReferencedNode2 == node;
 	}
 }

@@ -757,7 +757,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 p1.MoveBy(moveBy.X, moveBy.Y, moveBy.Z);
                 // A pile is not created at a position already within tolerance of an existing
                 // pile, so repeated copies never stack; skipped piles are left out of the map.
-                if ((mPiles.FirstOrDefault(pt => p1.Difference(pt) <= Criteria.NodalTolerance)) == null)
+                if ((mPiles.FirstOrDefault(pt => p1.Difference(pt) <= mCriteria.NodalTolerance)) == null)
                 {
                     Pile p = AddPile(p1, change, pile);
                     if (p != null)
@@ -776,7 +776,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 Pier pier = (Pier)o;
                 Point3D p1 = new Point3D(pier);
                 p1.MoveBy(moveBy.X, moveBy.Y, moveBy.Z);
-                if ((mPiers.FirstOrDefault(pt => p1.Difference(pt) <= Criteria.NodalTolerance)) == null)
+                if ((mPiers.FirstOrDefault(pt => p1.Difference(pt) <= mCriteria.NodalTolerance)) == null)
                 {
                     Pier p = AddPier(p1, change, pier);
                     if (p != null)

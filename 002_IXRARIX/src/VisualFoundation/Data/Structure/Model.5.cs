@@ -320,7 +320,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             var project = new ReadReference();
             // Registers every selectable object so that references read from the stream can be
             // resolved to live objects.
-            AllSelectableObjects.ToList().ForEach(p => project.Object(p));
+            AllSelectableObjects.ToList().ForEach(p => project.SetObject(p));
             return project;
         }
 
@@ -349,14 +349,14 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         {
             // Only the first collection whose represented type equals the given type is used.
             // Derived types do not match.
-            return mAllCollections.FirstOrDefault(c => c.RepresentsType == dataType);
+            return mAllCollections.FirstOrDefault(c => c.DataType == dataType);
         }
 
         public IEnumerable<Member> AllMembers
         {
             get
             {
-                return GradeBeams.Concat(Walls).Concat(CompoundWalls.SelectMany(c => c.Members));
+                return GradeBeams.Concat(Walls).Concat(CompoundWalls.SelectMany(c => c.WallModel));
             }
         }
 
@@ -602,7 +602,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
             public void MergeAreas(Change change) //merges areas viewed as having same height
             {
-                Merger.Merge(mVertices, mAreas, mCriteria.NodalTolerance, GetOrCreateVertex, Vertex_ControlPointsChanged, change);
+                Merger.Merge(mVertices, mAreas, mCriteria.NodalTolerance, FindOrCreateVertex, Vertex_ControlPointsChanged, change);
             }
 
             public IReadOnlyList<Vertex> Vertices => mVertices;

@@ -1007,7 +1007,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 var ret = new List<StructureObject>();
                 // This list is rebuilt on every call, so Contains costs a linear scan of all
                 // objects.
-                ret.AddRange(mAllCollections.SelectMany(m => m));
+                ret.AddRange(mAllCollections.SelectMany(m => m.SelectableChildren));
                 if (mMesh != null)
                 {
                     ret.AddRange(mMesh.DataNodes);

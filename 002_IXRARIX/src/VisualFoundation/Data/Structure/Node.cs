@@ -97,6 +97,25 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             Y = pt.Y;
         }
 
+        /// <summary>
+        /// The plan location; setting it moves the node (X and Y only).
+        /// </summary>
+        public IPoint3D Point
+        {
+            get => new Point3D(mLocation.X, mLocation.Y, 0);
+            set => MoveTo(value);
+        }
+
+        /// <summary>
+        /// The squared plan distance to pt.
+        /// </summary>
+        public double Difference(IPoint3D pt)
+        {
+            double dx = pt.X - mLocation.X;
+            double dy = pt.Y - mLocation.Y;
+            return dx * dx + dy * dy;
+        }
+
         #endregion
         
         #region Serialization
