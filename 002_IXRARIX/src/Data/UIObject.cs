@@ -2,11 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
+using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Data.Preferences;
 
 namespace IXRARIX.Data
@@ -50,6 +52,17 @@ namespace IXRARIX.Data
 		}
 
 		public virtual IEnumerable<IXRARIXPropertyInfo> BrowsableProperties() => Rows( () => true ).ToList();
+
+		/// <summary>
+		/// The object's visible rows as a report: one sub-category per property category, in the
+		/// grid's order, each row its display name and displayed value.
+		/// </summary>
+		public ReportCategory BuildReport()
+			=> new ReportCategory( Heading( false ),
+				BrowsableProperties().Where( r => r.IsVisible ).GroupBy( r => r.Category )
+					.Select( g => new ReportCategory( g.Key, Enumerable.Empty<ReportCategory>(),
+						g.Select( r => new ReportResult( r.DisplayName, Convert.ToString( r.GetValue(), CultureInfo.CurrentCulture ) ) ) ) ),
+				Enumerable.Empty<ReportResult>() );
 
 		IEnumerable<IXRARIXPropertyInfo> Rows( Func<bool> shown )
 		{

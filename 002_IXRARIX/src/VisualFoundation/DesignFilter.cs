@@ -936,7 +936,7 @@ namespace IXRARIX.VisualFoundation
 				#region Visibility of properties
 				switch(propertyName)
 				{
-					case nameof(WireFrameOverlay):
+					case "WireFrameOverlay":
 						if(!mPictureView)
 						{
 							return false;

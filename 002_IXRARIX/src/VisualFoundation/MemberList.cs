@@ -2,7 +2,7 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Structure;
-using static IXRARIX.VisualFoundation.Management.VF;
+using IXRARIX.VisualFoundation.Management;
 using System.Collections.Generic;
 using System.Linq;
 

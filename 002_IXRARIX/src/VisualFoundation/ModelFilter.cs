@@ -4,7 +4,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Wpf.Framework.Controls;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Results;

@@ -8,6 +8,7 @@ using System.Windows;
 
 
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 
 using IXRARIX.Data;
@@ -189,7 +190,7 @@ namespace IXRARIX.VisualFoundation
         {
             if (VF.Controller.IsProjectOpen)
             {
-                if( change.Type == ChangeType.AnalysisDone || change.DeleteAnalysisResults || change.Type == ChangeType.New || change.Type == ChangeType.Data || (change.Type == ChangeType.Window && !(change is FilterChange)))
+                if( change.Type == ChangeType.AnalysisDone || change.DeleteAnalysisResults || change.Type == ChangeType.Project || change.Type == ChangeType.Data || (change.Type == ChangeType.Window && !(change is FilterChange)))
                 {
                     InitializeResultCases();
                 }
@@ -506,7 +507,7 @@ namespace IXRARIX.VisualFoundation
             {
                 return null;
             }
-            return r.ResultAtPoint(pt.X, pt.Y, pt.Z);
+            return r.ResultAtPoint(pt.X, pt.Y);
         }
         #endregion
         #region Grade Beam Results

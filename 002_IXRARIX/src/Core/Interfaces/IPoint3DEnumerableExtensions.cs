@@ -12,5 +12,23 @@ namespace IXRARIX.Core.Interfaces
 		{
 			return points.FirstOrDefault(p => p.IsClose(location, tolerance));
 		}
+
+		public static bool AnyAt<T>(this IEnumerable<T> points, IPoint3D location, double tolerance) where T : IPoint3D
+		{
+			return points.Any(p => p.IsClose(location, tolerance));
+		}
+
+		public static bool NoneAt<T>(this IEnumerable<T> points, IPoint3D location, double tolerance) where T : IPoint3D
+		{
+			return !points.AnyAt(location, tolerance);
+		}
+
+		/// <summary>
+		/// The point nearest the location (the first of equals), or null when there are none.
+		/// </summary>
+		public static T Closest<T>(this IEnumerable<T> points, IPoint3D location) where T : class, IPoint3D
+		{
+			return points.MinBy(p => p.DistanceSquaredTo(location));
+		}
 	}
 }

@@ -489,13 +489,13 @@ namespace IXRARIX.VisualFoundation.Management
     /// Results come back as formatted strings, not objects, so scripts can only print or match them
     /// by text.
     /// </summary>
-    public List<string> Results() => GetResults().Select(ResultCase.MyFormat).ToList();
+    public List<string> Results() => GetResults().Select(r => r.FullName).ToList();
 
     public List<string> ServiceResults() =>
-      GetResults().Where(r => r.Type == LoadCaseType.Service).Select(ResultCase.MyFormat).ToList();
+      GetResults().Where(r => r.Type == LoadCaseType.Service).Select(r => r.FullName).ToList();
 
     public List<string> StrengthResults() =>
-      GetResults().Where(r => r.Type == LoadCaseType.Strength).Select(ResultCase.MyFormat).ToList();
+      GetResults().Where(r => r.Type == LoadCaseType.Strength).Select(r => r.FullName).ToList();
 
     #region Displacement
 
@@ -541,22 +541,22 @@ namespace IXRARIX.VisualFoundation.Management
     #region Moments, Shears, and Bearing
 
     public double MomentX(bool max)
-      => ProjectPlateResult(max, r => r.WallResults.Mx, ETUnit.LINEAR_MOMENT_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.MomentX, ETUnit.LINEAR_MOMENT_UNIT);
 
     public double MomentY(bool max)
-      => ProjectPlateResult(max, r => r.WallResults.My, ETUnit.LINEAR_MOMENT_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.MomentY, ETUnit.LINEAR_MOMENT_UNIT);
 
     public double MomentXY(bool max)
-      => ProjectPlateResult(max, r => r.WallResults.Mxy, ETUnit.LINEAR_MOMENT_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.MomentXY, ETUnit.LINEAR_MOMENT_UNIT);
 
     public double ShearX(bool max)
-      => ProjectPlateResult(max, r => r.WallResults.Vx, ETUnit.LINEAR_FORCE_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.ShearX, ETUnit.LINEAR_FORCE_UNIT);
 
     public double ShearY(bool max)
-      => ProjectPlateResult(max, r => r.WallResults.Vy, ETUnit.LINEAR_FORCE_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.ShearY, ETUnit.LINEAR_FORCE_UNIT);
 
     public double Bearing(bool max)
-      => ProjectPlateResult(max, r => r.Bearing, ETUnit.PRESSURE_UNIT);
+      => ProjectPlateResult(max, r => r.Extremes.Plates.Bearing, ETUnit.PRESSURE_UNIT);
 
     #endregion
 

@@ -39,10 +39,10 @@ namespace IXRARIX.VisualFoundation.Management
 		public double ShearY(string result, bool max) => CasePlateResult(result, max, e => e.ShearY, ETUnit.LINEAR_FORCE_UNIT);
 		public double Bearing(string result, bool max) => CasePlateResult(result, max, e => e.Bearing, ETUnit.PRESSURE_UNIT);
 
-		private double CasePlateResult(string resultCase, bool wantMax, Func<Extremes, ResultRange> func, ETUnit unit)
+		private double CasePlateResult(string resultCase, bool wantMax, Func<PlateExtremes, ResultRange> func, ETUnit unit)
 		{
 			var rc = GetResultCase(resultCase) ?? throw new ArgumentException(CouldntFind(resultCase));
-			var extremes = func(rc.Extremes);
+			var extremes = func(rc.Extremes.Plates);
 			return Unit.ConvertToCurrent(wantMax ? extremes.Max : extremes.Min, unit);
 		}
 
@@ -166,7 +166,7 @@ namespace IXRARIX.VisualFoundation.Management
 		/// Case names are compared without regard to case. MatchOneOrDefault decides what happens
 		/// when several names match.
 		/// </summary>
-		private ResultCase GetResultCase(string name) => GetResults().MatchOneOrDefault(x => SameName(x, name));
+		private ResultCase GetResultCase(string name) => GetResults().MatchOneOrDefault(x => SameName(x.FullName, name));
 
 		/// <summary>
 		/// Throws when the project has no results at all, so every result query fails before it

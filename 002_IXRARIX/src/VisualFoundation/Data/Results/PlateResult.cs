@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using IXRARIX.Core.Engineering.Plate;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Interfaces;
@@ -49,5 +51,24 @@ namespace IXRARIX.VisualFoundation.Data.Results
         IPlate IPlateResult.Plate => ModelObject;
 
         public IPlateResultLocation this[PlanarLocation location] => Core[location];
+
+        public Plate Plate => ModelObject;
+
+        public string PlateName => ModelObject.Name;
+
+        /// <summary>
+        /// The results at corner i (node order).
+        /// </summary>
+        public IPlateResultLocation Result(int corner) => Core.Result(corner);
+
+        /// <summary>
+        /// The results interpolated at a plan point of the plate, or null outside it.
+        /// </summary>
+        public IPlateResultLocation ResultAtPoint(double x, double y) => Core.ResultAtPoint(x, y);
+
+        /// <summary>
+        /// The local Z displacement at each corner.
+        /// </summary>
+        public IEnumerable<double> LocalDisplacementZ => Enumerable.Range(0, ModelObject.NodeCount).Select(i => Result(i)[PlateDisplacement.LocalZ]);
     }
 }

@@ -8,6 +8,7 @@ using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Utility;
+using IXRARIX.Data.Load;
 using IXRARIX.FEA.Results;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Loads;
@@ -133,6 +134,12 @@ namespace IXRARIX.VisualFoundation.Data.Results
         /// Throws if Parent is null.
         /// </summary>
         public string FullName => Parent.Name;
+
+        /// <summary>
+        /// Strength for a strength combination; every other kind (allowable, deflection, no
+        /// design) is a service level result.
+        /// </summary>
+        public LoadCaseType Type => Parent.CombinationType == CombinationType.Strength ? LoadCaseType.Strength : LoadCaseType.Service;
 
         public IReadOnlyList<PlateResult> PlateResults => mPlateResults;
         public MeshResult Bearing => mBearing;

@@ -107,6 +107,11 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         }
 
         /// <summary>
+        /// True when other is this very node.
+        /// </summary>
+        public bool Is(Node other) => ReferenceEquals(this, other);
+
+        /// <summary>
         /// The squared plan distance to pt.
         /// </summary>
         public double Difference(IPoint3D pt)

@@ -246,7 +246,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         public override void Read(BinaryReader stream, IReadReference project)
         {
             var version = ReadFile.CheckVersion(stream, nameof(Pier), 20210810);
-            var legacy = Read(stream, project, version, isPier: true);
+            var legacy = Read(stream, project, version, oldHadTheta: true);
 
             // Files older than 20170913 carry one extra int here, and it must be consumed to keep
             // the stream aligned.

@@ -199,7 +199,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         public override void Read(BinaryReader stream, IReadReference project)
         {
             var version = ReadFile.CheckVersion(stream, nameof(Pile), 20191218);
-            var legacy = Read(stream, project, version, isPier: false);
+            var legacy = Read(stream, project, version, oldHadTheta: false);
 
             // This is reset first so that reading into an existing pile does not keep soil data
             // left over from an earlier read.
