@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.ComponentModel;
 using System.Linq;
-using IXRARIX.Components.Design;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
-using IXRARIX.Data.Analysis.Structure.Analysis;
 using IXRARIX.Data.Load;
-using IXRARIX.Data.Member;
 
 namespace IXRARIX.Design.Members
 {

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 
 using IXRARIX.Core.Utility;
+using Reflection = IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Design.Members.KFactors;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.Core.Units;
@@ -40,8 +41,8 @@ namespace IXRARIX.Design.Members
             Debugging.AssertObject(parameters, "parameters sent to UIDesignParameters");
 
             mOriginal = parameters;
-            StrongLimit = new UIDeflectionLimit(mOriginal.StrongLimit, weak: false);
-            WeakLimit = new UIDeflectionLimit(mOriginal.WeakLimit, weak: true);
+            StrongLimit = new UIDeflectionLimit(mOriginal.StrongLimit, weakDirection: false);
+            WeakLimit = new UIDeflectionLimit(mOriginal.WeakLimit, weakDirection: true);
             Kz = new UIKParameters(mOriginal.Kz, 
                                    isY: false);
             Ky = new UIKParameters(mOriginal.Ky, 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Windows.Input;
-using IXRARIX.Design.Windows.Controls;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.Data;
 
