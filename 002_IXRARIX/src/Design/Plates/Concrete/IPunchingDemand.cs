@@ -2,8 +2,6 @@ namespace IXRARIX.Design.Plates.Concrete
 {
     using Core.Geometry;
     using Core.Interfaces;
-    using Nodes;
-    using VisualFoundation.Data.Structure;
 
     public interface IPunchingDemand
     {
