@@ -28,8 +28,6 @@ namespace IXRARIX.Design.Results
 
 		public IReadOnlyList<Detail> Details => mDetails;
 
-		public double? Detail(string name) => mDetails.Find(d => d.Name == name) is PhysicalDetail p ? p.Value : (double?)null;
-
 		/// <summary>
 		/// The unity of a demand against this strength, with its working.
 		/// </summary>

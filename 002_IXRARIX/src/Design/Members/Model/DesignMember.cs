@@ -37,7 +37,6 @@ namespace IXRARIX.Design.Members.Model
 		public IMaterial Material { get; }
 		public ISection Section { get; }
 		public double Length { get; }
-		public IReadOnlyList<double> Connections => mConnections;
 		public MemberBracing Bracing { get; }
 		public KPair KFactors { get; }
 		public Framing Framing { get; }

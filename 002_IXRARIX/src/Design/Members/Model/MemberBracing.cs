@@ -24,8 +24,6 @@ namespace IXRARIX.Design.Members.Model
 		internal static ImmutableArray<double> Points(double length, IEnumerable<double> offsets) =>
 			offsets.Where(o => o > 0 && o < length).Concat(new[] { 0.0, length }).Distinct().OrderBy(o => o).ToImmutableArray();
 
-		public double Length => mLength;
-
 		public bool IsContinuous(BraceLocation location) => mContinuous.Contains(location);
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.Immutable;
-using System.Linq;
 
 namespace IXRARIX.Design.Plates.Results
 {
@@ -18,7 +17,5 @@ namespace IXRARIX.Design.Plates.Results
 		public int PlateID { get; }
 
 		public IReadOnlyList<CheckResult> Checks { get; }
-
-		public double WorstUnity => Checks.Select(c => c.Unity.Ratio).DefaultIfEmpty(0.0).Max();
 	}
 }

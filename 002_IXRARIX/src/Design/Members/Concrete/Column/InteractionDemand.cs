@@ -18,7 +18,5 @@ namespace IXRARIX.Design.Members.Concrete.Column
 		public double Mz { get; }
 
 		public double My { get; }
-
-		public double M => System.Math.Sqrt(Mz * Mz + My * My);
 	}
 }
