@@ -1,6 +1,4 @@
 using System;
-using System.CAD.DrawingOperations;
-using System.CAD.Model;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,13 +6,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using IXRARIX.Conversions;
 using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.UI;
 using IXRARIX.UI.Inspector;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Reporting;
+using IXRARIX.VisualFoundation.Data.Stability;
 using IXRARIX.VisualFoundation.Graphics;
 using IXRARIX.VisualFoundation.Management;
 using IXRARIX.VisualFoundation.Properties;
@@ -186,7 +184,7 @@ namespace IXRARIX.VisualFoundation.Controls
 
                         // Any table holding stability results goes to the stability group whatever
                         // its own Group says, so it never appears under Design as well.
-                        if (t.TableContains(typeof (IStabilityResult), false))
+                        if (t.TableContains(typeof (StabilityResult), false))
                             mStabilityGroup.Add(t, hasData);
                         else
                         {
@@ -261,10 +259,8 @@ namespace IXRARIX.VisualFoundation.Controls
                 {
                     case ChangeType.Project:
                     case ChangeType.Window:
-                    case ChangeType.ReportAdded:
-                    case ChangeType.ReportRemoved:
-                    case ChangeType.ReportReordered:
-                    case ChangeType.ReportFiltered:
+                    case ChangeType.ReportTables:
+                    case ChangeType.ReportSettings:
                     case ChangeType.ReportCreated:
                         ResetLists();
                         break;
@@ -402,7 +398,7 @@ namespace IXRARIX.VisualFoundation.Controls
         }
     }
 
-    public class UIReportGroup : TreeViewItemBase
+    public partial class UIReportGroup : TreeViewItemBase
     {
         private string mName;
         private System.Collections.ObjectModel.ObservableCollection<UIReportTableItem> mItems;
@@ -440,7 +436,7 @@ namespace IXRARIX.VisualFoundation.Controls
                         // stability results; an empty group also gets the stability icon.
                         return mItems.All(t =>
                                                 t.Table.TableContains(typeof(
-                                                    IStabilityResult), false))
+                                                    StabilityResult), false))
                                                             ? "/VisualFoundation;component/Resources/stabilityreportitems.png"
                                                             : "/VisualFoundation;component/Resources/designview.png";
                     case TableGroup.Graphic:

@@ -5,12 +5,10 @@ using System.Linq;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
-using IXRARIX.FEM.Properties;
 using IXRARIX.Data;
-using IXRARIX.Data.Calcs;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
-using IXRARIX.Design.Members.Concrete.ConcreteCodes;
+using static IXRARIX.Design.Members.Concrete.ConcreteCodes;
 
 namespace IXRARIX.VisualFoundation.Data.Design.Beams
 {
