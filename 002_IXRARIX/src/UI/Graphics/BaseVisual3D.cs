@@ -26,20 +26,22 @@ namespace IXRARIX.UI.Graphics
 		}
 
 		/// <summary>
-		/// What a change touched, so a visual can redo only the part that depends on it.
+		/// What a change touched, so a visual can redo only the part that depends on it. From
+		/// JustLocation on, the changes move the object.
 		/// </summary>
 		public enum ETGraphicChangeType
 		{
-			Everything,
-			Shape,
-			Position,
-			Geometry,
-			Transform,
+			DrawAttributes,
 			Resolution,
+			Transform,
+			Shape,
+			Geometry,
 			UpdateList,
+			JustLocation,
 			Location,
 			LocationAndOrientation,
-			DrawAttributes
+			Position,
+			Everything
 		}
 
 		/// <summary>
@@ -157,6 +159,28 @@ namespace IXRARIX.UI.Graphics
 		{
 			foreach (var v in LiveVisuals().Where(v => v.ObjectType == type).ToList())
 				v.Update();
+		}
+
+		/// <summary>
+		/// After a project is loaded: the visuals of its objects stay, those of objects no longer
+		/// in it leave their layers. Visuals without a data object (the mesh) are kept.
+		/// </summary>
+		internal static void KeepOnly(IEnumerable<BaseVisual3D> keep)
+		{
+			var set = new HashSet<BaseVisual3D>(keep);
+			foreach (var v in sVisuals.ToList())
+			{
+				if (v.dataObject != null && !set.Contains(v))
+				{
+					v.RemoveVisual();
+					sVisuals.Remove(v);
+				}
+			}
+			foreach (var v in set)
+			{
+				if (!sVisuals.Contains(v))
+					sVisuals.Add(v);
+			}
 		}
 
 		/// <summary>
@@ -419,7 +443,7 @@ namespace IXRARIX.UI.Graphics
 		/// the kind's colour for the filter's colour mode. Transparent qualities and the filter's
 		/// highlight mode fade what is not selected.
 		/// </summary>
-		protected void SetMaterial(bool highlighted = false)
+		public void SetMaterial(bool highlighted = false)
 		{
 			mHighlighted = highlighted;
 			bool selected = dataObject != null && dataObject.IsSelected;

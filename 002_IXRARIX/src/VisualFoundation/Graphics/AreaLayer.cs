@@ -8,7 +8,7 @@ using IXRARIX.VisualFoundation.Data.Structure;
 namespace IXRARIX.VisualFoundation.Graphics
 {
 	//----------------------------------------------------------------------
-	public class AreaLayer : GraphicObjectLayer
+	public partial class AreaLayer : GraphicObjectLayer
 	{
 		public readonly GraphicObjectLayer VertexGroup;
 		public readonly GraphicObjectLayer AreasGroup;

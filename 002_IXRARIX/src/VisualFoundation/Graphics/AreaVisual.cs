@@ -14,7 +14,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.Materials;
 
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Graphics.ModelProperties;
 using IXRARIX.UI.Utilities;
 
 using IXRARIX.VisualFoundation.Data;
@@ -22,7 +21,6 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 using System.Collections.Immutable;
 using IXRARIX.Core.Mesher;
-using MyMath;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {

@@ -9,10 +9,9 @@ using IXRARIX.UI.Graphics;
 using IXRARIX.Data.UI;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Design;
-using IXRARIX.VisualFoundation.Data.ProgramColors;
+using static IXRARIX.VisualFoundation.Data.ProgramColors;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.BRules;
 
 
 namespace IXRARIX.VisualFoundation.Graphics
@@ -184,7 +183,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                                     IXRARIX.Core.Geometry.Point3D midPoint = new IXRARIX.Core.Geometry.Point3D((p1.X + p2.X) / 2.0, (p1.Y + p2.Y) / 2.0, 0);
                                     midPoint.X += globalDir.X;
                                     midPoint.Y += globalDir.Y;
-                                    if (area.HitTest(midPoint) != Core.Interfaces.ePointLocation.Outside)
+                                    if (area.HitTest(midPoint) != ETAreaHit.NO_HIT)
                                     {
                                         globalDir.X = -globalDir.X;
                                         globalDir.Y = -globalDir.Y;
@@ -275,7 +274,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         /// </summary>
         public bool HandleHighlight(DiffuseMaterial mat)
         {
-            if (BaseGraphics.ActiveViewType == ETViewType.VIEW_TYPE_MODEL)
+            if (BaseGraphics.ActiveViewType == GraphicMode.Model)
             {
                 ModelView mv = ((MainWindow)Application.Current.MainWindow).TabbedWindowFrame.ModelView;
                 if (mv != null)

@@ -2,13 +2,12 @@ using System.ComponentModel;
 using System.Windows.Media.Media3D;
 
 using IXRARIX.UI;
-using IXRARIX.UI.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
-	public class CompoundWallLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
+	public partial class CompoundWallLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
 	{
 		/// <summary>
 		/// No filter property change affects this layer.

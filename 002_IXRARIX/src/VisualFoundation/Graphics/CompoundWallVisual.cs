@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Geometry;
@@ -14,8 +15,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Resources;
-using IXRARIX.VisualFoundation.Processors;
 using BaseVisual3D = IXRARIX.UI.Graphics.BaseVisual3D;
 
 namespace IXRARIX.VisualFoundation.Graphics

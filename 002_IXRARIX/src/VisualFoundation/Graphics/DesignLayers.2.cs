@@ -22,7 +22,7 @@ namespace IXRARIX.VisualFoundation.Graphics
     /// This owns the design sub-layers and the two color legends, and keeps them in step with
     /// DesignFilter.Filter.
     /// </summary>
-    public class DesignLayers : GraphicObjectLayer
+    public partial class DesignLayers : GraphicObjectLayer
     {
         private readonly GroupDesignLayer mGradeBeamLayer;
 

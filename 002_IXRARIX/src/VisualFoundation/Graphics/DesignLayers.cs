@@ -4,7 +4,7 @@ using IXRARIX.VisualFoundation.Data.Design;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
-    public class PileDesignLayer : GraphicObjectLayer
+    public partial class PileDesignLayer : GraphicObjectLayer
     {
         /// <summary>
         /// Any change to the filter redraws the design elements, whichever filter property changed.
@@ -14,7 +14,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             UpdateDesignElements();
         }
     }
-    public class GroupDesignLayer : GraphicObjectLayer
+    public partial class GroupDesignLayer : GraphicObjectLayer
     {
         public readonly GraphicObjectLayer BraceGroup;
 
@@ -25,14 +25,14 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
         }
     }
-    public class PierDesignLayer : GraphicObjectLayer
+    public partial class PierDesignLayer : GraphicObjectLayer
     {
         private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             UpdateDesignElements();
         }
     }
-    public class MeshDesignLayer : GraphicObjectLayer
+    public partial class MeshDesignLayer : GraphicObjectLayer
     {
       
         /// <summary>
@@ -43,7 +43,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             UpdateDesignElements();
         }
     }
-    public class PunchingDesignLayer : GraphicObjectLayer
+    public partial class PunchingDesignLayer : GraphicObjectLayer
     {
             
     }

@@ -35,7 +35,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             if (!mRubberBanding.DraggingLine && 
                 mMouseDownPointRecorded &&
                 mStartDragPoint.HasValue && 
-                Data.Design.DesignFilter.Filter.ShowPlates)
+                DesignFilter.Filter.ShowPlates)
             {
                 if (mStartDragPoint.HasValue)
                 {
@@ -189,7 +189,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             // Lines shorter than 1 and any state without plate checks from a finished design open
             // nothing.
-            if(l.Length < 1 || !Data.Design.DesignFilter.Filter.ShowPlates || 
+            if(l.Length < 1 || !DesignFilter.Filter.ShowPlates || 
                 !VisualFoundation.Management.VF.Controller.Project.IsDesignDone || 
                 !VisualFoundation.Management.VF.Controller.Project.Design.HavePlateChecks)
                 return;
@@ -200,8 +200,8 @@ namespace IXRARIX.VisualFoundation.Graphics
             ConcretePlateDesignGraphWindow.Display(
                 VisualFoundation.Management.VF.Controller.FullFileNameAndPath,
                 new Polygon3D(VisualFoundation.Management.VF.Controller.Project.Model.Foundation.OutsideBoundary),
-                Data.Design.DesignFilter.Filter.PlateReinforcingDirection == Data.Design.DesignFilter.ETReinforcingDirection.X,
-                Data.Design.DesignFilter.Filter.PlateReinforcingLayer == Data.Design.DesignFilter.ETReinforcingLayer.Top,
+                DesignFilter.Filter.PlateReinforcingDirection == DesignFilter.ETReinforcingDirection.X,
+                DesignFilter.Filter.PlateReinforcingLayer == DesignFilter.ETReinforcingLayer.Top,
                 singleMat, 
                 VisualFoundation.Management.VF.Controller.Project.Criteria.ConcreteCriteria.UnitWidth == Data.Design.SlabUnitWidth.PerMeter,
                 pt =>

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows.Media.Media3D;
 
 using IXRARIX.UI;
-using IXRARIX.UI.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data;
@@ -11,7 +10,7 @@ using IXRARIX.VisualFoundation.Management;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
-	public class GradeBeamLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
+	public partial class GradeBeamLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
 	{
 		private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{

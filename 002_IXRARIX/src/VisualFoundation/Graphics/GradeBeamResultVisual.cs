@@ -8,17 +8,12 @@ using System.Windows;
 
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Engineering.Results;
-using IXRARIX.Core.Models;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core;
-using BoundaryMesh;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
-using IXRARIX.VisualFoundation.Settings;
-using IXRARIX.VisualFoundation.ResultFilter;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Settings.PreferenceData;
 
 
 namespace IXRARIX.VisualFoundation.Graphics
@@ -490,7 +485,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             get
             {
                 List<GraphicText> texts = new List<GraphicText>();
-                if (ResultFilter.GradeBeamResultType.NO_RESULT != ResultFilter.Filter.GradeBeamResult && ResultFilter.Filter.GradeBeamResultExtremeLabels)
+                if (ResultFilter.GradeBeamResultType.None != ResultFilter.Filter.GradeBeamResult && ResultFilter.Filter.GradeBeamResultExtremeLabels)
                 {
                     // In highlight mode only selected beams are labelled.
                     if (!Filter.HighLightViewMode || dataObject.IsSelected)
@@ -538,7 +533,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                 string result = "Grade Beam: " + mResult.MemberName;
                 foreach (ResultFilter.GradeBeamResultType type in Enum.GetValues(typeof(ResultFilter.GradeBeamResultType)))
                 {
-                    if (type != ResultFilter.GradeBeamResultType.NO_RESULT)
+                    if (type != ResultFilter.GradeBeamResultType.None)
                     {
                         // The display name comes from the converter's key at the same position as
                         // the enum value. This relies on the keys and values keeping matching
@@ -551,7 +546,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
                         // With no result type chosen, the hover text lists every type whose unit
                         // is not stress. Otherwise it lists only the chosen type.
-                        if (ResultFilter.Filter.GradeBeamResult == ResultFilter.GradeBeamResultType.NO_RESULT)
+                        if (ResultFilter.Filter.GradeBeamResult == ResultFilter.GradeBeamResultType.None)
                         {
                             // Only Check Displacement if no result is Specified
                             if (unit != ETUnit.STRESS_UNIT)

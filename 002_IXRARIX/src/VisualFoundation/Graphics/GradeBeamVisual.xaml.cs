@@ -7,7 +7,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Graphics.Dialogs;
 using IXRARIX.VisualFoundation.Management;
 using System;
 using System.Collections.Generic;

@@ -104,7 +104,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             // Geometry is only built when the target group is empty; Update clears both groups
             // first to force a rebuild.
-            if (DrawingQuality != DrawingQuality.PRESENTATION_QUALITY && lineViewVisuals.Children.Count < 1 && GroupPolygons != null)
+            if (DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY && lineViewVisuals.Children.Count < 1 && GroupPolygons != null)
             {
                 ClearPixelTransformations();
 

@@ -5,7 +5,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
-using IXRARIX.VisualFoundation.Data.Database;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Management;
 

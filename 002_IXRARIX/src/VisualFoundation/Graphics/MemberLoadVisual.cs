@@ -146,7 +146,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                 }
                 else
                 {
-                    if (mLoad.Element.Source == ETModelSource.CONCRETE_MODEL)
+                    if (mLoad.Element.Source == MemberSource.GradeBeam)
                     {
                         switch (mLoad.Element.GradeBeamOffsetType)
                         {

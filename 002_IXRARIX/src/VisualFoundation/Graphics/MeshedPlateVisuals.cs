@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
+using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Geometry;
@@ -13,11 +15,9 @@ using IXRARIX.Core.Mesher;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI;
-using IXRARIX.UI.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
-using IXRARIX.VisualFoundation.Data.Database;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 
@@ -27,7 +27,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 	/// Draws the meshed slab of the project in the background; all state changes must happen on the
 	/// thread whose id is mHomeID.
 	/// </summary>
-	public class MeshedPlateVisuals : VFBaseVisual3D
+	public partial class MeshedPlateVisuals : VFBaseVisual3D
 	{
         #region Static Declarations - Static construction not available in Cluster Level
 
@@ -297,7 +297,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 		private void DeleteMeshVisuals()
 		{
 			// Clear our child visual model of all triangles
-			if (this.DrawingQuality == BaseVisual3D.ETQuality.Image)
+			if (this.DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 			{
 				pictureViewObject = new GeometryModel3D();
 				pictureViewObject.Material = this.Material;

@@ -12,7 +12,7 @@ using VF = IXRARIX.VisualFoundation.Management.VF;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
-    public class ModelLayers : GraphicObjectLayer
+    public partial class ModelLayers : GraphicObjectLayer
     {
         #region Design View Layers to be kept synchronized with respect to their parent layer/GraphicObjectLayers
 

@@ -8,7 +8,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 {
     #region ModelLayers
     
-    public class PierLayer : GraphicObjectLayer
+    public partial class PierLayer : GraphicObjectLayer
     {
         /// <summary>
         /// Any filter change redraws the model elements, not just the one for this layer.
@@ -18,7 +18,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             UpdateModelElements();
         }
     }
-    public class PileLayer : GraphicObjectLayer
+    public partial class PileLayer : GraphicObjectLayer
     {
         private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

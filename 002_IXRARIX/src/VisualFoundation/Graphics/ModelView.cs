@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
-using IXRARIX.Core.Geometry.CGALWrappers;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Mesher;
@@ -17,20 +16,12 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Data.Management;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
-using IXRARIX.VisualFoundation.Data.Geotechnics;
 using IXRARIX.VisualFoundation.Data.Loads;
-using IXRARIX.VisualFoundation.Data.Loads.Ground;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Dialogs;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Compute.Reinforce;
-using IXRARIX.VisualFoundation.Compute.SettlementFoundationInteraction;
 using IXRARIX.Data.UI;
-using IXRARIX.VisualFoundation.Graphics.Drawing;
-using IXRARIX.VisualFoundation.Management.Analysis;
-using IXRARIX.VisualFoundation.Reporting.Report;
-using IXRARIX.VisualFoundation.Reporting.Viewer;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 
 
@@ -168,7 +159,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             get
             {
-                return ((DrawMode)mDrawMode != DrawMode.NONE);
+                return ((DrawMode)mDrawMode != DrawMode.DRAW_NOTHING);
             }
         }
 
@@ -289,7 +280,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
                     // When a drawing drag starts in any draw mode, the currently selected areas
                     // are toggled off so the new shape is not drawn over a selection.
-                    if (mDrawMode != DrawMode.NONE)
+                    if (mDrawMode != DrawMode.DRAW_NOTHING)
                     {
                         var areas = VF.Controller.Project
                             .Areas
@@ -337,7 +328,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             {
                 mStartDragPoint = new Point3D(snappingHandlePoint.Value.X, snappingHandlePoint.Value.Y, snappingHandlePoint.Value.Z);
             }
-            else if (mDrawMode != DrawMode.NONE && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Grid)
+            else if (mDrawMode != DrawMode.DRAW_NOTHING && mHitTestResult.Count > 0 && mHitTestResult[0].Type == HitType.Grid)
             {
                 var hitPoint = mHitTestResult[0].SnappedPointHit;
                 // Visible column lines also force snapping to the nearest grid point, even when no

@@ -4,15 +4,12 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.UI;
-using IXRARIX.UI.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Views;
-using IXRARIX.VisualFoundation.Data.Database;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {

@@ -6,7 +6,7 @@ using System.Windows.Media.Media3D;
 using System.Windows.Media;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
-using IXRARIX.UI.Graphics.BaseVisual3D;
+using static IXRARIX.UI.Graphics.BaseVisual3D;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Management;
 using IXRARIX.Core.Utility;

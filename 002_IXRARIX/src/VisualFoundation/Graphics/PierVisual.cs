@@ -2,10 +2,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 using IXRARIX.Core.Geometry;
-using IXRARIX.UI.ModelParser;
-using IXRARIX.UI.WPF;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
@@ -300,7 +299,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                         (sPoint.Z + ePoint.Z) / 2.0);
                     // In picture view, spacing scales with the pier's longest side. In other views
                     // it scales with the pixel size, so labels stay clear of the drawn line.
-                    if (Filter.DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
+                    if (Filter.DrawingQuality == IXRARIX.UI.Filters.GraphicQuality.PICTURE_VIEW)
                         gt.LineSpacing = maxMemberDimension * 1.5;
                     else
                         gt.LineSpacing = this.Preferences.PixelSize * BaseGraphics.PixelSize * 2.0;

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 using System.Linq;
 using Ab3d.DirectX;
 using IXRARIX.VisualFoundation.Data;

@@ -13,8 +13,9 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 using System.Linq;
-using IXRARIX.VisualFoundation.Data.ProgramColors;
+using static IXRARIX.VisualFoundation.Data.ProgramColors;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
@@ -22,7 +23,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 	/// Draws one pile's result in 3D, shifted along Z by its computed displacement, and supplies
 	/// its label and hover text.
 	/// </summary>
-	public class PileResultVisual : VFBaseVisual3D
+	public partial class PileResultVisual : VFBaseVisual3D
 	{
 		private PileResult mResult;
 		private Pile mPile;

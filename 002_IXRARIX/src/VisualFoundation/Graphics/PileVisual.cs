@@ -18,7 +18,6 @@ using IXRARIX.Core.Engineering;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Units;
 using IXRARIX.UI.Graphics;
-using Stimulsoft.Report.Check;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 namespace IXRARIX.VisualFoundation.Graphics
@@ -311,7 +310,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                     middle.Z -= PileLength;
                     Point3D offset = new Point3D((begin.X + middle.X) / 2, (begin.Y + middle.Y) / 2, (begin.Z + middle.Z) / 2);
 
-                    if (Filter.DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
+                    if (Filter.DrawingQuality == IXRARIX.UI.Filters.GraphicQuality.PICTURE_VIEW)
                     {
                         t.LineSpacing = this.maxMemberDimension * 1.5;
                     }

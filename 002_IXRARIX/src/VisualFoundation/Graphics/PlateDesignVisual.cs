@@ -21,7 +21,6 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Structure;
-using IXRARIX.VisualFoundation.Data.Loading;
 using IXRARIX.VisualFoundation.Management;
 
 using IXRARIX.VisualFoundation.Data.Reporting;
@@ -235,7 +234,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
 				if (lineViewPlane == null || !lineViewVisuals.Children.Contains(lineViewPlane))
 				{
-					if (DrawingQuality != ETDrawingQuality.PICTURE_QUALITY)
+					if (DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 					{
 						Point3D p1 = new Point3D(n1.X, n1.Y, n1.Z);
 						Point3D p2 = new Point3D(n2.X, n2.Y, n2.Z);
@@ -280,7 +279,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
 				if (pictureViewObject == null || !pictureViewVisuals.Children.Contains(pictureViewObject))
 				{
-					if (DrawingQuality == ETDrawingQuality.PICTURE_QUALITY)
+					if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 					{
 						CoreGraphics.Vector3D v1, v2, normal;
 						v1 = new CoreGraphics.Vector3D(n2, n1, true);
@@ -421,24 +420,24 @@ namespace IXRARIX.VisualFoundation.Graphics
 
 				// LineView aka DrawingView aka when drawing the plate
 				var height = 1.0;
-                if (DrawingQuality == ETDrawingQuality.PICTURE_QUALITY)
+                if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 				{
 					height = mPlate.Thickness;
 				}
 
 				foreach (var boundary in boundingPolys)
 				{
-					List<Geometry2D.Point> polyBoundary = new List<Geometry2D.Point>();
+					List<Point> polyBoundary = new List<Point>();
 					// Corners are reversed before extrusion, which sets the winding and so the
 					// face direction of the extruded mesh.
 					boundary.ReverseCorners();
 					foreach (CoreGraphics.Point3D p in boundary.CornerPoints)
 					{
-						polyBoundary.Add(new Geometry2D.Point(p.X, p.Y));
+						polyBoundary.Add(new Point(p.X, p.Y));
 					}
 
-					var floorWithHole = new List<List<Geometry2D.Point>>();
-					var mesh = CreateExtrudedMeshGeometry(new List<List<Geometry2D.Point>>() { polyBoundary }, floorWithHole, true, height, true);
+					var floorWithHole = new List<List<Point>>();
+					var mesh = CreateExtrudedMeshGeometry(new List<List<Point>>() { polyBoundary }, floorWithHole, true, height, true);
 
 					var plateModel = new GeometryModel3D()
 					{
@@ -673,9 +672,9 @@ namespace IXRARIX.VisualFoundation.Graphics
 			// Rebuilds only the visual needed for the current drawing quality, and only when it is
 			// missing.
 			if (((lineViewPlane == null || !lineViewVisuals.Children.Contains(lineViewPlane)) &&
-				DrawingQuality != ETDrawingQuality.PICTURE_QUALITY) ||
+				DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY) ||
 				((pictureViewObject == null || !pictureViewVisuals.Children.Contains(pictureViewObject)) &&
-				DrawingQuality == ETDrawingQuality.PICTURE_QUALITY))
+				DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY))
 			{
 				SetupVisuals();
 			}
@@ -692,7 +691,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
             Transform.Freeze();
 
-            if (DrawingQuality == ETDrawingQuality.PICTURE_QUALITY)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 pictureViewTransform.Centroid = new Vector3D(mDesignPlate.Plate.Centroid.X, mDesignPlate.Plate.Centroid.Y, mDesignPlate.Plate.Centroid.Z);
             }
@@ -1133,9 +1132,9 @@ namespace IXRARIX.VisualFoundation.Graphics
         }
 
 		private static Dictionary<Area, Tuple<double, double>> BoundaryAreaResults = null;
-		private static Dictionary<CoreGraphics.IPolygon3D, Tuple<double, double>> ColumnLineResults = null;
+		private static Dictionary<IPolygon3D, Tuple<double, double>> ColumnLineResults = null;
 
-		private static Dictionary<T, Tuple<double, double>> RegionAreaOfSteel<T>(IEnumerable<T> boundaries, Func<T, CoreGraphics.IPolygon3D> transform)
+		private static Dictionary<T, Tuple<double, double>> RegionAreaOfSteel<T>(IEnumerable<T> boundaries, Func<T, IPolygon3D> transform)
 		{
 			// Each region keeps the largest provided area among overlapping plates; regions with
 			// none are left out, and required steel is stored as zero.
@@ -1148,7 +1147,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 					.AddExpression(box.Key, Tuple.Create(box.AreaProvided, 0.0)));
 		}
 
-		private static IEnumerable<CoreGraphics.IPolygon3D> ColumnLineBoxes()
+		private static IEnumerable<IPolygon3D> ColumnLineBoxes()
 		{
 			return VF.Controller.Project.ColumnLines.NamedBoxes()
 				.Select(pair => pair.Item2)
@@ -1160,7 +1159,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 			return VF.Controller.Project.Areas.Where(a => !a.IsHole);
 		}
 
-		private static IEnumerable<DesignPlate> IntersectedPlates(CoreGraphics.IPolygon3D boundary)
+		private static IEnumerable<DesignPlate> IntersectedPlates(IPolygon3D boundary)
 		{
 			return VF.Controller.Project.Design.DesignPlates.Where(plate => plate.Plate.Overlaps(boundary));
 		}

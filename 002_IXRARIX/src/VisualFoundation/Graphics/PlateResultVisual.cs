@@ -25,7 +25,7 @@ namespace IXRARIX.VisualFoundation.Graphics
     /// <summary>
     /// Class for plate visual in results analysis (not modeling)
     /// </summary>
-    public class PlateResultVisual : PlateVisual
+    public partial class PlateResultVisual : PlateVisual
     {
         private PlateResult mResult = null;
 
@@ -178,7 +178,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                     mTextures[i] = values[i];
                 }
             }
-            if (DrawingQuality == ETDrawingQuality.Picture)
+            if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
             {
                 if (pictureViewVisuals.Children.Count < 1)
                     return;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
@@ -11,13 +12,9 @@ using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.UI.Graphics;
 using IXRARIX.UI.Utilities;
-using IXRARIX.VFGeometricOperations.Math;
 using IXRARIX.VisualFoundation.Data;
-using IXRARIX.VisualFoundation.Data.DataObject;
-using IXRARIX.VisualFoundation.Data.Interfaces;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VFGeometricOperations.Geometric;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {

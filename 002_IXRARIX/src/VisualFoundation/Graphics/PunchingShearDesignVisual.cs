@@ -104,7 +104,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             // Geometry is built only when the target group is empty. Update clears both groups
             // first to force a rebuild, and without that this call does nothing.
-            if (DrawingQuality != ETGraphicsQuality.PICTURE_QUALITY && lineViewVisuals.Children.Count < 1 && Poly != null)
+            if (DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY && lineViewVisuals.Children.Count < 1 && Poly != null)
             {
                 ClearPixelTransformations();
                 List<Point3D> pts = new List<Point3D>();

@@ -11,7 +11,6 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Management;
 using System;
-using IXRARIX.VisualFoundation.Data.Load;
 using Point3D = System.Windows.Media.Media3D.Point3D;
 
 namespace IXRARIX.VisualFoundation.Graphics
@@ -135,7 +134,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         public void UpdatePolygon()
         {
             IPolygon3D poly = GetPoly();
-            if (DrawingQuality != DrawingQuality.PRESENTATION_QUALITY && lineViewVisuals.Children.Count < 1 && poly != null)
+            if (DrawingQuality != GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY && lineViewVisuals.Children.Count < 1 && poly != null)
             {
                 ClearPixelTransformations();
 

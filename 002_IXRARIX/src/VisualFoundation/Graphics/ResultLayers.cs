@@ -17,9 +17,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.Core.Engineering;
 
-using CorePlateResult			= IXRARIX.Core.Engineering.Results.PlateResult;
 using CoreResultRange			= IXRARIX.Core.Engineering.Results.ResultRange;
-using CoreMemberResult		    = IXRARIX.Core.Engineering.Results.MemberResult;
 using CoreMemberDisplacement	= IXRARIX.Core.Engineering.Results.MemberDisplacement;
 using CoreMemberForce			= IXRARIX.Core.Engineering.Results.MemberForce;
 using CoreMemberStress			= IXRARIX.Core.Engineering.Results.MemberStress;
@@ -27,11 +25,9 @@ using CorePlateDisplacement		= IXRARIX.Core.Engineering.Results.PlateDisplacemen
 using CorePlateGlobalForce		= IXRARIX.Core.Engineering.Results.PlateGlobalForce;
 
 using VFMemberResult			= IXRARIX.VisualFoundation.Data.Results.MemberResult;
-using VFMemberResults			= IXRARIX.VisualFoundation.Data.Results.MemberResults;
 using VFMeshedPlate				= IXRARIX.VisualFoundation.Data.Meshing.MeshedPlate;
 using VFPileResult				= IXRARIX.VisualFoundation.Data.Results.PileResult;
 using VFPlateResult				= IXRARIX.VisualFoundation.Data.Results.PlateResult;
-using VFPlateResults			= IXRARIX.VisualFoundation.Data.Results.PlateResults;
 using VFResultCase				= IXRARIX.VisualFoundation.Data.Results.ResultCase;
 
 /* This is the layer for results diagrams and visualization.
@@ -40,7 +36,7 @@ using VFResultCase				= IXRARIX.VisualFoundation.Data.Results.ResultCase;
 namespace IXRARIX.VisualFoundation.Graphics
 {
 	//----------------------------------------------------------------------
-	public class ResultLayers : GraphicObjectLayer
+	public partial class ResultLayers : GraphicObjectLayer
 	{
 		public ColorContourBar				mGradeBeamColorBar;
 		public VerticalColorContourBar		mPlateColorBar;

@@ -66,13 +66,13 @@ namespace IXRARIX.VisualFoundation.Graphics
         private static void CreatePlateMomentShearDiagram(ILine3D l)
         {
             // A line shorter than 1 or no visible result case gives no diagram.
-            if (l.Length < 1 || Data.Result.ResultFilter.Filter.VisibleResultCase == null)
+            if (l.Length < 1 || ResultFilter.Filter.VisibleResultCase == null)
                 return;
             var e = new Polygon3D(VisualFoundation.Management.VF.Controller.Project.Model.Foundation.OutsideBoundary);
             PlateResultGraphFilter.Filter.SetLocation(l);
             PlateResultGraphWindow.Display(VisualFoundation.Management.VF.Controller.FullFileNameAndPath,
-                    "Result Case: " + Data.Result.ResultFilter.Filter.VisibleResultCase.FullName, e,
-                        Data.Result.ResultFilter.Filter.VisiblePlateResultAtPoint,
+                    "Result Case: " + ResultFilter.Filter.VisibleResultCase.FullName, e,
+                        ResultFilter.Filter.VisiblePlateResultAtPoint,
                 VisualFoundation.Management.VF.Controller.UnitsChange);
         }
 
@@ -95,7 +95,7 @@ namespace IXRARIX.VisualFoundation.Graphics
             if (!mRubberBanding.DraggingLine &&
                 mMouseDownPointRecorded &&
                 mStartDragPoint.HasValue &&
-                Data.Result.ResultFilter.Filter.ShowSlab)
+                ResultFilter.Filter.ShowSlab)
             {
                 var mousePosition = e.GetPosition(this);
                 // More than 5 pixels of movement on either axis starts the line, so small jitter
@@ -227,9 +227,9 @@ namespace IXRARIX.VisualFoundation.Graphics
 
         protected override void OnMouseDoubleClick(MouseButtonEventArgs e)
         {
-            if (IXRARIX.VisualFoundation.Data.Result.ResultFilter.Filter.VisibleResultCase != null)
+            if (IXRARIX.VisualFoundation.ResultFilter.Filter.VisibleResultCase != null)
             {
-                VisualFoundation.Management.VF.Controller.CreateSelectedResultReport(IXRARIX.VisualFoundation.Data.Result.ResultFilter.Filter.VisibleResultCase);
+                VisualFoundation.Management.VF.Controller.CreateSelectedResultReport(IXRARIX.VisualFoundation.ResultFilter.Filter.VisibleResultCase);
             }
 
             // Marked handled even with no visible result case, so the double click goes no

@@ -2,8 +2,6 @@ using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.ModelFilter;
-using IXRARIX.VisualFoundation.Views;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media.Media3D;
@@ -14,7 +12,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 	/// Holds the four load layers for one load case and decides whether they are shown in the
 	/// active view mode.
 	/// </summary>
-	public class ServiceCaseLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
+	public partial class ServiceCaseLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
     {
 		public readonly int LoadCaseID;
 
@@ -77,7 +75,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                 return this.mPierLoadLayer;
             else if (p is MemberLoad)
             {
-                if ((p as MemberLoad).Element.Source == WallType.GradeBeam)
+                if ((p as MemberLoad).Element.Source == Data.Structure.MemberSource.GradeBeam)
                     return this.mGradeBeamLoadLayer;
                 else
                     return this.mWallLoadLayer;

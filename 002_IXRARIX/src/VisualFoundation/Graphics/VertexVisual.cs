@@ -7,7 +7,7 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.Core.Units;
 using IXRARIX.UI.Graphics;
 using System.Windows.Media.Media3D;
-using IXRARIX.UI.Graphics.BaseVisual3D;
+using static IXRARIX.UI.Graphics.BaseVisual3D;
 using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Management;
 using System.Collections.Generic;

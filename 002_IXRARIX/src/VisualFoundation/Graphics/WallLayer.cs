@@ -2,15 +2,13 @@ using System.ComponentModel;
 using System.Windows.Media.Media3D;
 
 using IXRARIX.UI;
-using IXRARIX.UI.Geometry;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data;
-using IXRARIX.VisualFoundation.Data.Database;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
-	public class WallLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
+	public partial class WallLayer : IXRARIX.UI.Graphics.GraphicObjectLayer
 	{
 		private void Filter_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{

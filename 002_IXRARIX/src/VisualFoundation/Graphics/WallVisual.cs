@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
+using Point3D = System.Windows.Media.Media3D.Point3D;
 
 using IXRARIX.UI.Graphics;
 using IXRARIX.Core.Geometry;
@@ -12,8 +13,6 @@ using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
-using IXRARIX.VisualFoundation.Resources;
-using IXRARIX.VisualFoundation.Processors;
 using BaseVisual3D = IXRARIX.UI.Graphics.BaseVisual3D;
 
 namespace IXRARIX.VisualFoundation.Graphics
@@ -298,7 +297,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                     Point3D modelLocation = new Point3D((loc0.X + loc1.X) / 2.0,
                         (loc0.Y + loc1.Y) / 2.0, (loc0.Z + loc1.Z) / 2.0);
 
-                    if (Filter.DrawingQuality == GraphicObjectLayer.DrawingQualityType.MATERIAL_QUALITY)
+                    if (Filter.DrawingQuality == IXRARIX.UI.Filters.GraphicQuality.PICTURE_VIEW)
                     {
                         // In material view the line spacing follows the wall width, and in other
                         // views it follows pixel size.
