@@ -2,7 +2,7 @@ using IXRARIX.UI.Inspector;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Inspectors;
-using static IXRARIX.VisualFoundation.Management.VF;
+using VF = IXRARIX.VisualFoundation.Management.VF;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;

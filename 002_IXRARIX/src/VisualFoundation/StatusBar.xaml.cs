@@ -1,7 +1,7 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Data;
-using static IXRARIX.VisualFoundation.Management.VF;
+using VF = IXRARIX.VisualFoundation.Management.VF;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Input;

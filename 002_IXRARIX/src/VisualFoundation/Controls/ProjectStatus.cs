@@ -47,7 +47,7 @@ namespace IXRARIX.VisualFoundation.Controls
                 mPanel.Children.Add(Line(item));
         }
 
-        private static IEnumerable<StatusItem> MakeItems(Project project)
+        private static IEnumerable<StatusItem> MakeItems(IReadOnlyProject project)
         {
             yield return GenericItem.Seperator;
             foreach (var item in Stage("Meshing", project.MeshingInfo)

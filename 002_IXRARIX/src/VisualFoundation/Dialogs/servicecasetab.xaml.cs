@@ -115,7 +115,7 @@ namespace IXRARIX.VisualFoundation.Dialogs
             if (dialog.ShowDialog() == true)
             {
                 UpdateCaseList();
-                if (BaseGraphics.ActiveViewType == eActiveViewType.ModelView)
+                if (BaseGraphics.ActiveViewType == GraphicMode.Model)
                 {
                     // In the model view, the new case becomes the visible one so its loads show at
                     // once.

@@ -62,7 +62,7 @@ namespace IXRARIX.VisualFoundation.Inspectors.Design
 
         public override void ShowDialog(string propertyName)
         {
-            if (propertyName == nameof(UIDesignPier.Reinforcement))
+            if (propertyName == nameof(UIConcreteColumnParams.Reinforcement))
             {
                 // The dialog opens with the first selected pier's reinforcement and bar system,
                 // and on OK the result is applied to every selected pier.

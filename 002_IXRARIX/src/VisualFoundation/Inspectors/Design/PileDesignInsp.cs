@@ -62,7 +62,7 @@ namespace IXRARIX.VisualFoundation.Inspectors.Design
 
         public override void ShowDialog(string propertyName)
         {
-            if (propertyName == nameof(UIDesignPile.Reinforcement))
+            if (propertyName == nameof(UIConcreteColumnParams.Reinforcement))
             {
                 // Only concrete column parameters carry reinforcement; for other parameter types
                 // this is null and no dialog is shown.

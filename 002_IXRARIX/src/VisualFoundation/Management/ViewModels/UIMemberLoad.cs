@@ -501,12 +501,12 @@ namespace IXRARIX.VisualFoundation.Management.ViewModels
         }
 
         /// <summary>
-        /// Loads whose element did not come from the foundation geometry are titled as wall loads.
+        /// Loads whose element is not a grade beam are titled as wall loads.
         /// The plural flag does not change the text.
         /// </summary>
         public override string Heading( bool plural )
         {
-            if ( mWrappedLoad.Element.Source != GeometrySource.Foundation )
+            if ( mWrappedLoad.Element.Source != MemberSource.GradeBeam )
             {
                 return "Wall Load";
             }

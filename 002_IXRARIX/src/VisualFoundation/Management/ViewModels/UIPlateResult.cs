@@ -64,6 +64,14 @@ namespace IXRARIX.VisualFoundation.Management.ViewModels
             this.mIsResultCaseSummary = rcSummary;
 			mCategoryOverride = categoryOverride;
         }
+
+        /// <summary>
+        /// The envelope of a result case's plate results.
+        /// </summary>
+        public UIPlateResult(IEnumerable<PlateResult> results, bool isShowAll, string categoryOverride)
+            : this(results.Select(r => new UIPlateResult(r)), isShowAll, categoryOverride)
+        {
+        }
         #endregion
         #region Exposed Properties
 

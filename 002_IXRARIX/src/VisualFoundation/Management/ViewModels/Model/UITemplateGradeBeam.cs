@@ -11,17 +11,17 @@ namespace IXRARIX.VisualFoundation.Management.ViewModels.Model
 	public class UITemplateGradeBeam : UIGradeBeam
 	{
 		public UITemplateGradeBeam(Member p, LoadCase c)
-			: base(p, c, isGrp: false)
+			: base(p, c, isTemplate: true)
 		{
 		}
 
 		/// <summary>
-		/// Templates have no placement of their own, so the end locations and template load are
-		/// hidden from the panel.
+		/// Templates have no placement of their own, so the end locations are hidden from the
+		/// panel.
 		/// </summary>
 		public override bool Visible(string propertyName, string categoryName)
 		{
-			if (propertyName == nameof(Location1) || propertyName == nameof(Location2) || propertyName == nameof(TemplateLoad))
+			if (propertyName == nameof(Location1) || propertyName == nameof(Location2))
 			{
 				return false;
 			}

@@ -11,17 +11,16 @@ namespace IXRARIX.VisualFoundation.Management.ViewModels.Model
 	public class UITemplateWall : UIWall
 	{
 		public UITemplateWall(Member p, LoadCase c)
-			: base(p, c, isGrp: false)
+			: base(p, c, isTemplate: true)
 		{
 		}
 
 		/// <summary>
-		/// Wall templates have no placement of their own, so the end locations and template load
-		/// are hidden.
+		/// Wall templates have no placement of their own, so the end locations are hidden.
 		/// </summary>
 		public override bool Visible(string propertyName, string categoryName)
 		{
-			if (propertyName == nameof(Location1) || propertyName == nameof(Location2) || propertyName == nameof(TemplateLoad))
+			if (propertyName == nameof(Location1) || propertyName == nameof(Location2))
 			{
 				return false;
 			}

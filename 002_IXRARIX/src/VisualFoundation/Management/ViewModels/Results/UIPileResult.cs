@@ -41,6 +41,14 @@ public class UIPileResult : UIBaseResult
         mHideName = hideName;
     }
 
+    /// <summary>
+    /// The envelope of a result case's pile results; isShowAll hides the single pile name.
+    /// </summary>
+    public UIPileResult(IEnumerable<PileResult> results, bool isShowAll)
+        : this(results.Select(r => new UIPileResult(r)).ToList(), isShowAll)
+    {
+    }
+
     [DisplayName("Pile")]
     [Description("The data object associated with this result.")]
     [Category("Selected")]
