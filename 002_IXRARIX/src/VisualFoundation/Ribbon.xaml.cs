@@ -101,7 +101,7 @@ namespace IXRARIX.VisualFoundation
 			}
 
 			// change the radio buttons
-			if (change.Type == ChangeType.Geometry || change.Type == ChangeType.Window) {
+			if (change.Type == ChangeType.Data || change.Type == ChangeType.Window) {
 				// Both Select buttons, on the Model tab and on the Loads tab, mirror DRAW_NOTHING
 				// so they agree whichever tab is showing.
 				mDrawNothing.IsChecked   = ModelFilter.Filter.DrawMode == DrawMode.DRAW_NOTHING;

@@ -26,7 +26,7 @@ namespace IXRARIX.VisualFoundation
                 // A null current inspector counts as a first change. This includes when the
                 // factories produced none, so every change then rebuilds. After a rebuild the
                 // first inspector becomes current.
-                if (FirstChangeWithProjectOpen || change.Type == ChangeType.Selection || change.Type == ChangeType.New)
+                if (FirstChangeWithProjectOpen || change.Type == ChangeType.Selection || change.Type == ChangeType.Project)
                 {
                     mCachedInspectors = CreateInspectors();
                     mCurrentInspector = mCachedInspectors.FirstOrDefault();

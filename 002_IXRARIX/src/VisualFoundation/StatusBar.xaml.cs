@@ -27,7 +27,7 @@ namespace IXRARIX.VisualFoundation
         {
             // A new project needs its progress task bound. A window change may switch the view
             // type, so MouseLocation is re-read.
-            if (change.Type == ChangeType.New) SetProgress();
+            if (change.Type == ChangeType.Project) SetProgress();
             else if (change.Type == ChangeType.Window) OnPropertyChanged("MouseLocation");
         }
 

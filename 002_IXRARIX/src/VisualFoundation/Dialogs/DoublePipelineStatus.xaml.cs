@@ -56,7 +56,7 @@ namespace IXRARIX.VisualFoundation.Dialogs
     /// </summary>
     public void OnChange(Change change)
       {
-      if (change.Type == ChangeType.VisualFoundationOpened)
+      if (change.Type == ChangeType.Project)
         {
         GetProgress();
         }
