@@ -52,13 +52,13 @@ namespace IXRARIX.UI.Licensing
             {
                 manager.RegisterFreeTrial(email.Text);
                 return TrialUnlocked;
-            });
+            }, false);
             var code = Field(trial, "Unlock code", new TextBox());
             Action(trial, "Unlock", () =>
             {
                 manager.UnlockFreeTrial(code.Text);
                 return TrialUnlocked;
-            });
+            }, false);
 
             var exit = new Button { Content = "Exit", Width = 75, IsCancel = true, HorizontalAlignment = HorizontalAlignment.Right, Margin = new Thickness(0, 10, 0, 0) };
             exit.Click += (s, e) => DialogResult = false;
@@ -93,9 +93,10 @@ namespace IXRARIX.UI.Licensing
         }
 
         /// <summary>
-        /// A button whose action reports whether a licence or trial is now in force.
+        /// A button whose action reports whether a licence or trial is now in force; a refused
+        /// licence request shows the licence client's reason (the trial manager tells its own).
         /// </summary>
-        private void Action(StackPanel page, string text, Func<bool> action)
+        private void Action(StackPanel page, string text, Func<bool> action, bool showLicenseError = true)
         {
             var button = new Button { Content = text, HorizontalAlignment = HorizontalAlignment.Right, Padding = new Thickness(10, 2, 10, 2), Margin = new Thickness(0, 6, 0, 0) };
             button.Click += (s, e) =>
@@ -103,7 +104,7 @@ namespace IXRARIX.UI.Licensing
                 mStatus.Text = "";
                 if (action())
                     DialogResult = true;
-                else
+                else if (showLicenseError)
                     mStatus.Text = mManager.LastLicenseError;
             };
             page.Children.Add(button);
