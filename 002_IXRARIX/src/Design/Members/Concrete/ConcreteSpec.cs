@@ -1,6 +1,8 @@
 using System;
 using IXRARIX.Design.Plates.Concrete;
 
+using IXRARIX.Design.Results;
+
 namespace IXRARIX.Design.Members.Concrete
 {
 	/// <summary>
@@ -89,6 +91,11 @@ namespace IXRARIX.Design.Members.Concrete
 		/// The uniform stress of the compression block and its depth over the neutral axis depth.
 		/// </summary>
 		public abstract (double Stress, double Beta1) StressBlock(double fc);
+
+		/// <summary>
+		/// The concrete strain at the extreme compression fiber at failure.
+		/// </summary>
+		public virtual double UltimateStrain => 0.003;
 
 		/// <summary>
 		/// The factor on reinforcement stresses (the material factor where the code has one).
