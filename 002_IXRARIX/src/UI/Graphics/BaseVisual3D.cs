@@ -184,6 +184,14 @@ namespace IXRARIX.UI.Graphics
 		}
 
 		/// <summary>
+		/// Drops the visuals of every data object, before another project is opened.
+		/// </summary>
+		public static void ClearAllVisuals()
+		{
+			KeepOnly(Enumerable.Empty<BaseVisual3D>());
+		}
+
+		/// <summary>
 		/// Visuals still in use: the current visual of their data object or placed in a layer.
 		/// </summary>
 		internal static List<BaseVisual3D> LiveVisuals()

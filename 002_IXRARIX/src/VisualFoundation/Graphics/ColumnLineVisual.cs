@@ -8,6 +8,7 @@ using System.Windows;
 using IXRARIX.UI.Graphics;
 using IXRARIX.Data.UI;
 using IXRARIX.Core.Utility;
+using IXRARIX.Core.Interfaces;
 using IXRARIX.VisualFoundation.Data.Design;
 using static IXRARIX.VisualFoundation.Data.ProgramColors;
 using IXRARIX.VisualFoundation.Data.Structure;
