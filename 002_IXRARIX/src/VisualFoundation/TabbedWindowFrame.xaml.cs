@@ -703,7 +703,7 @@ namespace IXRARIX.VisualFoundation
             GraphicController.MoveTitleBlockForPrinting(null, 16);
             var modelImage = GetFullModelImage();
             GraphicController.RestoreTitleBlock();
-            pictures.Add(typeof(ModelGeometryReport), modelImage.SequenceOne());            
+            pictures.Add(typeof(FullReport), modelImage.SequenceOne());            
 
             if (VF.Controller.Project.IsDesignDone && groups.Contains(TableGroup.Design))
             {
@@ -728,7 +728,7 @@ namespace IXRARIX.VisualFoundation
                 bearingFilter.PlateResultType = DesignViewResult.BearingUnity;
                 GraphicController.MoveTitleBlockForPrinting("Bearing Pressure Unity", 24);
                 var bearingImage = GetDesignImage(bearingFilter);
-                pictures.Add(typeof(DesignBearingReport), bearingImage.SequenceOne());
+                pictures.Add(typeof(BearingDesignTable), bearingImage.SequenceOne());
 
 
                 bearingFilter.PlateResultType = DesignViewResult.ShearFactor;
@@ -738,7 +738,7 @@ namespace IXRARIX.VisualFoundation
                 if (VF.Controller.Project.Design.DesignPlates.Any(dp => dp.Check.ShearChecks.Any()))
                 {
                     var shearImage = GetDesignImage(bearingFilter);
-                    pictures.Add(typeof(DesignShearReport), shearImage.SequenceOne());
+                    pictures.Add(typeof(SlabShearDesignTable), shearImage.SequenceOne());
                 }
 
                 // A one-layer project gets only top-layer X and Y images. Otherwise both top and
@@ -763,8 +763,8 @@ namespace IXRARIX.VisualFoundation
                     GraphicController.MoveTitleBlockForPrinting("Required Y Reinforcing", 24);
                     var requiredYImage = GetDesignImage(bearingFilter);
 
-                    pictures.Add(typeof(DesignSuggestedXReport), new[] { suggestedXImage, requiredXImage }.Enumerate());
-                    pictures.Add(typeof(DesignSuggestedYReport), new[] { suggestedYImage, requiredYImage }.Enumerate());
+                    pictures.Add(typeof(SlabSingleXFlexureDesignTable), new[] { suggestedXImage, requiredXImage }.Enumerate());
+                    pictures.Add(typeof(SlabSingleYFlexureDesignTable), new[] { suggestedYImage, requiredYImage }.Enumerate());
                 }
                 else
                 {
@@ -786,8 +786,8 @@ namespace IXRARIX.VisualFoundation
                     GraphicController.MoveTitleBlockForPrinting("Required Top Y Reinforcing", 24);
                     var requiredYTopImage = GetDesignImage(bearingFilter);
 
-                    pictures.Add(typeof(DesignSuggestedXReport), new[] { suggestedXTopImage, requiredXTopImage }.Enumerate());
-                    pictures.Add(typeof(DesignSuggestedYReport), new[] { suggestedYTopImage, requiredYTopImage }.Enumerate());
+                    pictures.Add(typeof(SlabTopXFlexureDesignTable), new[] { suggestedXTopImage, requiredXTopImage }.Enumerate());
+                    pictures.Add(typeof(SlabTopYFlexureDesignTable), new[] { suggestedYTopImage, requiredYTopImage }.Enumerate());
 
                     bearingFilter.PlateResultType = DesignViewResult.SteelSuggested;
                     bearingFilter.PlateReinforcingDirection = DesignFilter.ETReinforcingDirection.X;
@@ -806,8 +806,8 @@ namespace IXRARIX.VisualFoundation
                     GraphicController.MoveTitleBlockForPrinting("Required Bottom Y Reinforcing", 24);
                     var requiredYBottomImage = GetDesignImage(bearingFilter);
 
-                    pictures.Add(typeof(DesignSuggestedBottomXReport), new[] { suggestedXBottomImage, requiredXBottomImage }.Enumerate());
-                    pictures.Add(typeof(DesignSuggestedBottomYReport), new[] { suggestedYBottomImage, requiredYBottomImage }.Enumerate());
+                    pictures.Add(typeof(SlabBottomXFlexureDesignTable), new[] { suggestedXBottomImage, requiredXBottomImage }.Enumerate());
+                    pictures.Add(typeof(SlabBottomYFlexureDesignTable), new[] { suggestedYBottomImage, requiredYBottomImage }.Enumerate());
                 }
 
                 DesignFilter.ReplaceFilter(filter);
