@@ -1,7 +1,7 @@
 using IXRARIX.Core.Interfaces;
 using IXRARIX.UI.Graphics;
 using IXRARIX.VisualFoundation.Data;
-using static IXRARIX.VisualFoundation.Management.VF;
+using VF = IXRARIX.VisualFoundation.Management.VF;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -27,7 +27,7 @@ namespace IXRARIX.VisualFoundation
         {
             // A new project needs its progress task bound. A window change may switch the view
             // type, so MouseLocation is re-read.
-            if (change.Type == ChangeType.New) SetProgress();
+            if (change.Type == ChangeType.Project) SetProgress();
             else if (change.Type == ChangeType.Window) OnPropertyChanged("MouseLocation");
         }
 

@@ -17,9 +17,7 @@ using IXRARIX.Core.Utility;
 using IXRARIX.VisualFoundation.Data.Results;
 using IXRARIX.Core.Engineering;
 
-using CorePlateResult			= IXRARIX.Core.Engineering.Results.PlateResult;
 using CoreResultRange			= IXRARIX.Core.Engineering.Results.ResultRange;
-using CoreMemberResult		    = IXRARIX.Core.Engineering.Results.MemberResult;
 using CoreMemberDisplacement	= IXRARIX.Core.Engineering.Results.MemberDisplacement;
 using CoreMemberForce			= IXRARIX.Core.Engineering.Results.MemberForce;
 using CoreMemberStress			= IXRARIX.Core.Engineering.Results.MemberStress;
@@ -40,7 +38,7 @@ using VFResultCase				= IXRARIX.VisualFoundation.Data.Results.ResultCase;
 namespace IXRARIX.VisualFoundation.Graphics
 {
 	//----------------------------------------------------------------------
-	public class ResultLayers : GraphicObjectLayer
+	public partial class ResultLayers : GraphicObjectLayer
 	{
 		public ColorContourBar				mGradeBeamColorBar;
 		public VerticalColorContourBar		mPlateColorBar;
