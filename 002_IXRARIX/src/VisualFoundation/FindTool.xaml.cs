@@ -382,7 +382,7 @@ namespace IXRARIX.VisualFoundation
                     case Data.Structure.MemberSource.GradeBeam:
                         return tb.Table.DataType == typeof(Data.Structure.GradeBeam);
                     case Data.Structure.MemberSource.Wall:
-                        return tb.Table.DataType == typeof(Wall);
+                        return tb.Table.DataType == typeof(Data.Structure.Wall);
                 }
             }
             return false;

@@ -30,7 +30,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		protected BaseReportTable(string title, TableGroup group, bool isPrimary = true) : base(title, group, isPrimary){}
+		protected BaseReportTable(string title, TableGroup group, bool primary = true) : base(title, group, primary){}
 
 		/// <summary>
 		/// A report that is not an IProgramTextReport is passed on as null, and the override must

@@ -63,7 +63,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 			}
 		}
 
-		public override DataType DataType { get { return typeof(ControlsDisplayMode); } }
+		public override DataType DataType { get { return typeof(DesignMember); } }
 
 		/// <summary>
 		/// Depends on the project having design members, while the rows come from
@@ -100,8 +100,8 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 				// once at the end, for example "12 : 14 in".
 				newRow.AddCell(i++, Unit.show(CustomUnit.LENGTH_SMALL_UNIT, designMember.ConcreteBeamParams.FramingSizeAtStart, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT) + " : " +
 					Unit.show(CustomUnit.LENGTH_SMALL_UNIT, designMember.ConcreteBeamParams.FramingSizeAtEnd, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.NO_UNIT) + " " + Unit.showUnit(CustomUnit.LENGTH_SMALL_UNIT));
-				newRow.AddCell(i++, designMember.ConcreteBeamParams.IgnoreShearFromStartToD.YesNoText() + " : " +
-					designMember.ConcreteBeamParams.IgnoreShearFromDToEnd.YesNoText());
+				newRow.AddCell(i++, YesOrNo(designMember.ConcreteBeamParams.IgnoreShearFromStartToD) + " : " +
+					YesOrNo(designMember.ConcreteBeamParams.IgnoreShearFromDToEnd));
 				newRow.AddCell(i++, designMember.ConcreteBeamParams.CodeType.Name());
 				newRow.AddCell(i++, YesOrNo(designMember.ConcreteBeamParams.HighSeismic));
 				newRow.AddCell(i++, YesOrNo(designMember.ConcreteBeamParams.UseSeismicOverstrength));

@@ -72,7 +72,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 // The center is printed with X and Y only.
                 row.AddCell(col++, c.Center.PrintXY());
                 // Any type other than circular is labelled rectangular.
-                row.AddCell(col++, (c.Type == CompoundWall.WallType.CIRCULAR) ? "Circular" : "Rectangular");
+                row.AddCell(col++, (c.Type == CompoundWall.Shape.Circular) ? "Circular" : "Rectangular");
                 // For a circular wall, this cell holds the radius, as the column heading shows.
                 row.AddCell(col++, c.ShapeWidth);
 

@@ -74,7 +74,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
                 data += "Safety Factors:\n";
                 String type;
-                if (criteria.StabilityCheckLevel == ETBearingLevel.STRENGTH)
+                if (criteria.StabilityCheckLevel == GeotechCheckLevel.Strength)
                     type = "Strength Level Loads";
                 else
                     type = "Service Level Loads";

@@ -52,7 +52,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 row.AddCell(col++, serviceCase.Name);
                 row.AddCell(col++, serviceCase.LoadSource.ToString().SplitCamelCase());
                 // Any self weight type other than None reports as Yes.
-                row.AddCell(col++, (serviceCase.SelfWeightType == SelfWeightType.None ? "No" : "Yes").SplitCamelCase());
+                row.AddCell(col++, (serviceCase.SelfWeightType == ServiceCase.SelfWeight.Exclude ? "No" : "Yes").SplitCamelCase());
                 row.AddCell(col++, serviceCase.LoadCount);
                 row.AddCell(col++, serviceCase.LoadPattern);
                 row.AddCell(col++, serviceCase.IncludeInBuildingCodes ? "Yes" : "No");

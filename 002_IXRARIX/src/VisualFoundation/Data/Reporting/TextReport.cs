@@ -501,7 +501,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         static Type FixTheHackedTypeSystem(IBaseData dataObject)
         {
             Type t = dataObject.GetType();
-            // Plain members come back as Member, so a Member whose Source is GeneratedWall is
+            // Plain members come back as Member, so a Member whose Source is Wall is
             // reported as a Wall and any other Member as a GradeBeam. Only the exact Member type
             // is remapped; any other type is returned unchanged.
             if (t == typeof(Member) && dataObject is Member d)
@@ -509,7 +509,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 Debugging.CheckCondition(d != null);
                 if (d != null)
                 {
-                    return d.Source == MemberSource.GeneratedWall ? typeof(Wall) : typeof(GradeBeam);
+                    return d.Source == MemberSource.Wall ? typeof(Wall) : typeof(GradeBeam);
                 }
                     
             }

@@ -75,7 +75,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                         int col = 0;
                         // The slab name is shown only for loads placed on an area that is set.
                         // Every other case prints "N.A." so the columns stay aligned.
-                        if (al.Type == Loads.AreaLoad.ElementType.Area && al.Area != null)
+                        if (al.Type == Loads.AreaLoad.AreaLoadType.AreaSpecificLoad && al.Area != null)
                             row.AddCell(col++, al.Area.Name);
                         else
                             row.AddCell(col++, "N.A.");

@@ -39,7 +39,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting.PilesAndPiers
 
 			// Two checks match when their titles match and their unity results share the same
 			// Unit, so one strength table gathers every check of that kind across all items.
-			return x.CheckTitle.EqualTitle (y.CheckTitle) && x.Unity.Unit == y.Unity.Unit;
+			return CheckTypes.SameTitle (x.CheckTitle, y.CheckTitle) && x.Unity.Unit == y.Unity.Unit;
 		}
 
 		public int GetHashCode (CheckResult obj)
