@@ -8,7 +8,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.UI.Controls;
 using IXRARIX.UI.Graphics;
-using IXRARIX.UI.Graphics.Controls;
 using IXRARIX.UI.Graphics.Plotting;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Results;

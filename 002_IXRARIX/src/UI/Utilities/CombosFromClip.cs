@@ -1,6 +1,5 @@
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
-using IXRARIX.UI.Services;
 using IXRARIX.UI.Utilities;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,6 @@ using IXRARIX.Data.Materials;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.TwoD;
 using IXRARIX.Data.UI;
-using IXRARIX.Design.Concrete;
 using IXRARIX.Design.Members;
 using IXRARIX.FEA;
 using IXRARIX.VisualFoundation.Data.Design;

@@ -21,7 +21,6 @@ using Microsoft.CodeAnalysis.Scripting;
 using Microsoft.CodeAnalysis.Text;
 using System.Reflection;
 using IXRARIX.Design.Plates.Concrete;
-using IXRARIX.Design.Support;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
 

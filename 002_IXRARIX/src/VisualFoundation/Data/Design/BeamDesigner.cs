@@ -7,7 +7,6 @@ using IXRARIX.Design;
 using IXRARIX.Design.Members;
 using IXRARIX.Design.Members.Concrete;
 using IXRARIX.Design.Members.KFactors;
-using IXRARIX.Design.Members.Model.CtoC;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Members.Steel;
 using IXRARIX.VisualFoundation.Data.Design;

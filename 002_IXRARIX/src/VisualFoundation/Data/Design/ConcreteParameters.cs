@@ -8,8 +8,6 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Utility.Reporting;
 using IXRARIX.Data.Preferences;
 using IXRARIX.Data.Materials;
-using IXRARIX.Design.AISC;
-using IXRARIX.Design.Codes.AISC;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualFoundation.Data.Structure;
 

@@ -11,7 +11,6 @@ using IXRARIX.Design.Members.Concrete;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.Design.Plates.Model;
 using IXRARIX.Design.Results;
-using IXRARIX.Design.Sections;
 using IXRARIX.VisualFoundation.Data.Design.Plates;
 using IXRARIX.VisualFoundation.Data.Structure;
 
