@@ -17,7 +17,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 {
     internal class CheckPointCalculator
     {
-        internal static PlateDemandSet Calculate(DesignPlate plate, CheckPointModel model)
+        internal static PlateDemandSet Calculate(IXRARIX.Design.Plates.Model.DesignPlate plate, CheckPointModel model)
         {
             var calc = new Calculator(plate, model);
             return calc.Run();
@@ -25,12 +25,12 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
         private class Calculator
         {
-            private readonly DesignPlate mPlate;
+            private readonly IXRARIX.Design.Plates.Model.DesignPlate mPlate;
             private readonly CheckPointModel mModel;
             private readonly List<CheckPoint> mFlexurePoints;
             private readonly List<CheckPoint> mShearPoints;
 
-            public Calculator(DesignPlate plate, CheckPointModel model)
+            public Calculator(IXRARIX.Design.Plates.Model.DesignPlate plate, CheckPointModel model)
             {
                 mPlate = plate;
                 mModel = model;

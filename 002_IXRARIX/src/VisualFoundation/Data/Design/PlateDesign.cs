@@ -17,7 +17,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         public PlateDesign(
             int parent,
-            DesignPlate plate,
+            IXRARIX.Design.Plates.Model.DesignPlate plate,
             ISlabReinforcement reinforcement,
             double minPositiveX, double minPositiveY, double minNegativeX, double minNegativeY,
             IEnumerable<PlateFlexureCheck> flexureChecks, IEnumerable<PlateShearCheck> shearChecks, PlateDemandSet demands, PlateDesignError error,
@@ -150,7 +150,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
             return "Design Failed";
         }
 
-        private readonly DesignPlate mBasePlate;
+        private readonly IXRARIX.Design.Plates.Model.DesignPlate mBasePlate;
         private readonly ISlabReinforcement mReinforcement;
 
         private readonly double mMinPositiveX;

@@ -72,15 +72,15 @@ namespace IXRARIX.VisualFoundation.Data.Design
 			return HandleFailedDesign(designPlate, demands, result);
 		}
 
-		private SlabDesignResult DesignReinforcement(DesignPlate plate, PlateDemandSet demands)
+		private SlabDesignResult DesignReinforcement(IXRARIX.Design.Plates.Model.DesignPlate plate, PlateDemandSet demands)
 			=> ConcreteSlabDesign.DesignReinforcement(plate, GetSlabParameters(plate), demands, ReinfParams(plate).BarPatterns, mDummyProgress, mCheckCancel);
 
-		private ConcretePlateCheck CheckFinalConfiguration(DesignPlate plate, PlateDemandSet demands, ISlabReinforcement reinforcement) =>
+		private ConcretePlateCheck CheckFinalConfiguration(IXRARIX.Design.Plates.Model.DesignPlate plate, PlateDemandSet demands, ISlabReinforcement reinforcement) =>
 			new ConcreteSlabCheckProcess(plate, GetSlabParameters(plate).WithReinforcement(reinforcement).WithCheckAll(), demands, mCheckCancel).CalculateUnityChecks() as ConcretePlateCheck;
 
-		private DesignPlate MakePlate(Plate p) => new DesignPlate(p.ID, mInput.Model.Concrete, p.ToImmutable());
+		private IXRARIX.Design.Plates.Model.DesignPlate MakePlate(Plate p) => new IXRARIX.Design.Plates.Model.DesignPlate(p.ID, mInput.Model.Concrete, p.ToImmutable());
 
-		private ConcreteSlabParameters GetSlabParameters(DesignPlate plate)
+		private ConcreteSlabParameters GetSlabParameters(IXRARIX.Design.Plates.Model.DesignPlate plate)
 		{
 			var crit = mInput.Criteria.ConcreteCriteria;
 			return new ConcreteSlabParameters
@@ -103,7 +103,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 			);
 		}
 
-		private PlateDesign BuildPlateDesign(ConcretePlateCheck baseResult, DesignPlate plate, PlateDemandSet demands, ISlabReinforcement reinf)
+		private PlateDesign BuildPlateDesign(ConcretePlateCheck baseResult, IXRARIX.Design.Plates.Model.DesignPlate plate, PlateDemandSet demands, ISlabReinforcement reinf)
 		{
 			PlateFlexureCheck ConvertFlexureCheck(ConcreteFlexureCheckResult flexure)
 				=> BuildFlexureCheck(flexure, GetAssociatedMinSteel(flexure, baseResult));
@@ -161,7 +161,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
 		private IConcreteSlabSpec GetSpec() => ConcreteCodes.GetSlabSpecification(mInput.Criteria.ConcreteCriteria.CodeType);
 
-		private PlateDesign HandleFailedDesign(DesignPlate plate, PlateDemandSet demands, SlabDesignResult? result)
+		private PlateDesign HandleFailedDesign(IXRARIX.Design.Plates.Model.DesignPlate plate, PlateDemandSet demands, SlabDesignResult? result)
 		{
 			// The null-conditional means missing reinforcement parameters count as not manual.
 			var manual = ReinfParams(plate)?.Approach == DesignApproach.Specify;
@@ -175,13 +175,13 @@ namespace IXRARIX.VisualFoundation.Data.Design
 		/// Reinforcement settings are looked up at the plate centroid, so they come from whatever
 		/// region of the model contains that point.
 		/// </summary>
-		private SlabReinforcement ReinfParams(DesignPlate plate) => mInput.Model.Reinforcement(((IPlate)plate).Centroid);
+		private SlabReinforcement ReinfParams(IXRARIX.Design.Plates.Model.DesignPlate plate) => mInput.Model.Reinforcement(((IPlate)plate).Centroid);
 
 		/// <summary>
 		/// Links the plate to the smallest non-hole area whose outline contains its centroid, so a
 		/// nested area wins over the one around it. Throws if no such area exists.
 		/// </summary>
-		public int Parent(DesignPlate plate)
+		public int Parent(IXRARIX.Design.Plates.Model.DesignPlate plate)
 		{
 			var pt = ((IPlate)plate).Centroid;
 			// Only AREA_HIT counts, so a centroid lying exactly on an area edge does not select

@@ -8,6 +8,7 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
 using IXRARIX.Data.Materials;
+using IXRARIX.Design.Plates.Model;
 using FEAModel = IXRARIX.FEA.Model;
 using MeshPlate = IXRARIX.Core.Engineering.MemberMesh.IPlate;
 using ResultPlate = IXRARIX.Core.Engineering.Plate.IPlate;
@@ -145,6 +146,11 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         {
             return new FEAModel.Plate(Name, nodes, mThickness, FEAController.FEAMaterial(mMaterial, eFactor, 1.0), mMembraneOnly);
         }
+
+        /// <summary>
+        /// The plate as slab design sees it: its name, plan corners in node order and thickness.
+        /// </summary>
+        public PlateGeometry ToImmutable() => new PlateGeometry(Name, mNodes.Select(n => (IPoint3D)new Point3D(n.X, n.Y, 0)), mThickness);
 
         public override string IsValid()
         {
