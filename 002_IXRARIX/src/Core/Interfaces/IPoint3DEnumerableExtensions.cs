@@ -24,6 +24,14 @@ namespace IXRARIX.Core.Interfaces
 		}
 
 		/// <summary>
+		/// The points without repeats: a point within the tolerance of an earlier one is left out.
+		/// </summary>
+		public static IEnumerable<T> DistinctByLocation<T>(this IEnumerable<T> points, double tolerance) where T : IPoint3D
+		{
+			return points.Distinct(IPoint3DExtensions.GetComparer<T>(tolerance));
+		}
+
+		/// <summary>
 		/// The point nearest the location (the first of equals), or null when there are none.
 		/// </summary>
 		public static T Closest<T>(this IEnumerable<T> points, IPoint3D location) where T : class, IPoint3D

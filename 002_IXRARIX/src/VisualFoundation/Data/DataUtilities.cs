@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using IXRARIX.Data;
 
 namespace IXRARIX.VisualFoundation.Data
@@ -8,7 +9,7 @@ namespace IXRARIX.VisualFoundation.Data
         /// <summary>
         /// Changes an object in place, registered or not, past its guard against direct edits.
         /// </summary>
-        public static void ModifyData<T>(T data, Action<T> modify) where T : BaseData
+        public static void ModifyData<T>(this T data, Action<T> modify) where T : BaseData
         {
             data.PrivateProjectSuppressIDCheck(true);
             try
@@ -18,6 +19,17 @@ namespace IXRARIX.VisualFoundation.Data
             finally
             {
                 data.PrivateProjectSuppressIDCheck(false);
+            }
+        }
+
+        /// <summary>
+        /// Changes each of the objects in place, as ModifyData does one.
+        /// </summary>
+        public static void ModifyData<T>(this IEnumerable<T> items, Action<T> modify) where T : BaseData
+        {
+            foreach (var item in items)
+            {
+                item.ModifyData(modify);
             }
         }
     }

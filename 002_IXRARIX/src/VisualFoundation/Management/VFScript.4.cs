@@ -205,11 +205,11 @@ namespace IXRARIX.VisualFoundation.Management
 
 			// Tension and compression are converted from the current display units to internal
 			// force units before they are stored. The check level is set to Service when
-			// atServiceLevel is true and to Ultimate otherwise.
+			// atServiceLevel is true and to Strength otherwise.
 			copy.SoilCapacity = p.SoilCapacity
 				.WithTension(Conv(ETUnit.FORCE_UNIT, tension))
 				.WithCompression(Conv(ETUnit.FORCE_UNIT, compression))
-				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Ultimate);
+				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Strength);
 
 
 			var mods = ModificationSet.Create(p, copy);

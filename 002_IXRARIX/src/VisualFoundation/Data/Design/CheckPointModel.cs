@@ -113,6 +113,14 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         private readonly Pier mColumn;
 
+        /// <summary>
+        /// Flexure is checked at the face of the column, shear at the effective depth d from it.
+        /// </summary>
+        public CheckPointColumn(Pier column, double d) : base(column.OutlineWithOffset(0.0), column.OutlineWithOffset(d))
+        {
+            mColumn = column;
+        }
+
         protected override bool IsTensionAtSupport(ResultCase resultCase)
         {
             // Sums each service case's pier Fz times its factor; a case with no load on this
@@ -133,6 +141,14 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         private readonly Pile mPile;
 
+        /// <summary>
+        /// Flexure is checked at the face of the pile, shear at the effective depth d from it.
+        /// </summary>
+        public CheckPointPile(Pile pile, double d) : base(pile.OutlineWithOffset(0.0), pile.OutlineWithOffset(d))
+        {
+            mPile = pile;
+        }
+
         protected override bool IsTensionAtSupport(ResultCase resultCase)
         {
             // If this pile has no result in the case, the force defaults to 1 and so counts as
@@ -143,6 +159,13 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
     internal class CheckPointMember : CheckPointBoundary
     {
+        /// <summary>
+        /// The member's plan rectangle, its width about the member line.
+        /// </summary>
+        public CheckPointMember(Member member) : base(CreateRectangle(member, member.Width))
+        {
+        }
+
         private static IPolygon3D CreateRectangle(ILine3D line, double thickness)
         {
             var points = new List<IPoint3D>();

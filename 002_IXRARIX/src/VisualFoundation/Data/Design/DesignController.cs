@@ -184,7 +184,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 				// Service (allowable) cases are required only when bearing covers piles and slab
 				// or any pile checks soil capacity at service level; otherwise strength cases
 				// alone are enough.
-				if ((mInput.Criteria.BearingPressureType == PressureType.BearingPilesAndSlab && !flag2) || (mInput.Piles.Any((DesignPile p) => p.SoilCapacity.DemandLevel == GeotechCheckLevel.Service) && !flag2))
+				if ((mInput.Criteria.BearingPressureType == GeotechCheckLevel.Service && !flag2) || (mInput.Piles.Any((DesignPile p) => p.SoilCapacity.DemandLevel == GeotechCheckLevel.Service) && !flag2))
 				{
 					return new DesignResult("No service cases for bearing or pile checks.  Add them in Load Case Manager.");
 				}

@@ -214,6 +214,13 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
         public partial class UI : IXRARIX.Design.Members.Concrete.UIConcreteColumnParams
         {
+            /// <summary>
+            /// Piers offer no live load reduction (the row is hidden).
+            /// </summary>
+            public UI(ConcreteParametersBuilder parameters) : base(parameters, Enumerable.Empty<double>())
+            {
+            }
+
             public override bool Visible(string propertyName, string categoryName)
             {
                 if (propertyName == nameof(Constraints)) return false;
@@ -232,7 +239,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
             {
                 // Side-sway is hidden from the property list as well as the properties excluded by
                 // Visible.
-                return base.BrowsableProperties().Where(p => nameof(IsSideSway) != p.ID).ToList();
+                return base.BrowsableProperties().Where(p => "IsSideSway" != p.ID).ToList();
             }
             readonly static System.Collections.Immutable.ImmutableList<string> mCategoryOrder = System.Collections.Immutable.ImmutableList<string>.Empty
                 .Add("Concrete")

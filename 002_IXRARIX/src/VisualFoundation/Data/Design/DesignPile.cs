@@ -388,6 +388,10 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
         public class UISteel : UISteelParameters
         {
+            public UISteel(SteelParameters.Builder parameters) : base(parameters, Enumerable.Empty<double>())
+            {
+            }
+
             public override bool Visible(string property, string category)
             {
                 if (property == "Constraints") return false;
@@ -401,6 +405,10 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
         public class UIWood : UIWoodParameters
         {
+            public UIWood(WoodParameters.Builder parameters) : base(parameters, Enumerable.Empty<double>())
+            {
+            }
+
             public override bool Visible(string propertyName, string categoryName)
             {
                 if (propertyName == "Constraints") return false;
@@ -411,6 +419,10 @@ namespace IXRARIX.VisualFoundation.Data.Design
 
         public class UIConcrete : UIConcreteColumnParams
         {
+            public UIConcrete(ConcreteParametersBuilder parameters) : base(parameters, Enumerable.Empty<double>())
+            {
+            }
+
             /// <summary>
             /// Only these categories are listed, in this order, for concrete piles.
             /// </summary>

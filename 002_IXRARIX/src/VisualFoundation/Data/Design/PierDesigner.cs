@@ -53,7 +53,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 					return new MemberCheck(pier.ID, "Pier's shape isn't supported for design checks.");
 				}
 				// The pier is checked as an unbraced column over its whole length.
-				return MemberChecker.Check(new DesignMember(pier.ID, pier.Material, section, pier.Length, null, Bracing.MakeUnbraced(pier.Length), GetK(parameters), Framing.Column, MakeAllDemands(results, pier)), parameters.ToImmutable(), cancel);
+				return MemberChecker.Check(new IXRARIX.Design.Members.Model.DesignMember(pier.ID, pier.Material, section, pier.Length, null, Bracing.MakeUnbraced(pier.Length), GetK(parameters), Framing.Column, MakeAllDemands(results, pier)), parameters.ToImmutable(), cancel);
 			}
 			catch (Exception e)
 			{

@@ -26,6 +26,14 @@ public class PileCheck
     {
     }
 
+    /// <summary>
+    /// A pile whose design failed, with no checks.
+    /// </summary>
+    public PileCheck(int pileID, string error)
+        : this(pileID, error, null, null)
+    {
+    }
+
     private PileCheck(int pileID, string error, IEnumerable<PileSoilCheck> soil, MemberCheck strength)
     {
         _pileID = pileID;

@@ -71,7 +71,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
                 // No intermediate brace points are supplied; bracing comes only from the
                 // parameters over the full pile length.
                 var memberBracing = param.Bracing.ToMemberBracing(pile.Length, Enumerable.Empty<double>());
-                var designMember = new DesignMember(pile.ID, param.MakeDesignMaterial(pile.Material), pile.Section, pile.Length, null, memberBracing, DesignController.GetK(param), Framing.Column, GetDemands(pile));
+                var designMember = new IXRARIX.Design.Members.Model.DesignMember(pile.ID, param.MakeDesignMaterial(pile.Material), pile.Section, pile.Length, null, memberBracing, DesignController.GetK(param), Framing.Column, GetDemands(pile));
                 return MemberChecker.Check(designMember, param.ToImmutable(), cancel);
             }
 

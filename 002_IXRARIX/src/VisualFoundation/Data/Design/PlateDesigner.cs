@@ -122,7 +122,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
 								   GetAsMin(baseResult, isPositive: false, isX: true),
 								   GetAsMin(baseResult, isPositive: false, isX: false),
 								   flexureChecks, shearChecks,
-								   demands, failure: null, ReinfParams(plate).UseOneLayer);
+								   demands, error: null, ReinfParams(plate).UseOneLayer);
 		}
 
 		/// <summary>

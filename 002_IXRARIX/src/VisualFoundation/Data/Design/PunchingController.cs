@@ -18,10 +18,10 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         internal static IEnumerable<PunchingCheck> CheckPunching(DesignInput input, IReadOnlyList<PlateDesign> plateDesign, CancellationToken cancel)
         {
-            var punchers = input.Model.Piers.Select(pier => new Puncher(pier.Name, pier.ID, pier, true, OverridePunchingOffset(pier), OverridePunchingReinforcement(pier), pier.OutlineWithOffset(), null)).ToList();
+            var punchers = input.Model.Piers.Select(pier => new Puncher(pier.Name, pier.ID, pier, true, OverridePunchingOffset(pier), OverridePunchingReinforcement(pier), pier.OutlineWithOffset(0.0), null)).ToList();
             // The aspect ratio is Length / Width. A zero width gives infinity or NaN.
             var walls = input.Model.Walls.Select(wall => new Puncher(wall.Name, wall.ID, wall.MidPoint(), true, null, null, wall.Outline(), wall.Length / wall.Width)).ToList();
-            var piles = input.Model.Piles.Select(pile => new Puncher(pile.Name, pile.ID, pile, false, OverridePunchingOffset(pile), OverridePunchingReinforcement(pile), pile.OutlineWithOffset(), null)).ToList();
+            var piles = input.Model.Piles.Select(pile => new Puncher(pile.Name, pile.ID, pile, false, OverridePunchingOffset(pile), OverridePunchingReinforcement(pile), pile.OutlineWithOffset(0.0), null)).ToList();
             var gbs = input.Model.GradeBeams.Select(x => x.Outline()).ToList();
 
             double maxPlateDepth(int i) => MinDBottom(i, true);

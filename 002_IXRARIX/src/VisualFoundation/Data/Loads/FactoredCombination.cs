@@ -1,5 +1,8 @@
+using System.Linq;
+using IXRARIX.Core.Utility;
 using IXRARIX.Data;
 using IXRARIX.Data.Load;
+using IXRARIX.Design.Members;
 
 namespace IXRARIX.VisualFoundation.Data.Loads
 {
@@ -8,6 +11,8 @@ namespace IXRARIX.VisualFoundation.Data.Loads
     /// </summary>
     public class FactoredCombination : BaseFactoredCombination<ServiceCase>
     {
+        private bool mIsConstruction;
+
         public FactoredCombination()
         {
         }
@@ -19,6 +24,47 @@ namespace IXRARIX.VisualFoundation.Data.Loads
 
         public FactoredCombination(FactoredCombination toCopy) : base(toCopy)
         {
+            mIsConstruction = toCopy.mIsConstruction;
+        }
+
+        /// <summary>
+        /// The deflection limit its loads call for, from the sources it holds (non-zero factors):
+        /// wind or snow, live loads alone, dead with live loads, or anything else.
+        /// </summary>
+        public DeflectionCaseType DeflectionType
+        {
+            get
+            {
+                var sources = CasesAndFactors.Where(p => p.Value.NotZero()).Select(p => p.Key.LoadSource).Distinct().ToList();
+                bool IsLive(LoadSource s) => s == LoadSource.Live_Loads || s == LoadSource.Roof_Live_Loads;
+                if (sources.Any(s => s.IsWind() || s == LoadSource.Snow_Loads))
+                    return DeflectionCaseType.WindOrSnow;
+                if (sources.Count > 0 && sources.All(IsLive))
+                    return DeflectionCaseType.LiveOnly;
+                if (sources.Any(IsLive) && sources.All(s => IsLive(s) || s == LoadSource.Dead_Loads))
+                    return DeflectionCaseType.DeadPlusLive;
+                return DeflectionCaseType.Other;
+            }
+        }
+
+        /// <summary>
+        /// Marks a combination of a construction stage; none of the building codes' combinations
+        /// is one.
+        /// </summary>
+        public bool IsConstruction
+        {
+            get => mIsConstruction;
+            set
+            {
+                CheckID();
+                mIsConstruction = value;
+            }
+        }
+
+        public override void PrivateProjectAssignment(IBaseData data)
+        {
+            base.PrivateProjectAssignment(data);
+            mIsConstruction = ((FactoredCombination)data).mIsConstruction;
         }
     }
 }
