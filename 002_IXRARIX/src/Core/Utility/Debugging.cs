@@ -22,6 +22,15 @@ namespace IXRARIX.Core.Utility
 				Fail("null object: " + message);
 		}
 
+		/// <summary>
+		/// Asserts that the value is there and hands it on, to assert inside an expression.
+		/// </summary>
+		public static T TeeAssertObject<T>(this T value, string message) where T : class
+		{
+			AssertObject(value, message);
+			return value;
+		}
+
 		public static void AssertString(string value, string message)
 		{
 			if (string.IsNullOrEmpty(value))

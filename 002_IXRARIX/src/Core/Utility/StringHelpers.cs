@@ -27,6 +27,11 @@ namespace IXRARIX.Core.Utility
 		}
 
 		/// <summary>
+		/// Null for null, empty or blank text, else the text itself.
+		/// </summary>
+		public static string NullIfWhiteSpace(this string text) => string.IsNullOrWhiteSpace(text) ? null : text;
+
+		/// <summary>
 		/// The integer the text starts with (after blanks, with an optional sign), as C's atoi
 		/// reads it: "12 items" gives 12, text without a leading number gives 0.
 		/// </summary>

@@ -85,7 +85,7 @@ namespace IXRARIX.FEA.LoadGeneration
 				for (var k = 1; k + 1 < corners.Count; k++)
 					AddForces(corners, new[] { 0, k, k + 1 }, loadPath, normal, depth, forces);
 				if (forces.Any(f => f != 0))
-					mPlateLoads.Add(new GeneratedLoad(plate.ID, corners, forces));
+					mPlateLoads.Add(new GeneratedLoad(plate.ID, corners, forces, (mLoad as IID)?.ID ?? -1));
 			}
 
 			var whole = mLoad.CalculateResultant(mCriteria) * normal;

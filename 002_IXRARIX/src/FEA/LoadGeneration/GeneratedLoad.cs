@@ -12,14 +12,18 @@ namespace IXRARIX.FEA.LoadGeneration
 	/// </summary>
 	public class GeneratedLoad
 	{
-		public GeneratedLoad(int plateID, IEnumerable<IPoint3D> corners, IEnumerable<double> cornerForces)
+		/// <param name="areaLoad">The ID of the area load it comes from; -1 for a load without one.</param>
+		public GeneratedLoad(int plateID, IEnumerable<IPoint3D> corners, IEnumerable<double> cornerForces, int areaLoad = -1)
 		{
 			PlateID = plateID;
+			AreaLoad = areaLoad;
 			Corners = corners.ToList();
 			CornerForces = cornerForces.ToList();
 		}
 
 		public int PlateID { get; }
+
+		public int AreaLoad { get; }
 
 		public IReadOnlyList<IPoint3D> Corners { get; }
 

@@ -764,7 +764,7 @@ namespace IXRARIX.VisualFoundation.Data {
                var memberLoad = (load as MemberLoad);
                var newMemberLoad = new MemberLoad(memberLoad);
                newMemberLoad.Scale(copyInformation.LoadMultiplier);
-               if (memberLoad.Element.Source == MemberSource.Generated) {
+               if (memberLoad.Element.Source == MemberSource.GradeBeam) {
                   // Copy to grade beams
                   var members = new List<Member>();
                   foreach (var gb in copyInformation.CopyToGradeBeams()) {
@@ -973,7 +973,7 @@ namespace IXRARIX.VisualFoundation.Data {
          mCriteria = new Criteria();
          mModel = new Model(mCriteria);
          c.Add(mCriteria);
-         mLoadManager = new LoadManager(mCriteria, c);
+         mLoadManager = new LoadManager(mCriteria, c, false);
          RegisterNewObjects(c);
          mTaskDoneMessenger = analysisDoneMessenger;
 
@@ -1715,8 +1715,8 @@ namespace IXRARIX.VisualFoundation.Data {
       public Criteria Criteria => mCriteria;
 
       public Change ModifyCriteria(Criteria original, Criteria template) {
-         original.AssertObject("original sent to ModifyCriteria");
-         template.AssertObject("template sent to ModifyCriteria");
+         Debugging.AssertObject(original, "original sent to ModifyCriteria");
+         Debugging.AssertObject(template, "template sent to ModifyCriteria");
          CriteriaChange c = StartCriteriaChange();
 
          c.ErrorMsg = template.IsValid();
@@ -2107,7 +2107,7 @@ namespace IXRARIX.VisualFoundation.Data {
       }
 
       private Return<StructuralProject> GetFEAProject(CancelTaskProgress progress) {
-         var controller = new FEAController(mModel, mLoadManager, mCriteria, progress, onCancelled: progress.ThrowIfCanceled);
+         var controller = new FEAController(mModel, mLoadManager, mCriteria, progress, checkForCancel: progress.ThrowIfCanceled);
          return controller.CreateProject();
       }
 
@@ -2430,7 +2430,7 @@ namespace IXRARIX.VisualFoundation.Data {
       public IEnumerable<StickeyNote> Notes => mStickeyNotes;
 
       public Change AddNote(StickeyNote note) {
-         note.AssertObject("note sent to VAProject.AddNode");
+         Debugging.AssertObject(note, "note sent to VAProject.AddNode");
          Change c = new Change(ChangeType.Data);
          mStickeyNotes.Add(note, c);
          FinishChange(c);

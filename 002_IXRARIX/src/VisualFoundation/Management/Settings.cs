@@ -19,11 +19,11 @@ namespace IXRARIX.VisualFoundation.Management
         {
             IPreferenceCategory reportCategory = AddCategory("Reports");
 
-            reportCategory.AddPreference(Data.Report.BaseTextReport.PrintLandscape);
-            reportCategory.AddPreference(Data.Report.BaseTextReport.LeftMargin);
-            reportCategory.AddPreference(Data.Report.BaseTextReport.RightMargin);
-            reportCategory.AddPreference(Data.Report.BaseTextReport.TopMargin);
-            reportCategory.AddPreference(Data.Report.BaseTextReport.BottomMargin);
+            reportCategory.AddPreference(IXRARIX.Data.Report.BaseTextReport.PrintLandscape);
+            reportCategory.AddPreference(IXRARIX.Data.Report.BaseTextReport.LeftMargin);
+            reportCategory.AddPreference(IXRARIX.Data.Report.BaseTextReport.RightMargin);
+            reportCategory.AddPreference(IXRARIX.Data.Report.BaseTextReport.TopMargin);
+            reportCategory.AddPreference(IXRARIX.Data.Report.BaseTextReport.BottomMargin);
 
             IPreferenceCategory general = AddCategory("General");
             general.AddPreference(LastOpenProjectPath);

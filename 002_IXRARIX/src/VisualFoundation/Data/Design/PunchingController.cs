@@ -120,7 +120,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
                 var area = mDataModel.Foundation.AreasAt(punchBoundary.Centroid).FirstOrDefault();
                 if (area != null && area.Mesh.IncludeSelfWeight)
                 {
-                    double h = Thickness(punchBoundary.Centroid);
+                    double h = mDataModel.Thickness(punchBoundary.Centroid);
 
                     // This multiplies the sum of the dead-load factors by gamma, thickness and
                     // area. For example, factor 1.2, gamma 24, h 0.5 and area 4 give 57.6.

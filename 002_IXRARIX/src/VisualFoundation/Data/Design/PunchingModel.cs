@@ -568,7 +568,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
                 return null;
 
             double addedOffset = mDesignPiers.FirstOrDefault(dp => dp.Pier == obj)?.OverridePunchingOffset
-                                 ?? mDesignPiles.FirstOrDefault(dp => dp.Pile == obj)?.OverridePunchingOffset ?? .5 * mModel.MinD(p);
+                                 ?? mDesignPiles.FirstOrDefault(dp => dp.Pile == obj)?.OverridePunchingOffset ?? .5 * MinD(p);
             // If the added offset already reaches the reinforced zone, no separate outer perimeter
             // is produced.
             if (addedOffset >= reinf.OffsetDistance)
@@ -895,14 +895,17 @@ namespace IXRARIX.VisualFoundation.Data.Design
         }
         FoundationBoundary Foundation => mModel.Foundation;
 
+        /// <summary>
+        /// The smaller effective depth at the point, of the bottom and the top bars.
+        /// </summary>
         double MinD(IPoint3D pt)
         {
-            return mModel.MinD(pt);
+            return System.Math.Min(mModel.MinD(pt, true), mModel.MinD(pt, false));
         }
 
         double MinD(ILine3D l)
         {
-            return mModel.MinD(l);
+            return MinD(l.MidPoint());
         }
         
         /// <summary>

@@ -28,6 +28,14 @@ namespace IXRARIX.VisualFoundation.Data.Design
             this.mOuterBoundary = outBoundary;
         }
 
+        /// <summary>
+        /// A group without a reinforced outer boundary.
+        /// </summary>
+        public PunchingShearGroup(IReadOnlyList<StructureObject> objects, IEnumerable<IPoint3D> boundary)
+            : this(objects, boundary, null)
+        {
+        }
+
         public string Name
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

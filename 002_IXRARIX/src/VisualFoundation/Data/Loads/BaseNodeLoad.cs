@@ -70,6 +70,8 @@ namespace IXRARIX.VisualFoundation.Data.Loads
         /// </summary>
         public IPoint3D LoadLocation() => Element as IPoint3D;
 
+        public double ResultantOverBoundary(IPolygon3D boundary) => boundary.IsPointContained(LoadLocation()) ? mFz : 0.0;
+
         public override void Scale(double factor, double increment)
         {
             CheckID();

@@ -54,6 +54,12 @@ namespace IXRARIX.VisualFoundation.Data.Loads
             return dof == GlobalDOF.RX ? Core.Resultant(dof) - at.Y * fz : Core.Resultant(dof) + at.X * fz;
         }
 
+        /// <summary>
+        /// The forces at the plate corners inside the boundary.
+        /// </summary>
+        public double ResultantOverBoundary(IPolygon3D boundary)
+            => Core.Corners.Zip(Core.CornerForces, (p, f) => boundary.IsPointContained(p) ? f : 0.0).Sum();
+
         public BaseData DataElement => Plate;
     }
 }

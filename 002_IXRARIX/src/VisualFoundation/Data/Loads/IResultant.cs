@@ -14,6 +14,11 @@ namespace IXRARIX.VisualFoundation.Data.Loads
 
         IPoint3D LoadLocation();
 
+        /// <summary>
+        /// The vertical force (DZ) of the part of the load that lies within the boundary.
+        /// </summary>
+        double ResultantOverBoundary(IPolygon3D boundary);
+
         BaseData DataElement { get; }
     }
 }

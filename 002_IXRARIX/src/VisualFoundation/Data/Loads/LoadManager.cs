@@ -1132,7 +1132,7 @@ namespace IXRARIX.VisualFoundation.Data.Loads
 			// edges and are left alone.
 			ModificationSet<AreaLoad> needsMoved = ModificationSet.ToModificationSet(ServiceCases
 				.SelectMany(sc => sc.AreaLoads)
-				.Where(al => al.Type == AreaLoad.AreaLoadType.LoadArea)
+				.Where(al => !al.IsFullBoundaryLoad && !al.IsFullFoundationLoad)
 				.Where(load => load.IsSelected || !onlySelected)
 				.Select(load => ModificationPair.Create(load, new AreaLoad(load) { Center = newCenter(load.Center) })));
 			if (needsMoved.Any())

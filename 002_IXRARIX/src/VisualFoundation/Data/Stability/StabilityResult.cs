@@ -53,7 +53,7 @@ namespace IXRARIX.VisualFoundation.Data.Stability
         /// allowed and 1.2 calculated, unity is 1.25 and the foundation fails.
         /// </summary>
         public double WorstUnity =>
-            ImmutableList.Empty<double>()
+            ImmutableList<double>.Empty
                 .Add(WorstSlidingUnity)
                 .Add(WorstUpliftUnity)
                 .Add(WorstOverturningUnity)
@@ -64,7 +64,7 @@ namespace IXRARIX.VisualFoundation.Data.Stability
         /// With none it fails.
         /// </summary>
         public double SmallestCalculatedFS =>
-            ImmutableList.Empty<double>()
+            ImmutableList<double>.Empty
                 .Add(WorstSliding.FactorOfSafety)
                 .Add(WorstUplift.FactorOfSafety)
                 .Add(WorstOverturning.FactorOfSafety)
