@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Pipeline;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
 using IXRARIX.Data;
@@ -591,6 +592,26 @@ namespace IXRARIX.VisualFoundation.Management
     public bool ModifyDesignPiles(ModificationSet<DesignPile> piles) => Command(UndoRedoLevel.Design, "Modify Pile Design", mCurrentProject.ModifyDesignPiles, piles, false);
 
     public bool ModifyDesignPiers(ModificationSet<DesignPier> piers) => Command(UndoRedoLevel.Design, "Modify Pier Design", mCurrentProject.ModifyDesignPiers, piers, false);
+
+    /// <summary>
+    /// Runs the whole pipeline again, from meshing to design, on the open project.
+    /// </summary>
+    public void RunAnalysis() => mCurrentProject.RestartAllWork();
+
+    /// <summary>
+    /// Stops the pipeline and throws away every result (mesh, stability, analysis, design), and
+    /// tells the views.
+    /// </summary>
+    public void DeleteAllResults()
+    {
+      mCurrentProject.BlastAllWork();
+      BroadcastProjectChange();
+    }
+
+    /// <summary>
+    /// How the open project's design step ended; null while it has not run.
+    /// </summary>
+    public TaskInfo GetDesignLock() => mCurrentProject?.DesignInfo;
 
     // Modifies the user preferences - just auxillary things like default filenames, autoviewing css files, etc.
     public void ModifyUserPreferences()

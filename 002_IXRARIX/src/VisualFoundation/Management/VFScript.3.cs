@@ -114,7 +114,7 @@ namespace IXRARIX.VisualFoundation.Management
       CheckCancel();
       var c = mUI.VisibleCase();
       if (c == null) return "Must have a visible service case.";
-      var slabs = Project.Model.Areas.Where(a => mUI.IsSelected(a)).ToArray();
+      var slabs = Project.Model.Areas.Where(a => a.IsSelected).ToArray();
       if (slabs.Length == 0) return "Select at least one slab to load.";
       // All the loads are added in one AddLoads call, and a single false result reports "Failed"
       // for the whole batch.
@@ -222,7 +222,7 @@ namespace IXRARIX.VisualFoundation.Management
       if (c == null) return "Must have a visible service case.";
       // Only selected piers are loaded. The reply counts the selected piers, not any result
       // reported by the controller.
-      var piers = Project.Model.Piers.Where(p => mUI.IsSelected(p)).ToArray();
+      var piers = Project.Model.Piers.Where(p => p.IsSelected).ToArray();
       if (piers.Length == 0) return "Select at least one pier to load.";
       var loads = piers.Select(pier => Build(pier, fx, fy, fz, mx, my)).ToList();
       if (!VF.Controller.AddLoads(loads, c))
@@ -273,7 +273,7 @@ namespace IXRARIX.VisualFoundation.Management
       if (c == null) return "Must have a visible service case.";
       // AllMembers covers both walls and grade beams, which matches the message on an empty
       // selection.
-      var members = Project.Model.AllMembers.Where(m => mUI.IsSelected(m)).ToArray();
+      var members = Project.Model.AllMembers.Where(m => m.IsSelected).ToArray();
       if (members.Length == 0) return "Select at least one wall or grade beam to load.";
       var loads = members.Select(m => Build(m, fx, fy, fz, mx, my, distributed, local)).ToList();
       if (!VF.Controller.AddLoads(loads, c))
@@ -445,18 +445,19 @@ namespace IXRARIX.VisualFoundation.Management
 
     #region Analysis
 
-    public Task<string> Meshing() => Analyze(() => mUI.Mesh(), () => null);
+    public Task<string> Meshing() => Analyze(() => Project.MeshingInfo, () => null);
 
-    public Task<string> Stability() => Analyze(() => mUI.Stability(), () => null);
+    public Task<string> Stability() => Analyze(() => Project.StabilityInfo, () => null);
 
-    public Task<string> Analysis() => Analyze(() => mUI.Analysis(), () => null);
+    public Task<string> Analysis() => Analyze(() => Project.AnalysisInfo, () => null);
 
     private async Task<string> Analyze(Func<TaskInfo> getInfo, Func<object> getResult)
     {
       var info = getInfo();
       // Yields instead of blocking so the UI-driven task can keep advancing on the same context;
-      // the loop exits only once the status is neither Running nor WaitingForInput.
-      while (info.Status == TaskStatus.Running || info.Status == WaitingForInput)
+      // the loop exits only once the step has reported (no info yet means it has not) and the
+      // status is neither Running nor WaitingForInput.
+      while (info == null || info.Status == TaskStatus.Running || info.Status == WaitingForInput)
       {
         await Task.Yield();
         info = getInfo();

@@ -10,6 +10,7 @@ using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.Management;
 using IXRARIX.Design.Members.Concrete;
+using Column = IXRARIX.Design.Members.Concrete.Column;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Reporting;

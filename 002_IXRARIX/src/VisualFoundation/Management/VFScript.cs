@@ -218,7 +218,7 @@ namespace IXRARIX.VisualFoundation.Management {
     
     public async Task SetVisibleRC(string resultCase) {
       using var _ = WaitCursorScope.Short;
-      await VF.Controller.LoadResultCase(Project.GetResultCase(resultCase)); }
+      await mUI.SetVisRC(GetResultCase(resultCase)); }
     
     #endregion
     

@@ -11,6 +11,13 @@ namespace IXRARIX.VisualFoundation.Validation
     public class BeamDesignAction : BaseDesignAction
     {
         /// <summary>
+        /// The ValBeamDesign command checks the value, GetBeamDesign stores it in a variable.
+        /// </summary>
+        public BeamDesignAction(bool validate) : base(validate ? "ValBeamDesign" : "GetBeamDesign")
+        {
+        }
+
+        /// <summary>
         /// Four tokens check a unity ratio; five check an intermediate detail value of the check.
         /// </summary>
         protected override string Validate(IReadOnlyList<string> tokens)

@@ -38,7 +38,7 @@ namespace IXRARIX.VisualFoundation.Validation {
                 if (!unity.HasValue) {
                     // When no check is found at the point, an expected value of zero is treated as
                     // a pass, so a point with no flexure demand can be asserted as zero.
-                    if (DoubleUtility.IsZero(expected)) return ValidateValue(expected.Value, 0);
+                    if (DoubleUtility.IsZero(expected.Value)) return ValidateValue(expected.Value, 0);
                     err = Fail("No plate design checks exist close to the input point of " + point.PrintXY() + ".  Try a different point or increase the NodalTolerance");
                 }
             }

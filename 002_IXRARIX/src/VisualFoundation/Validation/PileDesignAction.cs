@@ -60,8 +60,8 @@ namespace IXRARIX.VisualFoundation.Validation
 			// Geotechnical reads the soil unity directly; Strength falls back to 10 when no check
 			// result exists, so a missing check shows up as a failing ratio rather than a null.
 			double actual = wantStrength.Value ? pile.Check.SoilUnity : GetSingleCheckResult(pile, tokens[3])?.Unity.Ratio ?? 10d;
-			// Both forms pass validateOnly as true.
-			return ValidateOrStore(tokens[4], validateOnly: true, actual: actual);
+			// Both forms pass validate as true.
+			return ValidateOrStore(tokens[4], validate: true, actual: actual);
 		}
 
 		/// <see cref="PileResultProperties" />
@@ -100,7 +100,7 @@ namespace IXRARIX.VisualFoundation.Validation
 				return Fail($"Unable to located the intermediate value based on the given string token.");
 			}
 
-			return ValidateOrStore(tokens[5], validateOnly: true, actual: actual.Value);
+			return ValidateOrStore(tokens[5], validate: true, actual: actual.Value);
 		}
 
 		/// <summary>
