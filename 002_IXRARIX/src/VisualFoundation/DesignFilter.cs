@@ -274,6 +274,26 @@ namespace IXRARIX.VisualFoundation
 		}
 
 		/// <summary>
+		/// Show or Hide Column Lines
+		/// </summary>
+		[Description("Show or hide column lines in the graphic view.")]
+		[BooleanText("Shown", "Hidden")]
+		[DisplayName("Column Lines")]
+		[Category("Show or Hide")]
+		public bool ShowColumnLines
+		{
+			get => mShowColumnLines;
+			set
+			{
+				if(mShowColumnLines != value)
+				{
+					mShowColumnLines = value;
+					OnFilterPropertyChanged();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Show or Hide Plates
 		/// </summary>
 		[Description("Show or hide foundation plates in the graphic view.")]

@@ -519,7 +519,10 @@ namespace IXRARIX.VisualFoundation.Management
     /// Reporting commands pass UndoRedoLevel.Reporting instead of the default level used by model
     /// edits. Design commands below use UndoRedoLevel.Design the same way.
     /// </summary>
-    public bool CreateReport(ITextReport report) => Command(UndoRedoLevel.Reporting, "Create Report", () => mCurrentProject.CreateReport(report), true);
+    /// <summary>
+    /// Without a report (the report wizard) an empty report is made for the user to fill.
+    /// </summary>
+    public bool CreateReport(ITextReport report = null) => Command(UndoRedoLevel.Reporting, "Create Report", () => mCurrentProject.CreateReport(report), true);
 
     public bool CreateFullProjectReport(Dictionary<Type, IEnumerable<System.Windows.Media.Imaging.BitmapSource>> images, IEnumerable<TableGroup> groups) => Command(UndoRedoLevel.Reporting, "Create Full Project Report", mCurrentProject.CreateFullProjectReport, images, groups, true);
 

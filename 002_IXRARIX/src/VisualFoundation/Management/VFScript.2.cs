@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
@@ -12,6 +13,7 @@ using IXRARIX.Data;
 using IXRARIX.Data.Load;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Materials;
+using IXRARIX.Data.Shapes.Database;
 using IXRARIX.Data.TwoD;
 
 using IXRARIX.Design.Members.Concrete;
@@ -42,9 +44,9 @@ namespace IXRARIX.VisualFoundation.Management
 					newBarSets.Add((barPattern.size, set.ValueOrThrow()));
 				}
 
-				// Only the top set is carried over from the current reinforcement; when the slab's
-				// reinforcement is not two-layered, null is passed in its place.
-				return new SlabReinforcement((s as TwoLayeredSlabReinforcement)?.TopSlabRebarSet, topCover, topXTop, newBarSets, bottomCover, bottomXTop);
+				// Two mats, optimized over the given bar patterns at every location; the single-mat
+				// bar layer setting is carried over.
+				return new SlabReinforcement(false, topXTop, bottomXTop, s.AreSingleMatXBarsTopLayer, DesignApproach.Optimize, new OptimizationSets(newBarSets.Select(b => b.Item2)), Conv(ETUnit.LENGTH_SMALL_UNIT, topCover), Conv(ETUnit.LENGTH_SMALL_UNIT, bottomCover));
 			});
 		}
 		
@@ -58,7 +60,7 @@ namespace IXRARIX.VisualFoundation.Management
 				var ySet = GetSet(ySize, ySpacing);
 				if(ySet.Error != null) return ySet.Error;
 
-				return new SlabReinforcement(xSet, ySet, bottomCover, xBarsTop);
+				return new SlabReinforcement(true, s.AreTopMatXBarsTopLayer, s.AreBottomMatXBarsTopLayer, xBarsTop, DesignApproach.Specify, new OptimizationSets(s.BarPatterns.BottomX, s.BarPatterns.BottomY, s.BarPatterns.TopX, s.BarPatterns.TopY, new[] { xSet.Item }, new[] { ySet.Item }), s.TwoMatTopCover, Conv(ETUnit.LENGTH_SMALL_UNIT, bottomCover));
 			});
 		}
 		
@@ -80,7 +82,7 @@ namespace IXRARIX.VisualFoundation.Management
 				var bottomYSet = GetSet(bottomYSize, bottomYSpacing);
 				if(bottomYSet.Error != null) return bottomYSet.Error;
 
-				return new SlabReinforcement(topXSet, topYSet, topCover, topXTop, bottomXSet, bottomYSet, bottomCover, bottomXTop);
+				return new SlabReinforcement(false, topXTop, bottomXTop, s.AreSingleMatXBarsTopLayer, DesignApproach.Specify, new OptimizationSets(new[] { bottomXSet.Item }, new[] { bottomYSet.Item }, new[] { topXSet.Item }, new[] { topYSet.Item }, s.BarPatterns.SingleX, s.BarPatterns.SingleY), Conv(ETUnit.LENGTH_SMALL_UNIT, topCover), Conv(ETUnit.LENGTH_SMALL_UNIT, bottomCover));
 			});
 		}
 
@@ -161,11 +163,10 @@ namespace IXRARIX.VisualFoundation.Management
 			if(name != null) newPile.Name = name;
 			newPile.Length = ConvLL(length);
 			newPile.Theta = Conv(ETUnit.ANGLE_UNIT, theta);
-			// An empty section array is passed, so only what ParseSection resolves on its own can
-			// match.
-			var section = ParseSection(shape, new MemberSection[] { });
+			// Only shapes of the section database are found, by name (case and spaces ignored).
+			var section = ShapeDatabase.DB.FindShape(shape, true, true);
 			if(section == null) return CouldntFind(shape);
-			newPile.Section = section.BaseShape;
+			newPile.Section = section;
 			
 			var mat = MaterialDatabase.DB.FindMaterial(material);
 			if(mat == null) return CouldntFind(material);
@@ -186,8 +187,8 @@ namespace IXRARIX.VisualFoundation.Management
 		{
 			return ModifyPile(pile, p =>
 			{
-				// Setting a stiffness also clears the rigid flag, so the value is used.
-				p.IsRigid = false;
+				// Setting a stiffness makes it the pile's own, so the value is used.
+				p.CustomStiffness = true;
 				p.Stiffness = k;
 			});
 		}
@@ -196,14 +197,14 @@ namespace IXRARIX.VisualFoundation.Management
 		{
 			return ModifyPile(pile, p =>
 			{
-				p.IsRigid = true;
+				p.CustomStiffness = false;
 			});
 		}
 		
 		
 		public string RefinePile(string pile, double offset, double startLength, double endLength)
 		{
-			return ModifyPile(pile, p => p.MeshRefinement = GetRefine(offset, startLength, endLength));
+			return ModifyPile(pile, p => p.Refinement = GetRefine(offset, startLength, endLength));
 		}
 		
 		private MeshRefinement GetRefine(double offset, double startLength, double endLength)
@@ -215,33 +216,31 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string UnRefinePile(string pile)
 		{
-			return ModifyPile(pile, p => p.UnRefine());
+			return ModifyPile(pile, p => p.Refinement = null);
 		}
 		
 		public string SetPileTensionOnly(string pile)
 		{
-			// Only TensionOnly is set here. CompressionOnly keeps its current value.
-			return ModifyPile(pile, p => p.TensionOnly = true);
+			return ModifyPile(pile, p => p.CapacityType = PileCapacity.TensionOnly);
 		}
 		
 		public string SetPileCompressionOnly(string pile)
 		{
-			return ModifyPile(pile, p => p.CompressionOnly = true);
+			return ModifyPile(pile, p => p.CapacityType = PileCapacity.CompressionOnly);
 		}
 		
 		public string SetPileTwoWay(string pile)
 		{
 			return ModifyPile(pile, p =>
 			{
-				// Two-way clears the rigid, tension-only and compression-only flags together.
-				p.IsRigid = p.TensionOnly = p.CompressionOnly = false;
+				p.CapacityType = PileCapacity.TensionAndCompression;
 			});
 		}
 		
 		
 		public string MovePileTo(string pile, double x, double y)
 		{
-			return ModifyPile(pile, p => p.Location = Conv(x, y));
+			return ModifyPile(pile, p => { p.X = ConvLL(x); p.Y = ConvLL(y); });
 		}
 		
 		public string MovePileTo(string pile, Location location)
@@ -251,7 +250,7 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string MovePileBy(string pile, double dx, double dy)
 		{
-			return ModifyPile(pile, p => p.Location += Conv(dx, dy));
+			return ModifyPile(pile, p => { p.X += ConvLL(dx); p.Y += ConvLL(dy); });
 		}
 		
 		
@@ -311,37 +310,36 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string SquarePierSize(string pier, double size)
 		{
-			// A square pier is a rectangle with both sides set to the same converted size.
-			return ModifyPier(pier, p => p.SetRectangularShape(Conv(size), Conv(size)));
+			return ModifyPier(pier, p => { p.Shape = PierShape.Square; p.Width = Conv(ETUnit.LENGTH_SMALL_UNIT, size); });
 		}
 		
 		public string RectanglePierSize(string pier, double sizeX, double sizeY)
 		{
-			return ModifyPier(pier, p => p.SetRectangularShape(Conv(sizeX), Conv(sizeY)));
+			return ModifyPier(pier, p => { p.Shape = PierShape.Rectangle; p.Width = Conv(ETUnit.LENGTH_SMALL_UNIT, sizeX); p.Height = Conv(ETUnit.LENGTH_SMALL_UNIT, sizeY); });
 		}
 		
 		public string CirclePierSize(string pier, double radius)
 		{
-			return ModifyPier(pier, p => p.SetCircularShape(Conv(radius), 90));
+			return ModifyPier(pier, p => { p.Shape = PierShape.Circle; p.Radius = Conv(ETUnit.LENGTH_SMALL_UNIT, radius); });
 		}
 
 		public string OctagonPierSize(string pier, double radius)
 		{
-			return ModifyPier(pier, p => p.SetOctagonalShape(Conv(radius)));
+			return ModifyPier(pier, p => { p.Shape = PierShape.Octagon; p.Radius = Conv(ETUnit.LENGTH_SMALL_UNIT, radius); });
 		}
 		
 		
 		public string SetPierHeight(string pier, double height)
 		{
-			return ModifyPier(pier, p => p.Height = Conv(height));
+			return ModifyPier(pier, p => p.Length = ConvLL(height));
 		}
 		
 		public string SetPierMaterial(string pier, string material)
 		{
 			return ModifyPier(pier, p =>
 			{
-				var mat = MaterialDatabase.DB.FindMaterial(material);
-				// An unknown material ends the command before the pier is modified.
+				var mat = MaterialDatabase.DB.FindMaterial(material) as Concrete;
+				// An unknown or not concrete material ends the command before the pier is modified.
 				if(mat == null) return CouldntFind(material);
 				
 				p.Material = mat;
@@ -356,24 +354,24 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string SetPierSelfWeight(string pier, bool includeWeight)
 		{
-			return ModifyPier(pier, p => p.IncludedWeight = includeWeight);
+			return ModifyPier(pier, p => p.NeedSelfWeight = includeWeight);
 		}
 		
 		
 		public string RefinePier(string pier, double offset, double startLength, double endLength)
 		{
-			return ModifyPier(pier, p => p.MeshRefinement = GetRefine(offset, startLength, endLength));
+			return ModifyPier(pier, p => p.Refinement = GetRefine(offset, startLength, endLength));
 		}
 		
 		public string UnRefinePier(string pier)
 		{
-			return ModifyPier(pier, p => p.UnRefine());
+			return ModifyPier(pier, p => p.Refinement = null);
 		}
 		
 		
 		public string MovePierTo(string pier, double x, double y)
 		{
-			return ModifyPier(pier, p => p.Location = Conv(x, y));
+			return ModifyPier(pier, p => { p.X = ConvLL(x); p.Y = ConvLL(y); });
 		}
 		
 		public string MovePierTo(string pier, Location location)
@@ -383,7 +381,7 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string MovePierBy(string pier, double dx, double dy)
 		{
-			return ModifyPier(pier, p => p.Location += Conv(dx, dy));
+			return ModifyPier(pier, p => { p.X += ConvLL(dx); p.Y += ConvLL(dy); });
 		}
 		
 		
@@ -470,22 +468,22 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string BeamSubgradeModulus(string beam, double increment)
 		{
-			return ModifyBeam(beam, b => b.SoilProfile.Bedding = Conv(increment));
+			return ModifyBeam(beam, b => { b.ModifySubgrade = true; b.SubgradeIncrement = Conv(ETUnit.DENSITY_UNIT, increment); });
 		}
 		
 		public string SetBeamTopFlush(string beam)
 		{
-			return ModifyBeam(beam, b => b.FlushType = FlushType.PILE_TOP);
+			return ModifyBeam(beam, b => b.GradeBeamOffsetType = ETBeamOffset.DropppedBelowConcreteModel);
 		}
 		
 		public string SetBeamCentered(string beam)
 		{
-			return ModifyBeam(beam, b => b.FlushType = FlushType.CENTER);
+			return ModifyBeam(beam, b => b.GradeBeamOffsetType = ETBeamOffset.CenteredOnConcreteModel);
 		}
 		
 		public string SetBeamBottomFlush(string beam)
 		{
-			return ModifyBeam(beam, b => b.FlushType = FlushType.PILE_BOTTOM);
+			return ModifyBeam(beam, b => b.GradeBeamOffsetType = ETBeamOffset.RaisedAboveConcreteModel);
 		}
 		
 		
@@ -560,7 +558,7 @@ namespace IXRARIX.VisualFoundation.Management
 		
 		public string WallSubgradeModulus(string wall, double increment)
 		{
-			return ModifyWall(wall, b => b.SoilProfile.Bedding = Conv(increment));
+			return ModifyWall(wall, b => { b.ModifySubgrade = true; b.SubgradeIncrement = Conv(ETUnit.DENSITY_UNIT, increment); });
 		}
 		
 		private string ModifyWall(string wall, Action<Member> mod)
@@ -761,7 +759,7 @@ namespace IXRARIX.VisualFoundation.Management
 			, double mx, double my, bool linearX)
 		{
 			// When linearX is false, the pressure varies in Y.
-			return AddRectLoad(@case, x, y, dx, dy, linearX ? AreaLoad.PressureType.LinearInX : AreaLoad.PressureType.LinearInY
+			return AddRectLoad(@case, x, y, dx, dy, linearX ? AreaLoad.PressureType.LinearX : AreaLoad.PressureType.LinearY
 				, wStart, wEnd, mx, my);
 		}
 		

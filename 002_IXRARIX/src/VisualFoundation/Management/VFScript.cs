@@ -23,6 +23,7 @@ using System.Reflection;
 using IXRARIX.Design.Plates.Concrete;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Structure;
+using IXRARIX.VisualFoundation.Data.Design;
 
 namespace IXRARIX.VisualFoundation.Management {
   //##################################################################################################
@@ -224,21 +225,21 @@ namespace IXRARIX.VisualFoundation.Management {
     
     #region Project Operations ----------------------------------------------------
 
-    public void SetTitle(string title) => ModCriteria(x => x.Title = title);
+    public void SetTitle(string title) => ModCriteria(x => x.ProjectTitle = title);
     
-    public void SetBillingReference(string billing) => ModCriteria(x => x.BillingReference = billing);
+    public void SetBillingReference(string billing) => ModCriteria(x => x.BillingInformation = billing);
     
-    public void SetProjectNotes(string notes) => ModCriteria(x => x.Notes = notes);
+    public void SetProjectNotes(string notes) => ModCriteria(x => x.ProjectNotes = notes);
 
     public void SetNodalTolerance(double tolerance) => ModCriteria(x => x.NodalTolerance = ConvLL(tolerance));
 
     public void SetMeshCoarse() => ModMesh(MeshDensityType.Coarse);
     public void SetMeshMedium() => ModMesh(MeshDensityType.Normal);
     public void SetMeshFine() => ModMesh(MeshDensityType.Fine);
-    private void ModMesh(MeshDensityType type) => ModCriteria(x => x.MeshDensity = type);
-    public void SetMeshCustom(int elementCount) => ModCriteria(x => x.CustomElementCount = elementCount);
+    private void ModMesh(MeshDensityType type) => ModCriteria(x => x.MeshType = type);
+    public void SetMeshCustom(int elementCount) => ModCriteria(x => { x.MeshType = MeshDensityType.UserDefined; x.ApproximateElementCount = elementCount; });
 
-    public void SetEFactor(double factor) => ModCriteria(x => x.EFactor = factor);
+    public void SetEFactor(double factor) => ModCriteria(x => x.ConcreteEFactor = factor);
 
     public string ThicknessOverlap(string setting) {
       var options = new[] {
@@ -250,7 +251,7 @@ namespace IXRARIX.VisualFoundation.Management {
       if (opt.label == null) {
         return $"{CouldntFind(setting)} Use one of the following:\n{Print(options.Select(x => x.label))}"; }
 
-      ModCriteria(x => x.ThicknessOverlap = opt.value);
+      ModCriteria(x => x.OverlapThicknessType = opt.value);
       return $"Changed thickness overlap setting to {opt.label}";
       }
 
@@ -265,7 +266,7 @@ namespace IXRARIX.VisualFoundation.Management {
       if (opt.label == null) {
         return $"{CouldntFind(setting)} Use one of the following:\n{Print(options.Select(x => x.label))}"; }
 
-      ModCriteria(x => x.ModulusOverlap = opt.value);
+      ModCriteria(x => x.OverlapModulusType = opt.value);
       return $"Changed modulus overlap setting to {opt.label}";
     }
 
@@ -291,23 +292,23 @@ namespace IXRARIX.VisualFoundation.Management {
       return $"Foundation material changed to {concrete}."; }
       
     
-    public void CheckStabilityService() => ModCriteria(x => x.SeismicStabilityCheck = StabilityCheck.Service);
-    public void CheckStabilityStrength() => ModCriteria(x => x.SeismicStabilityCheck = StabilityCheck.Strength);
+    public void CheckStabilityService() => ModCriteria(x => x.StabilityCheckLevel = GeotechCheckLevel.Service);
+    public void CheckStabilityStrength() => ModCriteria(x => x.StabilityCheckLevel = GeotechCheckLevel.Strength);
 
-    public void OverturningFS(double fs) => ModCriteria(x => x.OverturningFactorOfSafety = fs);
-    public void UpliftFS(double fs) => ModCriteria(x => x.UpliftFactorOfSafety = fs);
-    public void SlidingFS(double fs) => ModCriteria(x => x.SlidingFactorOfSafety = fs);
-    public void ReduceSeismicOVT(bool reduce) => ModCriteria(x => x.ReduceSeismicOverturningByUpliftResults = reduce);
+    public void OverturningFS(double fs) => ModCriteria(x => x.OverturningSafetyFactor = fs);
+    public void UpliftFS(double fs) => ModCriteria(x => x.UpliftSafetyFactor = fs);
+    public void SlidingFS(double fs) => ModCriteria(x => x.SlidingSafetyFactor = fs);
+    public void ReduceSeismicOVT(bool reduce) => ModCriteria(x => x.ReduceSeismicOverturning = reduce);
 
-    public void SlidingResistanceX(double resistance) => ModCriteria(x => x.BaseSlidingResistanceX = resistance);
-    public void SlidingResistanceY(double resistance) => ModCriteria(x => x.BaseSlidingResistanceY = resistance);
+    public void SlidingResistanceX(double resistance) => ModCriteria(x => x.AdditionalSlidingResistanceX = Conv(ETUnit.FORCE_UNIT, resistance));
+    public void SlidingResistanceY(double resistance) => ModCriteria(x => x.AdditionalSlidingResistanceY = Conv(ETUnit.FORCE_UNIT, resistance));
 
-    public void CheckBearingService() => ModCriteria(x => x.SoilBearingCheck = BearingCheck.Service);
-    public void CheckBearingStrength() => ModCriteria(x => x.SoilBearingCheck = BearingCheck.Strength);
-    public void SetBearingPressure(double pressure) => ModCriteria(x => x.BearingCapacity = new Pressure(pressure));
-    public void SetBearingIncrease(double factor) => ModCriteria(x => x.BearingMCEIncreaseFactor = factor);
-    public void SetFriction(double coefficient) => ModCriteria(x => x.ViscousDampingRatio = coefficient);
-    public void SetPassivePressure(double pressure) => ModCriteria(x => x.PassivePressure = new Pressure(pressure));
+    public void CheckBearingService() => ModCriteria(x => x.BearingPressureType = GeotechCheckLevel.Service);
+    public void CheckBearingStrength() => ModCriteria(x => x.BearingPressureType = GeotechCheckLevel.Strength);
+    public void SetBearingPressure(double pressure) => ModCriteria(x => x.AllowableBearingPressure = Conv(ETUnit.PRESSURE_UNIT, pressure));
+    public void SetBearingIncrease(double factor) => ModCriteria(x => x.WindAndSeismicBearingIncrease = factor);
+    public void SetFriction(double coefficient) => ModCriteria(x => x.SlidingCoefficientOfFriction = coefficient);
+    public void SetPassivePressure(double pressure) => ModCriteria(x => x.PassivePressure = Conv(ETUnit.PRESSURE_UNIT, pressure));
 
     private void ModCriteria(Action<Criteria> mod) {
       CheckCancel();
@@ -364,7 +365,7 @@ namespace IXRARIX.VisualFoundation.Management {
       var pt = FindPt(name);
       if (pt == null) {
         return double.NaN; }
-      return pt.XYZ(c).Map(convLL); }
+      return pt.XYZ(c).Map(v => Unit.ConvertToCurrent(v, ETUnit.LENGTH_LARGE_UNIT)); }
     
     private static Vertex FindVertex(string vert) => Find(vert, Project.Model.Vertices);
 
@@ -386,7 +387,7 @@ namespace IXRARIX.VisualFoundation.Management {
       CheckCancel();
       if (locations == null || locations.Length < 3) {
         return "Please specify at least three locations."; }
-      return AddSlabMsg(VF.Controller.AddArea(locations.Select(x => new Point3D(x.X, x.Y) {Unit = x.Unit}))); }
+      return AddSlabMsg(VF.Controller.AddArea(locations.Select(x => new Point3D(ConvLL(x.X), ConvLL(x.Y))))); }
 
     public string AddRectangleSlab(double x, double y, double width, double height) {
       CheckCancel();
@@ -404,22 +405,22 @@ namespace IXRARIX.VisualFoundation.Management {
       return AddMessage(added, Project.Model.Areas); }
     
     public string ToggleHole(string slab) => ModifySlab(slab, x => x.IsHole = !x.IsHole);
-    public string SubgradeModulus(string slab, double modulus) => ModifySlab(slab, x => x.AreaSoilReactionModulus = new TranslationalModulus(modulus));
-    public string Thickness(string slab, double thickness) => ModifySlab(slab, x => x.Thickness = new Length(thickness));
+    public string SubgradeModulus(string slab, double modulus) => ModifySlab(slab, x => x.SubgradeModulus = Conv(ETUnit.DENSITY_UNIT, modulus));
+    public string Thickness(string slab, double thickness) => ModifySlab(slab, x => x.Thickness = Conv(ETUnit.LENGTH_SMALL_UNIT, thickness));
     public string ToggleSelfWeight(string slab) => ModifySlab(slab, x => x.ApplySelfWeight = !x.ApplySelfWeight);
 
     public string Height(string slab, double height) {
-      return ModifySlabDimension(slab, rectangle: x => x.RectangularHeight = new Length(height), circle: x => x.Radius = new Length(height)); }
+      return ModifySlabDimension(slab, rectangle: x => x.Height = ConvLL(height), circle: x => x.Radius = ConvLL(height)); }
     public string Width(string slab, double width) {
-      return ModifySlabDimension(slab, rectangle: x => x.RectangularWidth = new Length(width), circle: x => x.Radius = new Length(width)); }
+      return ModifySlabDimension(slab, rectangle: x => x.Width = ConvLL(width), circle: x => x.Radius = ConvLL(width)); }
     public string Theta(string slab, double theta) {
-      void SetAngle(Area x) => x.EqualSidePolygonAngle = new Angle(theta);
+      void SetAngle(Area x) => x.Theta = Conv(ETUnit.ANGLE_UNIT, theta);
       return ModifySlabDimension(slab, poly: SetAngle, rectangle: SetAngle); }
     public string Radius(string slab, double radius) {
-      return ModifySlabDimension(slab, poly: x => x.Radius = new Length(radius), circle: x => x.Radius = new Length(radius)); }
+      return ModifySlabDimension(slab, poly: x => x.Radius = ConvLL(radius), circle: x => x.Radius = ConvLL(radius)); }
     
-    public string SideCount(string slab, int sideCount) => ModifySlabDimension(slab, poly: x => x.EqualSidePolygonSideCount = sideCount);
-    public string SideLength(string slab, double length) => ModifySlabDimension(slab, poly: x => x.EqualSidePolygonSideLength = new Length(length));
+    public string SideCount(string slab, int sideCount) => ModifySlabDimension(slab, poly: x => x.SideCount = sideCount);
+    public string SideLength(string slab, double length) => ModifySlabDimension(slab, poly: x => x.SideLength = ConvLL(length));
     
     public string MoveCenterTo(string slab, double x, double y) {
       CheckCancel();
@@ -427,7 +428,7 @@ namespace IXRARIX.VisualFoundation.Management {
       if (s == null) {
         return CouldntFind(slab); }
 
-      if (s.Type == BoundaryType.Generic) {
+      if (s.Type == Area.AreaType.CustomizedVertexList) {
         return "Operation not valid for a generic slab."; }
 
       return MoveTo(s.Center.Name, x, y); }
@@ -440,7 +441,7 @@ namespace IXRARIX.VisualFoundation.Management {
       if (s == null) {
         return CouldntFind(slab); }
 
-      if (s.Type == BoundaryType.Generic) {
+      if (s.Type == Area.AreaType.CustomizedVertexList) {
         return "Operation not valid for a generic slab."; }
 
       return MoveBy(s.Center.Name, dx, dy); }
@@ -448,15 +449,15 @@ namespace IXRARIX.VisualFoundation.Management {
     private string ModifySlabDimension(string slab, Action<Area> poly = null, Action<Area> circle = null, Action<Area> rectangle = null) {
       return ModifySlab(slab, x => {
         switch (x.Type) {
-          case BoundaryType.EqualSidePolygon:
+          case Area.AreaType.EqualSidedPolygon:
             if (poly == null) { return "Operation not valid for an equal side polygon."; }
             poly(x);
             break;
-          case BoundaryType.Circular:
+          case Area.AreaType.Circle:
             if (circle == null) { return "Operation not valid for a circular slab."; }
             circle(x);
             break;
-          case BoundaryType.Rectangular:
+          case Area.AreaType.Rectangle:
             if (rectangle == null) { return "Operation not valid for a rectangular slab."; }
             rectangle(x);
             break; }
@@ -484,10 +485,10 @@ namespace IXRARIX.VisualFoundation.Management {
     #region Reinforcing Operations ------------------------------------------------
     
     /// <summary>
-    /// Optimize the design of a slab (for the current result case) for minimum total area of bars required in the active direction. Bottom cover parameter specifies bar distance measured from bottom of slab to the centroid of the bars. Specify the bar patterns to use for optimization by providing a list of bar-count, location pairs. Bar count is specified in the form of 'A bars @ B&quot; O.C.' or '1 bars @ 30cm O.C.' for instance, and location is the integer 1, 2 or 3 respectively for a design List Case 1, 2, and 3 bar at midspan: e.g.:  
-    /// (['5 bars @ 6 in O.C.', 1],  
-    /// ['30 bars @ 18" O.C.', 2], # or, '30 bars @ 457.2 mm O.C.'  
-    /// ['6 bars @ 30cm O.C.', 3])
+    /// Optimize the single-mat design of a slab over the given bar patterns, each a (bar size,
+    /// spacing) pair with the spacing in the small length unit, e.g. ("#5", 12), ("#6", 18).
+    /// Bottom cover (small length unit) is the distance from the bottom of the slab to the
+    /// centroid of the bars.
     /// </summary>
     public string SingleMat_Optimize(string slab, bool xBarsTop, double bottomCover, params (string, double)[] barPatterns) {
       return ModifyReinforcing(slab, x => {
@@ -495,11 +496,8 @@ namespace IXRARIX.VisualFoundation.Management {
         if (opt.Value is string msg) {
           return msg; }
 
-        x.XRebarsTop = xBarsTop;
-        x.BottomCover = ConvLL(bottomCover);
-        x.ControlRebarOption = GeometryMethod.OptimizeSlabR;
-        x.SingleMat_AllComboBars = opt.Resolve(y => y).ToList();
-        return x;
+        return new SlabReinforcement(true, x.AreTopMatXBarsTopLayer, x.AreBottomMatXBarsTopLayer, xBarsTop, DesignApproach.Optimize,
+          new OptimizationSets(opt.Resolve(y => y)), x.TwoMatTopCover, Conv(ETUnit.LENGTH_SMALL_UNIT, bottomCover));
       });
     }
 
@@ -509,11 +507,7 @@ namespace IXRARIX.VisualFoundation.Management {
       if (barPatterns == null || barPatterns.Length == 0) {
         return "At least one bar pattern is required."; }
 
-      var opt = barPatterns.Select<(string, double), Return<SlabRebarSet>>(x => {
-        var bar = Project.FindRebarSize(x.Item1);
-        if (bar == null) {
-          return CouldntFind(x.Item1); }
-        return new SlabRebarSet(bar, 1, new RebarSpacing(ConvLL(x.Item2)), (RebarLayoutLocation) x.Item2.Validate(1, 3)); }).ToList();
+      var opt = barPatterns.Select(x => GetSet(x.Item1, x.Item2)).ToList();
 
       var err = opt.Select(x => x.GetError()).FirstOrDefault(x => x != null);
       if (err != null) {

@@ -232,6 +232,11 @@ namespace IXRARIX.VisualFoundation.Data.Design
         {
             get { return mBearingChecks; }
         }
+        /// <summary>
+        /// Built on each read, from the model and design settings as they are then.
+        /// </summary>
+        public PunchingModel PunchingModel => new PunchingModel(mAnalysisProject.Model, DesignPiers, DesignPiles);
+
         public IReadOnlyList<DesignPunchingGroup> DesignPunchingGroups
         {
             get { return mPunchingShearGroups; }

@@ -53,6 +53,11 @@ namespace IXRARIX.VisualFoundation.Data.Design
 		/// </summary>
 		/// <param name="sc"></param>
 		/// <returns></returns>
+		/// <summary>
+		/// The punching shear perimeters and groups of the current model and design settings.
+		/// </summary>
+		PunchingModel PunchingModel { get; }
+
 		bool DependsOn(ServiceCase sc);
 	}
 }
