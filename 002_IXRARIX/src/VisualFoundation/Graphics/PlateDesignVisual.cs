@@ -282,8 +282,8 @@ namespace IXRARIX.VisualFoundation.Graphics
 					if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY)
 					{
 						CoreGraphics.Vector3D v1, v2, normal;
-						v1 = new CoreGraphics.Vector3D(n2, n1, true);
-						v2 = new CoreGraphics.Vector3D(n3, n1, true);
+						v1 = new CoreGraphics.Vector3D(n2, n1);
+						v2 = new CoreGraphics.Vector3D(n3, n1);
 
 						normal = v1.Cross(v2);
 						normal.Normalize();

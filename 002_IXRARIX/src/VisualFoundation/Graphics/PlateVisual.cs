@@ -276,8 +276,8 @@ namespace IXRARIX.VisualFoundation.Graphics
              || (!pictureViewVisuals.Children.Contains(pictureViewObject)))
          {
             //Find the vector from p1 to p2 calculate the offset in x, y and z then add it back to all the points
-            IXRARIX.Core.Geometry.Vector3D vectOne = new IXRARIX.Core.Geometry.Vector3D(n2, n1, true);
-            IXRARIX.Core.Geometry.Vector3D vectTwo = new IXRARIX.Core.Geometry.Vector3D(n3, n1, true);
+            IXRARIX.Core.Geometry.Vector3D vectOne = new IXRARIX.Core.Geometry.Vector3D(n2, n1);
+            IXRARIX.Core.Geometry.Vector3D vectTwo = new IXRARIX.Core.Geometry.Vector3D(n3, n1);
             IXRARIX.Core.Geometry.Vector3D normal = vectOne.Cross(vectTwo);
             normal.Normalize();
             IXRARIX.Core.Geometry.Vector3D vectThickness = normal.Cross(vectOne);

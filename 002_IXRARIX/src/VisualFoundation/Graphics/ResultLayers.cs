@@ -25,11 +25,9 @@ using CorePlateDisplacement		= IXRARIX.Core.Engineering.Results.PlateDisplacemen
 using CorePlateGlobalForce		= IXRARIX.Core.Engineering.Results.PlateGlobalForce;
 
 using VFMemberResult			= IXRARIX.VisualFoundation.Data.Results.MemberResult;
-using VFMemberResults			= IXRARIX.VisualFoundation.Data.Results.MemberResults;
 using VFMeshedPlate				= IXRARIX.VisualFoundation.Data.Meshing.MeshedPlate;
 using VFPileResult				= IXRARIX.VisualFoundation.Data.Results.PileResult;
 using VFPlateResult				= IXRARIX.VisualFoundation.Data.Results.PlateResult;
-using VFPlateResults			= IXRARIX.VisualFoundation.Data.Results.PlateResults;
 using VFResultCase				= IXRARIX.VisualFoundation.Data.Results.ResultCase;
 
 /* This is the layer for results diagrams and visualization.

@@ -218,10 +218,10 @@ public abstract class VFBaseVisual3D : BaseVisual3D
         }
         if (dataObject is Member member)
         {
-            // Grade beams made from continuous footings and walls snap at both centre-line ends,
+            // Grade beams and walls snap at both centre-line ends,
             // each with its own filter setting; a setting of 0 or below turns snapping off for
             // that kind.
-            if (member.Source == MemberSource.ContinuousFooting && ModelFilter.Filter.GradeBeamSnapPoints > 0.0)
+            if (member.Source == MemberSource.GradeBeam && ModelFilter.Filter.GradeBeamSnapPoints > 0.0)
             {
                 list.Add(MemberCenterLineLocation(member, 0));
                 list.Add(MemberCenterLineLocation(member, 1));
