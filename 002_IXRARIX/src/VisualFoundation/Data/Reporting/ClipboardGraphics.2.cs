@@ -5,7 +5,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 	public partial class ClipboardGraphics
 	{
 		/// <summary>
-		/// Holds no image of its own; the table factory lists it by this form.
+		/// Holds no image of its own; CloneDefault makes its copies by this form.
 		/// </summary>
 		public ClipboardGraphics()
 			: base(mName, TableGroup.Graphic)

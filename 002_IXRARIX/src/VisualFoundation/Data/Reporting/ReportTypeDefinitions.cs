@@ -263,8 +263,6 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             typeof (PileDesignSummaryTable),
             typeof (PileDesignTable),
             typeof (PierAndPileInteraction),
-            typeof (GraphicTable),
-            typeof (ClipboardGraphics),
         };
     }
 }

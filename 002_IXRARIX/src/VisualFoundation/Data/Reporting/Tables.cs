@@ -280,9 +280,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
          typeof(BeamFlexureDesignTable), typeof(BeamShearDesignTable), typeof(BeamTorsionStrengthTable), typeof(BeamMinSteelTable),
          typeof(BeamTransverseMinSteelAreaTable), typeof(BeamTransverseMinSteelSpacingTable),
          typeof(PierDesignSummaryTable), typeof(PierDesignTable), typeof(PileDesignSummaryTable), typeof(PileDesignTable),
-         typeof(PierAndPileInteraction),
-
-         typeof(GraphicTable), typeof(ClipboardGraphics)
+         typeof(PierAndPileInteraction)
       };
 
       public FullReport(IReadOnlyProject project, IDictionary<Type, IEnumerable<BitmapSource>> images,  IEnumerable<TableGroup> groups)
