@@ -363,6 +363,9 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
          var first = true;
          foreach (var t in toAdd)
          {
+            // A table the report already holds, such as a summary table, is not added again.
+            if (IncludedTables.Any(i => i.GetType() == t.GetType()))
+               continue;
             // Only the first table of each call starts a new page; the rest follow without a
             // break.
             AddTable(t).PageBreakBefore = first;
