@@ -375,7 +375,7 @@ namespace IXRARIX.UI.Graphics
 		/// </summary>
 		private static IEnumerable<Point[]> Triangulate(List<Point> outline, List<List<Point>> holes)
 		{
-			Geometry result;
+			NetTopologySuite.Geometries.Geometry result;
 			try
 			{
 				var polygon = sFactory.CreatePolygon(Ring(outline), holes.Select(Ring).ToArray());
