@@ -39,6 +39,12 @@ namespace IXRARIX.UI.Validation
         protected string CheckNumberOfTokens(IReadOnlyList<string> tokens, int count)
             => tokens.Count == count ? null : Fail($"Expected {count} tokens but found {tokens.Count}.");
 
+        /// <summary>
+        /// Null when the token is the one expected (in any case).
+        /// </summary>
+        protected string CheckSingleInputToken(string token, string expected)
+            => string.Equals(token, expected, StringComparison.OrdinalIgnoreCase) ? null : Fail($"Expected {expected} but found {token}.");
+
         protected string ValidateValue(double expected, double actual)
             => Math.Abs(actual - expected) <= cAbsoluteTolerance ? null : Mismatch(expected, actual);
 
