@@ -10,6 +10,7 @@ using IXRARIX.Data;
 using IXRARIX.Data.Report;
 using IXRARIX.Data.Management;
 using IXRARIX.Design.Members.Concrete;
+using Column = IXRARIX.Design.Members.Concrete.Column;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Reporting;
@@ -205,11 +206,11 @@ namespace IXRARIX.VisualFoundation.Management
 
 			// Tension and compression are converted from the current display units to internal
 			// force units before they are stored. The check level is set to Service when
-			// atServiceLevel is true and to Ultimate otherwise.
+			// atServiceLevel is true and to Strength otherwise.
 			copy.SoilCapacity = p.SoilCapacity
 				.WithTension(Conv(ETUnit.FORCE_UNIT, tension))
 				.WithCompression(Conv(ETUnit.FORCE_UNIT, compression))
-				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Ultimate);
+				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Strength);
 
 
 			var mods = ModificationSet.Create(p, copy);
