@@ -280,9 +280,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
          typeof(BeamFlexureDesignTable), typeof(BeamShearDesignTable), typeof(BeamTorsionStrengthTable), typeof(BeamMinSteelTable),
          typeof(BeamTransverseMinSteelAreaTable), typeof(BeamTransverseMinSteelSpacingTable),
          typeof(PierDesignSummaryTable), typeof(PierDesignTable), typeof(PileDesignSummaryTable), typeof(PileDesignTable),
-         typeof(PierAndPileInteraction),
-
-         typeof(GraphicTable), typeof(ClipboardGraphics)
+         typeof(PierAndPileInteraction)
       };
 
       public FullReport(IReadOnlyProject project, IDictionary<Type, IEnumerable<BitmapSource>> images,  IEnumerable<TableGroup> groups)
@@ -365,6 +363,9 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
          var first = true;
          foreach (var t in toAdd)
          {
+            // A table the report already holds, such as a summary table, is not added again.
+            if (IncludedTables.Any(i => i.GetType() == t.GetType()))
+               continue;
             // Only the first table of each call starts a new page; the rest follow without a
             // break.
             AddTable(t).PageBreakBefore = first;
