@@ -82,7 +82,9 @@ namespace IXRARIX.VisualFoundation.Data.Design
             IMemberResult GetResult(ResultCase result, Pile pile)
             {
                 var axial = GetPileResult(result, pile);
-                return new AxialMemberResult(pile.Name, pile, pile.Length, axial?.Force ?? 0, axial?.Displacement ?? 0, pile.Section.Area);
+                // Pile forces are tension positive (as the soil check reads them); member design
+                // takes the axial force compression positive, as the analysis gives it for members.
+                return new AxialMemberResult(pile.Name, pile, pile.Length, -(axial?.Force ?? 0), axial?.Displacement ?? 0, pile.Section.Area);
             }
 
             PileResult GetPileResult(ResultCase resultCase, Pile pile)
