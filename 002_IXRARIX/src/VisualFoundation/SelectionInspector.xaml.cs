@@ -2,7 +2,7 @@ using IXRARIX.UI.Inspector;
 using IXRARIX.Core.Utility.Reflection;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Inspectors;
-using static IXRARIX.VisualFoundation.Management.VF;
+using VF = IXRARIX.VisualFoundation.Management.VF;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
@@ -26,7 +26,7 @@ namespace IXRARIX.VisualFoundation
                 // A null current inspector counts as a first change. This includes when the
                 // factories produced none, so every change then rebuilds. After a rebuild the
                 // first inspector becomes current.
-                if (FirstChangeWithProjectOpen || change.Type == ChangeType.Selection || change.Type == ChangeType.New)
+                if (FirstChangeWithProjectOpen || change.Type == ChangeType.Selection || change.Type == ChangeType.Project)
                 {
                     mCachedInspectors = CreateInspectors();
                     mCurrentInspector = mCachedInspectors.FirstOrDefault();

@@ -8,10 +8,9 @@ using IXRARIX.Core.Utility;
 using IXRARIX.Core.Units;
 using IXRARIX.Data;
 using IXRARIX.Data.Report;
-using IXRARIX.Design.Base;
 using IXRARIX.Data.Management;
-using IXRARIX.Design.Codes.ASCE710;
 using IXRARIX.Design.Members.Concrete;
+using Column = IXRARIX.Design.Members.Concrete.Column;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Reporting;
@@ -39,10 +38,10 @@ namespace IXRARIX.VisualFoundation.Management
 		public double ShearY(string result, bool max) => CasePlateResult(result, max, e => e.ShearY, ETUnit.LINEAR_FORCE_UNIT);
 		public double Bearing(string result, bool max) => CasePlateResult(result, max, e => e.Bearing, ETUnit.PRESSURE_UNIT);
 
-		private double CasePlateResult(string resultCase, bool wantMax, Func<Extremes, ResultRange> func, ETUnit unit)
+		private double CasePlateResult(string resultCase, bool wantMax, Func<PlateExtremes, ResultRange> func, ETUnit unit)
 		{
 			var rc = GetResultCase(resultCase) ?? throw new ArgumentException(CouldntFind(resultCase));
-			var extremes = func(rc.Extremes);
+			var extremes = func(rc.Extremes.Plates);
 			return Unit.ConvertToCurrent(wantMax ? extremes.Max : extremes.Min, unit);
 		}
 
@@ -166,7 +165,7 @@ namespace IXRARIX.VisualFoundation.Management
 		/// Case names are compared without regard to case. MatchOneOrDefault decides what happens
 		/// when several names match.
 		/// </summary>
-		private ResultCase GetResultCase(string name) => GetResults().MatchOneOrDefault(x => SameName(x, name));
+		private ResultCase GetResultCase(string name) => GetResults().MatchOneOrDefault(x => SameName(x.FullName, name));
 
 		/// <summary>
 		/// Throws when the project has no results at all, so every result query fails before it
@@ -207,11 +206,11 @@ namespace IXRARIX.VisualFoundation.Management
 
 			// Tension and compression are converted from the current display units to internal
 			// force units before they are stored. The check level is set to Service when
-			// atServiceLevel is true and to Ultimate otherwise.
+			// atServiceLevel is true and to Strength otherwise.
 			copy.SoilCapacity = p.SoilCapacity
 				.WithTension(Conv(ETUnit.FORCE_UNIT, tension))
 				.WithCompression(Conv(ETUnit.FORCE_UNIT, compression))
-				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Ultimate);
+				.WithLevel(atServiceLevel ? GeotechCheckLevel.Service : GeotechCheckLevel.Strength);
 
 
 			var mods = ModificationSet.Create(p, copy);

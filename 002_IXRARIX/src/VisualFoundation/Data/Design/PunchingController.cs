@@ -18,10 +18,10 @@ namespace IXRARIX.VisualFoundation.Data.Design
     {
         internal static IEnumerable<PunchingCheck> CheckPunching(DesignInput input, IReadOnlyList<PlateDesign> plateDesign, CancellationToken cancel)
         {
-            var punchers = input.Model.Piers.Select(pier => new Puncher(pier.Name, pier.ID, pier, true, OverridePunchingOffset(pier), OverridePunchingReinforcement(pier), pier.OutlineWithOffset(), null)).ToList();
+            var punchers = input.Model.Piers.Select(pier => new Puncher(pier.Name, pier.ID, pier, true, OverridePunchingOffset(pier), OverridePunchingReinforcement(pier), pier.OutlineWithOffset(0.0), null)).ToList();
             // The aspect ratio is Length / Width. A zero width gives infinity or NaN.
             var walls = input.Model.Walls.Select(wall => new Puncher(wall.Name, wall.ID, wall.MidPoint(), true, null, null, wall.Outline(), wall.Length / wall.Width)).ToList();
-            var piles = input.Model.Piles.Select(pile => new Puncher(pile.Name, pile.ID, pile, false, OverridePunchingOffset(pile), OverridePunchingReinforcement(pile), pile.OutlineWithOffset(), null)).ToList();
+            var piles = input.Model.Piles.Select(pile => new Puncher(pile.Name, pile.ID, pile, false, OverridePunchingOffset(pile), OverridePunchingReinforcement(pile), pile.OutlineWithOffset(0.0), null)).ToList();
             var gbs = input.Model.GradeBeams.Select(x => x.Outline()).ToList();
 
             double maxPlateDepth(int i) => MinDBottom(i, true);
@@ -120,7 +120,7 @@ namespace IXRARIX.VisualFoundation.Data.Design
                 var area = mDataModel.Foundation.AreasAt(punchBoundary.Centroid).FirstOrDefault();
                 if (area != null && area.Mesh.IncludeSelfWeight)
                 {
-                    double h = Thickness(punchBoundary.Centroid);
+                    double h = mDataModel.Thickness(punchBoundary.Centroid);
 
                     // This multiplies the sum of the dead-load factors by gamma, thickness and
                     // area. For example, factor 1.2, gamma 24, h 0.5 and area 4 give 57.6.
