@@ -361,9 +361,10 @@ namespace IXRARIX.Data.Management
 		#region Selection
 
 		/// <summary>
-		/// Selects the item as a click does, with the Ctrl and Shift keys of the moment.
+		/// Selects the item as a click does, with the Ctrl and Shift keys of the moment. Generic so
+		/// that an item which is also a collection (an area is its vertices) picks this one.
 		/// </summary>
-		public void ChangeSelection(BaseData item)
+		public void ChangeSelection<T>(T item) where T : BaseData
 		{
 			mUI.BroadcastChangeMessage(mCurrentProject.ChangeSelection(item, mUI.IsControlKeyDown, mUI.IsShiftKeyDown));
 		}
