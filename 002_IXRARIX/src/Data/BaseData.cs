@@ -70,6 +70,8 @@ namespace IXRARIX.Data
 
 		public IDataVisual Visual => mVisual;
 
+		public bool HasVisual => mVisual != null;
+
 		public void SetVisual( IDataVisual visual )
 		{
 			mVisual = visual;
