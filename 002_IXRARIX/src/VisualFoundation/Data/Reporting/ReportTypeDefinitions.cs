@@ -236,7 +236,6 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             typeof (DesignSummaryTable),
             typeof (DesignSettingsTable),
             typeof (PlateDesignErrors),
-            typeof (SlabFlexureDesignTable),
             typeof (SlabTopXFlexureDesignTable),
             typeof (SlabTopYFlexureDesignTable),
             typeof (SlabBottomXFlexureDesignTable),

@@ -272,9 +272,9 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
          typeof(SlidingStabilityTable), typeof(UpliftStabilityTable), typeof(OverturningStabilityTable),
 
          typeof(DesignSummaryTable), typeof(DesignSettingsTable), typeof(PlateDesignErrors),
-         typeof(SlabFlexureDesignTable), typeof(SlabTopXFlexureDesignTable), typeof(SlabTopYFlexureDesignTable),
-         typeof(SlabBottomXFlexureDesignTable), typeof(SlabBottomYFlexureDesignTable), typeof(SlabSingleXFlexureDesignTable),
-         typeof(SlabSingleYFlexureDesignTable), typeof(AreaFlexureDesignTable), typeof(ColumnLineFlexureDesignTable),
+         typeof(SlabTopXFlexureDesignTable), typeof(SlabTopYFlexureDesignTable), typeof(SlabBottomXFlexureDesignTable),
+         typeof(SlabBottomYFlexureDesignTable), typeof(SlabSingleXFlexureDesignTable), typeof(SlabSingleYFlexureDesignTable),
+         typeof(AreaFlexureDesignTable), typeof(ColumnLineFlexureDesignTable),
          typeof(SlabShearDesignTable), typeof(PunchingShearDesignTable), typeof(BearingDesignTable), typeof(BearingDesignBySlabTable),
          typeof(BeamDesignSummaryTable), typeof(BeamLimitStateSummaryTable), typeof(BeamDesignParametersTable),
          typeof(BeamFlexureDesignTable), typeof(BeamShearDesignTable), typeof(BeamTorsionStrengthTable), typeof(BeamMinSteelTable),
