@@ -50,13 +50,13 @@ namespace IXRARIX.VisualFoundation.Controls
         public string PickDatabaseSection()
         {
             var dialog = ShapeDialog.Show((DB_Base)null);
-            return dialog?.Path;
+            return dialog?.SectionName;
         }
 
         public string PickParametricSection()
         {
             var dialog = ParametricDialog.ShowShapeDialog(null);
-            return dialog?.DetailedName;
+            return dialog?.SectionName;
         }
         public LoadCase VisibleCase()
         {
