@@ -127,20 +127,22 @@ namespace IXRARIX.FEA.LoadGeneration
 				return ((a.x - p.x) * (b.y - p.y) - (b.x - p.x) * (a.y - p.y)) / twiceArea;
 			}
 
-			// The three mid-side points integrate the pressure (linear) times a shape function
-			// (linear) exactly; a piece whose points do not all fall alike on the load is quartered.
+			// Three points inside the piece (barycentric 2/3, 1/6, 1/6) integrate the pressure
+			// (linear) times a shape function (linear) exactly, and none lies on the load's outline,
+			// where a hit test may go either way; a piece whose corners, centre and points do not
+			// all fall alike on the load (it reaches over a hole's edge) is quartered.
 			void Integrate(PointD a, PointD b, PointD c, int level)
 			{
 				var area = Math.Abs((b.x - a.x) * (c.y - a.y) - (c.x - a.x) * (b.y - a.y)) / 2;
 				if (area == 0)
 					return;
-				var ab = Mid(a, b);
-				var bc = Mid(b, c);
-				var ca = Mid(c, a);
-				var samples = new[] { ab, bc, ca };
+				var samples = new[] { Inside(a, b, c), Inside(b, c, a), Inside(c, a, b) };
 				var hits = samples.Select(p => mLoad.HitTest(new Point3D(p.x, p.y, z), null)).ToArray();
-				if (level > 0 && (hits.Distinct().Count() > 1 || mLoad.HitTest(new Point3D((a.x + b.x + c.x) / 3, (a.y + b.y + c.y) / 3, z), null) != hits[0]))
+				if (level > 0 && new[] { a, b, c, new PointD((a.x + b.x + c.x) / 3, (a.y + b.y + c.y) / 3) }.Select(p => mLoad.HitTest(new Point3D(p.x, p.y, z), null)).Concat(hits).Distinct().Count() > 1)
 				{
+					var ab = Mid(a, b);
+					var bc = Mid(b, c);
+					var ca = Mid(c, a);
 					Integrate(a, ab, ca, level - 1);
 					Integrate(ab, b, bc, level - 1);
 					Integrate(ca, bc, c, level - 1);
@@ -170,6 +172,8 @@ namespace IXRARIX.FEA.LoadGeneration
 		}
 
 		private static PointD Mid(PointD a, PointD b) => new PointD((a.x + b.x) / 2, (a.y + b.y) / 2);
+
+		private static PointD Inside(PointD a, PointD b, PointD c) => new PointD((4 * a.x + b.x + c.x) / 6, (4 * a.y + b.y + c.y) / 6);
 
 		private static double SignedArea(IReadOnlyList<IPoint3D> points)
 		{

@@ -97,6 +97,7 @@ namespace IXRARIX.VisualFoundation.Data.Pipeline
 			{
 				var step = mFirstDue;
 				mRunning = step;
+				mProgress.Running = step;
 				bool ok;
 				switch (step)
 				{
@@ -129,6 +130,7 @@ namespace IXRARIX.VisualFoundation.Data.Pipeline
 			}
 			if (!token.IsCancellationRequested)
 			{
+				mProgress.Running = mFirstDue;
 				mRunning = Step.Done;
 				mCancel = null;
 			}
@@ -159,13 +161,17 @@ namespace IXRARIX.VisualFoundation.Data.Pipeline
 		}
 
 		/// <summary>
-		/// The pipeline's progress, with the analysis step's own progress beside it.
+		/// The pipeline's progress, with the analysis step's own progress beside it. The level
+		/// counts the steps done (one bar each in the status window) plus the fraction of the
+		/// running step: 6 when all are done.
 		/// </summary>
 		private class PipelineProgress : EventTaskProgress, IDoublePipelineProgress
 		{
 			public EventTaskProgress AnalysisProgress { get; } = new EventTaskProgress();
 
-			public double AnalysisLevel => AnalysisProgress.ProgressFraction * 100;
+			public Step Running { get; set; }
+
+			public double AnalysisLevel => (int)Running + (Running == Step.Done ? 0 : (Running == Step.Analysis ? AnalysisProgress : this).ProgressFraction);
 
 			public string AnalysisStatus => AnalysisProgress.ProgressMessage;
 		}

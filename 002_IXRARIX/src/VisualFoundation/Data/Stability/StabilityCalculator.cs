@@ -464,7 +464,7 @@ namespace IXRARIX.VisualFoundation.Data.Stability
 
     private IVector3D Moment(double force, IPoint3D forcePoint, IPoint3D aboutPoint)
     {
-      Vector3D mvector = new Vector3D(forcePoint, aboutPoint);
+      Vector3D mvector = new Vector3D(aboutPoint, forcePoint);
       Vector3D mforce = new Vector3D(0d, 0d, force);
       return mvector.Cross(mforce);
     }
