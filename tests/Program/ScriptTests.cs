@@ -1,0 +1,72 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using IXRARIX.Data.Management;
+using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Reporting;
+using IXRARIX.VisualFoundation.Data.Results;
+using IXRARIX.VisualFoundation.Management;
+using Xunit;
+
+namespace IXRARIX.Tests.Program
+{
+	public class ScriptTests
+	{
+		/// <summary>
+		/// The main window's side of the console: only the visible case is asked for here.
+		/// </summary>
+		class Window : IScriptUI
+		{
+			public void ZoomToObject(IXRARIX.Data.BaseData data) { }
+			public string PickConcrete() => null;
+			public string PickMaterial() => null;
+			public string PickDatabaseSection() => null;
+			public string PickParametricSection() => null;
+			public LoadCase VisibleCase() => ProgramStart.Controller.Project.ServiceCases[0];
+			public int GetStatus(string itemTitle) => 404;
+			public string ExportReport(string path) => null;
+			public GraphicTable GetCurrentGraphic(string title) => null;
+			public Task SetVisRC(ResultCase rc) => Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Lines typed into the script console, in display units (ft, psf, in): criteria, a 20 ft
+		/// slab, self weight and a 144 psf load in D, a custom combination twice D, the pipeline,
+		/// and results read back: 144 psf + 150 psf for 12 in of concrete bears on the soil and
+		/// settles it by that over the subgrade modulus; a report table added.
+		/// </summary>
+		[Fact]
+		public async Task ConsoleLinesBuildAnalyseAndReadBack()
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+			var vf = ProgramStart.Controller;
+			vf.CloseProject(ProjectFile.CloseOption.Discard);
+			vf.NewProject();
+			var script = new VFScript(new Window());
+			Task<string> Run(string line) => script.Evaluate(line);
+
+			Assert.Null(await Run("SetMeshCustom(100); SetFriction(0.4); SetBearingPressure(2000)"));
+			Assert.Equal(0.4, vf.Project.Criteria.SlidingCoefficientOfFriction);
+			Assert.Equal(2000.0 / 144000, vf.Project.Criteria.AllowableBearingPressure, 12);
+			Assert.Equal("A001", await Run("AddRectangleSlab(0, 0, 20, 20)"));
+			Assert.Equal("Self weight set to vertical.", await Run("VerticalSelfWeight(\"D\")"));
+			Assert.Equal("Loaded", await Run("LoadFullBoundary(\"D\", -144, 0, 0)"));
+			Assert.Equal("Unrecognized combination type 'Service'. Please enter one of the following: Strength, Allowable, No Design.",
+				await Run("AddCustomCombo(\"Twice\", \"Service\", (2.0, \"D\"))"));
+			await Run("AddCustomCombo(\"Twice\", \"Allowable\", (2.0, \"D\"))");
+			Assert.Equal("Successful", await Run("await Analysis()"));
+			Assert.Equal("Successful", await Run("await Stability()"));
+
+			Assert.Equal("0.6D, 0.9D, 1.2D, 1.4D, D (1), Twice", await Run("string.Join(\", \", Results().OrderBy(r => r))"));
+			double Number(string answer) => double.Parse(answer, System.Globalization.CultureInfo.InvariantCulture);
+			var bearing = 144 + 12 * vf.Project.Model.Concrete.Gamma * 144000;
+			Assert.Equal(bearing, Number(await Run("Bearing(\"D (1)\", true).ToString(\"R\")")), 6);
+			Assert.Equal(2 * bearing, Number(await Run("Bearing(\"Twice\", false).ToString(\"R\")")), 6);
+			Assert.Equal(-bearing / 144000 / 0.1, Number(await Run("Displacement(\"D (1)\", true).ToString(\"R\")")), 9);
+
+			Assert.True(vf.CreateReport());
+			Assert.Equal("Bearing Pressures and Displacements added to report.", await Run("AddTable(\"Bearing Pressures and Displacements\")"));
+			Assert.Contains(vf.ActiveTextReport.IncludedTables, t => t.Title == "Bearing Pressures and Displacements");
+		}
+	}
+}
