@@ -126,5 +126,40 @@ namespace IXRARIX.Tests.Program
 				progress.AnalysisProgress.ProgressChanged -= OnProgress;
 			}
 		}
+
+		/// <summary>
+		/// A pile under the middle of a slab carrying its own weight: the analysis gives the pile a
+		/// negative (compression) force that with the soil holds up the weight; the pile design's
+		/// soil check takes that force against the compression capacity (100 kip; the tension
+		/// capacity stays at its default 1 kip); and a two-way pile makes the stability check count the slab as
+		/// held down.
+		/// </summary>
+		[Fact]
+		public void PileForceSignsAgreeFromAnalysisToDesign()
+		{
+			var vf = Slab.New();
+			var p = vf.Project();
+			vf.SelfWeight("D");
+			Assert.True(vf.AddPile(new Point3D(0, 0, 0)));
+			Assert.True(vf.AddPier(new Point3D(60, 0, 0)));
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers.Single()) { Fz = 5 }, vf.Case("W+X")));
+			var edit = new IXRARIX.VisualFoundation.Inspectors.Design.UIDesignPile(p.Design.DesignPiles.Single()) { CompressiveCapacity = 100 };
+			Assert.True(vf.ModifyDesignPiles(IXRARIX.Data.ModificationSet.Create(edit.Original, edit.Template)));
+
+			var dead = p.Results.Single(r => r.Parent.EffectiveEquation == "D");
+			var force = dead.PileResults.Single().Force;
+			Assert.True(force < 0);
+			var weight = 240 * 240 * 12 * p.Model.Concrete.Gamma + p.Piers.Single().Weight;
+			Assert.Equal(weight, dead.StaticsCheck.Reaction(GlobalDOF.DZ), 6);
+
+			var check = p.Design.DesignPiles.Single().Check;
+			var soil = check.SoilChecks.Single(c => c.FCInfo.EffectiveEquation == "D");
+			Assert.Equal(100, soil.Capacity);
+			Assert.Equal(-force / 100, soil.Unity, 9);
+
+			var uplift = p.Stability.OfType<StabilityResult>().Single().Checks.Single(c => c.Uplift.EffectiveEquationName == "0.6D + 0.6W+X").Uplift;
+			Assert.Equal(0.6 * 5, uplift.Applied, 9);
+			Assert.True(uplift.FactorOfSafety > 1e20);
+		}
 	}
 }
