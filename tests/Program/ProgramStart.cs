@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Units;
 using IXRARIX.Core.Utility;
@@ -23,8 +24,9 @@ namespace IXRARIX.Tests.Program
 	/// <summary>
 	/// The start as App.OnStartup runs it, from behind the licence check and behind
 	/// VF.InitializeData's printer check: the same calls, in the same order, then ValidationUI as
-	/// the controller's UI (the program settings file, which holds only report margins and graph
-	/// choices, is left at its defaults). User files go to a folder of the test run's own.
+	/// the controller's UI. The preferences and settings it loads become the controller's own, as
+	/// InitializeData makes them (its Exit, open and save use them). User files go to a folder of
+	/// the test run's own.
 	/// </summary>
 	public static class ProgramStart
 	{
@@ -42,7 +44,12 @@ namespace IXRARIX.Tests.Program
 			Product.Construct(IXRARIXProduct.VF, "VisualFoundation", 13, "13.00.0002", new DateTime(2024, 11, 1), "A8AC");
 			Check(Unit.InitializeUnitsStystem());
 			Check(SlabRebarPatterns.LoadPatterns());
-			new Preferences(VF.ProductName, VF.MajorVersion).Load();
+			var preferences = new Preferences(VF.ProductName, VF.MajorVersion);
+			preferences.Load();
+			var settings = Activator.CreateInstance(typeof(VF).Assembly.GetType("IXRARIX.VisualFoundation.Management.Settings"), VF.ProductName, VF.MajorVersion);
+			settings.GetType().GetMethod("Load").Invoke(settings, null);
+			SetField("mUserPreferences", preferences);
+			SetField("mSettings", settings);
 			GraphicSizes.SetupSizes(Preferences.GraphicSizes);
 			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes);
 			Check(ReportStyleManager.LoadDatabase(VF.ProductName));
@@ -53,6 +60,8 @@ namespace IXRARIX.Tests.Program
 			VF.Controller.SetUI(ValidationUI.Instance);
 			return VF.Controller;
 		}
+
+		static void SetField(string name, object value) => typeof(VF).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(VF.Controller, value);
 
 		static void Check(IEnumerable<BaseDataError> errors) => Assert.Empty(errors ?? Enumerable.Empty<BaseDataError>());
 	}

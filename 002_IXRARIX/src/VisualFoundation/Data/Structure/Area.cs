@@ -432,11 +432,11 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         #region Hit tests
 
         /// <summary>
-        /// AREA_HIT (HOLE_HIT for a hole) for a point strictly inside the outline, else NO_HIT.
+        /// AREA_HIT (HOLE_HIT for a hole) for a point inside or on the outline, else NO_HIT.
         /// </summary>
         public ETAreaHit HitTest(IPoint3D pt)
         {
-            if (mOutsideBoundary == null || !mOutsideBoundary.IsPointContained(pt, false))
+            if (mOutsideBoundary == null || !mOutsideBoundary.IsPointContained(pt))
                 return ETAreaHit.NO_HIT;
             return mIsHole ? ETAreaHit.HOLE_HIT : ETAreaHit.AREA_HIT;
         }
