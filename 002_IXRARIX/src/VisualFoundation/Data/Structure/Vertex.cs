@@ -72,8 +72,8 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         {
             var other = (Vertex)data;
             base.PrivateProjectAssignment(other);
-            X = other.X;
-            Y = other.Y;
+            mLocation.X = other.X;
+            mLocation.Y = other.Y;
         }
 
         public override void Write(BinaryWriter stream)

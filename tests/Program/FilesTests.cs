@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Interfaces;
+using IXRARIX.Core.Utility;
+using IXRARIX.Data.Management;
+using IXRARIX.VisualFoundation.Data.Structure;
+using Xunit;
+
+namespace IXRARIX.Tests.Program
+{
+	/// <summary>
+	/// The File tab: new, open, open recent, open example, save, save as, close, exit, and the
+	/// exports, as the ribbon's handlers call the controller (the dialogs answered as a user
+	/// would).
+	/// </summary>
+	public class FilesTests
+	{
+		static IEnumerable<(double, double)> Corners(IEnumerable<IPoint3D> points) => points.Select(p => (Math.Round(p.X, 6), Math.Round(p.Y, 6)));
+
+		[Fact]
+		public void SaveCloseAndReopenAsRecentFile()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			vf.AddRectangleBoundary(new Point3D(0, 0, 0), 120, 60);
+			vf.AddPier(new Point3D(30, 10, 0));
+			ui.Questions.Clear();
+			var path = UserUI.File("Reopen.vfp");
+			string offered = null;
+			ProjectFile.SaveFileDialog = (title, filter, folder, name) => { offered = name; return path; };
+
+			// An untitled project's Save asks where, as Save As does.
+			Assert.True(vf.SaveProject());
+			Assert.Equal("Untitled.vfp", offered);
+			Assert.Equal("Reopen.vfp", vf.CurrentFileName);
+			Assert.Equal(path, vf.RecentFiles.Files[0]);
+			Assert.True(vf.CloseProject(ProjectFile.CloseOption.AskToSave));
+			Assert.Empty(ui.Questions);
+
+			Assert.True(vf.OpenProject(vf.RecentFiles.Files[0], false, true, true));
+			var area = Assert.Single(vf.Project.Areas);
+			Assert.Equal(new[] { (-60.0, -30.0), (60.0, -30.0), (60.0, 30.0), (-60.0, 30.0) }, Corners(area.Vertices));
+			var pier = Assert.Single(vf.Project.Piers);
+			Assert.Equal((30.0, 10.0), (pier.X, pier.Y));
+			Assert.False(vf.CanUndo);
+
+			// A changed project asks: cancel keeps it open, Save writes it to its own file.
+			vf.AddPile(new Point3D(-30, 0, 0));
+			ProjectFile.SaveFileDialog = null;
+			ui.Choice = null;
+			Assert.False(vf.CloseProject(ProjectFile.CloseOption.AskToSave));
+			Assert.True(vf.IsProjectOpen);
+			ui.Choice = 0;
+			Assert.True(vf.CloseProject(ProjectFile.CloseOption.AskToSave));
+			Assert.Equal(2, ui.Questions.Count);
+			Assert.True(vf.OpenProject(path, false, true, true));
+			Assert.Single(vf.Project.Piles);
+		}
+
+		[Fact]
+		public void OpenFailsForOldMissingOrUnchosenFiles()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+
+			ProjectFile.OpenFileDialog = (title, filter, folder) => null;
+			Assert.False(vf.OpenProject(null, false, true, true));
+			Assert.True(vf.IsProjectOpen);
+
+			var missing = UserUI.File("Missing.vfp");
+			vf.RecentFiles.Add(missing);
+			Assert.False(vf.OpenProject(missing, false, true, true));
+			Assert.DoesNotContain(missing, vf.RecentFiles.Files);
+			Assert.True(vf.IsProjectOpen);
+
+			var old = UserUI.File("Old.vfp");
+			using (var writer = new BinaryWriter(File.Create(old)))
+			{
+				writer.Write("VisualFoundation 6 Project");
+				writer.Write(0);
+			}
+			Assert.False(vf.OpenProject(old, false, true, true));
+			Assert.Equal("Unable to read in VF6.0 projects or older.", ui.Failures.Last());
+			Assert.False(vf.IsProjectOpen);
+			Assert.DoesNotContain(old, vf.RecentFiles.Files);
+		}
+
+		[Fact]
+		public void AnExampleOpensUntitledAndNewAndExitAskToSave()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			vf.AddCircleBoundary(new Point3D(0, 0, 0), 48);
+			var example = UserUI.File("Example.vfp");
+			ProjectFile.SaveFileDialog = (title, filter, folder, name) => example;
+			Assert.True(vf.SaveProjectAs());
+			var recent = vf.RecentFiles.Files.ToList();
+
+			string folderShown = null;
+			ProjectFile.OpenFileDialog = (title, filter, folder) => { folderShown = folder; return example; };
+			Assert.True(vf.OpenProject(null, true, true, true));
+			Assert.Equal(Path.Combine(AppContext.BaseDirectory, "Examples"), folderShown);
+			Assert.Equal(Area.AreaType.Circle, Assert.Single(vf.Project.Areas).Type);
+			Assert.Null(vf.CurrentFileName);
+			Assert.Equal(recent, vf.RecentFiles.Files);
+
+			// Changed, the untitled example makes New and Exit ask; cancelling keeps it.
+			vf.AddPier(new Point3D(12, 0, 0));
+			ui.Questions.Clear();
+			ui.Choice = null;
+			var before = vf.Project;
+			vf.NewProject();
+			Assert.Same(before, vf.Project);
+			Assert.False(vf.Exit());
+			Assert.True(vf.IsProjectOpen);
+			ui.Choice = 1;
+			Assert.True(vf.Exit());
+			Assert.False(vf.IsProjectOpen);
+			Assert.Equal(3, ui.Questions.Count);
+		}
+
+		[Fact]
+		public void ExportsForTheAnalysisProgramAndCad()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			vf.AddRectangleBoundary(new Point3D(0, 0, 0), 120, 60);
+			vf.AddCircleBoundary(new Point3D(60, 0, 0), 24);
+			vf.AddPier(new Point3D(36, 12, 0));
+			vf.AddWall(new Point3D(-60, -30, 0), new Point3D(60, -30, 0));
+
+			var vap = UserUI.File("Export.vap");
+			UserUI.WaitFor(() => vf.Project.CanExportToVA);
+			vf.ExportVAProject(vap);
+			var lines = File.ReadAllLines(vap);
+			Assert.Equal("VisualFoundation analysis model\t1\tkip\tinch", lines[0]);
+			Assert.Empty(ui.Failures);
+			string[][] Block(string name)
+			{
+				var at = Array.FindIndex(lines, l => l.StartsWith(name + "\t"));
+				return lines.Skip(at + 1).Take(int.Parse(lines[at].Split('\t')[1])).Select(l => l.Split('\t')).ToArray();
+			}
+			var nodes = Block("Nodes").ToDictionary(f => f[0], f => (double.Parse(f[1]), double.Parse(f[2]), double.Parse(f[3])));
+			var plates = Block("Plates");
+			Assert.Equal(vf.Project.Model.Plates.Count, plates.Length);
+			// 12 in thick slabs; where the circle overlaps the rectangle the thicknesses add.
+			Assert.Equal(new[] { "12", "24" }, plates.Select(f => f[1]).Distinct().OrderBy(t => t));
+			// The pier stands on a node of the slab's mesh.
+			Assert.Equal((36.0, 12.0, 0.0), nodes[Block("Members").Single(f => f[0] == "C001-1")[1]]);
+
+			// In feet: the file's units are 12 inches.
+			var dxf = UserUI.File("Export.dxf");
+			Assert.True(vf.ExportDxf(dxf, new CadExport()));
+			DXFSupport.Instance.GetCadFileCounts(dxf, out var layers, out var min, out var max);
+			Assert.Equal(new[] { ("Piers", 1, 0, 0, 0), ("Walls", 0, 1, 0, 0), ("Slabs", 0, 0, 1, 1) },
+				layers.Select(l => (l.Layer, l.Points, l.Lines, l.Polylines, l.Circles)));
+			Assert.Equal((-5.0, -2.5, 7.0, 2.5), (Math.Round(min.X, 6), Math.Round(min.Y, 6), Math.Round(max.X, 6), Math.Round(max.Y, 6)));
+			DXFSupport.Instance.GetCadObjects(dxf, true, out var piers, false, out _, false, out _, true, out var walls, false, out _, false, out _, false, out _,
+				true, out var circles, false, out _, true, out var polylines, false, out _, null, 4);
+			Assert.Equal((3.0, 1.0), Corners(new[] { piers.Single().Item1 }).Single());
+			Assert.Equal(new[] { (-5.0, -2.5), (5.0, -2.5) }, Corners(new[] { walls.Single().Item1.StartPoint, walls.Single().Item1.EndPoint }));
+			Assert.Equal(new[] { (-5.0, -2.5), (5.0, -2.5), (5.0, 2.5), (-5.0, 2.5) }, Corners(polylines.Single().Item1.CornerPoints));
+			Assert.Equal(new[] { (7.0, 0.0), (5.0, 2.0), (3.0, 0.0), (5.0, -2.0) }, Corners(circles.Single().Item1.CornerPoints));
+		}
+
+		/// <summary>
+		/// The export dialog's answers: every kind of object on its own layer, in feet.
+		/// </summary>
+		class CadExport : IDXFExportControl
+		{
+			public void SetInitialCounts(int piers, int piles, int vertices, int gradeBeams, int walls, int areas, int selColumns, int selPiles, int selVertices, int selGradeBeams, int selWalls, int selAreas) { }
+			public bool CollectInput() => true;
+			public bool UseSelectedItems => false;
+			public bool ExportPiers => true;
+			public bool ExportPiles => true;
+			public bool ExportVertices => false;
+			public bool ExportGradeBeams => true;
+			public bool ExportWalls => true;
+			public bool ExportAreas => true;
+			public string PierLayer => "Piers";
+			public string PileLayer => "Piles";
+			public string VertexLayer => "Vertices";
+			public string GradeBeamLayer => "Beams";
+			public string WallLayer => "Walls";
+			public string AreaLayer => "Slabs";
+			public double UnitFactor => 12;
+			public bool SwapYandZ => false;
+		}
+	}
+}
