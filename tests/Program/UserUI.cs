@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
@@ -22,6 +23,11 @@ namespace IXRARIX.Tests.Program
 		public int? Choice { get; set; } = 1;
 		public List<string> Questions { get; } = new List<string>();
 		public List<string> Failures { get; } = new List<string>();
+
+		/// <summary>
+		/// The kinds of the changes broadcast, the background work's among them.
+		/// </summary>
+		public ConcurrentQueue<ChangeType> Changes { get; } = new ConcurrentQueue<ChangeType>();
 
 		public static UserUI Use()
 		{
@@ -49,7 +55,7 @@ namespace IXRARIX.Tests.Program
 
 		public void Dispose() => VF.Controller.SetUI(ValidationUI.Instance);
 
-		public void BroadcastChangeMessage(Change change) { }
+		public void BroadcastChangeMessage(Change change) => Changes.Enqueue(change.Type);
 		public void BroadcastFailure(string message) => Failures.Add(message);
 		public void BroadcastMessage(string format, params object[] args) { }
 		public void BroadcastBusy(bool expectLong) { }
