@@ -44,7 +44,9 @@ namespace IXRARIX.Tests.Program
 			Check(SlabRebarPatterns.LoadPatterns());
 			new Preferences(VF.ProductName, VF.MajorVersion).Load();
 			GraphicSizes.SetupSizes(Preferences.GraphicSizes);
-			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes);
+			// The graphic tables hold WPF images, which can't be made here: their path is followed
+			// through the code instead.
+			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
 			Check(ReportStyleManager.LoadDatabase(VF.ProductName));
 			Check(MaterialDatabase.LoadDatabase());
 			Check(BuildingCodes.LoadDatabase());

@@ -202,6 +202,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         /// </summary>
         public static readonly Type[] TableTypes = new[] {
             typeof (TableOfContentsTable),
+            typeof (ClipboardGraphics),
             typeof (ProjectSettingsTable),
             typeof (WarningsTable),
             typeof (ServiceCaseTable),
