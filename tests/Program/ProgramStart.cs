@@ -51,7 +51,9 @@ namespace IXRARIX.Tests.Program
 			SetField("mUserPreferences", preferences);
 			SetField("mSettings", settings);
 			GraphicSizes.SetupSizes(Preferences.GraphicSizes);
-			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes);
+			// The graphic tables hold WPF images, which can't be made here: their path is followed
+			// through the code instead.
+			TableFactory.InitializeTableFactory(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)).ToArray());
 			Check(ReportStyleManager.LoadDatabase(VF.ProductName));
 			Check(MaterialDatabase.LoadDatabase());
 			Check(BuildingCodes.LoadDatabase());
