@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
+using IXRARIX.Data.Grids;
 using IXRARIX.Data.UI;
 using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Inspectors;
@@ -116,6 +118,29 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal((36.0, 0.0), At(Assert.Single(vf.Project.Piers)));
 		}
 
+		/// <summary>
+		/// The grid manager's dialog is WPF; the grids it adds are kept with the window layout.
+		/// </summary>
+		[Fact]
+		public void GridsAreAddedAndKeptWithTheLayout()
+		{
+			var grids = GridManager.Manager;
+			grids.Reset();
+			var added = grids.Add();
+			Assert.Equal(("Grid 2", 12.0, 12.0), (added.Name, added.XSpacing, added.YSpacing));
+			added.XSpacing = 24;
+			added.YOrigin = 6;
+			var layout = new MemoryStream();
+			grids.Write(new BinaryWriter(layout));
+			grids.Reset();
+			Assert.Single(grids.Grids);
+			layout.Position = 0;
+			grids.Read(new BinaryReader(layout));
+			Assert.Equal(new[] { ("Grid 1", 12.0, 0.0), ("Grid 2", 24.0, 6.0) }, grids.Grids.Select(g => (g.Name, g.XSpacing, g.YOrigin)));
+			grids.Remove(grids.Grids[1]);
+			Assert.Equal("Grid 1", Assert.Single(grids.Grids).Name);
+		}
+
 		[Fact]
 		public void InspectorsAndProjectSettingsEditTheModel()
 		{
@@ -126,6 +151,9 @@ namespace IXRARIX.Tests.Program
 			vf.AddRectangleBoundary(new Point3D(60, 0, 0), 60, 60);
 			vf.AddPier(new Point3D(-30, 0, 0));
 			vf.AddGradeBeam(new Point3D(-60, 0, 0), new Point3D(0, 0, 0));
+			vf.AddWall(new Point3D(0, -30, 0), new Point3D(0, 30, 0));
+			vf.AddCompoundWall(new Point3D(-45, 15, 0), 12);
+			vf.AddPile(new Point3D(-45, -20, 0));
 
 			Select(vf.Project.Areas[1]);
 			var areas = AreaInspector.TryConstruct();
@@ -139,9 +167,26 @@ namespace IXRARIX.Tests.Program
 			var beams = GradeBeamInspector.TryConstruct();
 			beams.UIObjects.Single().Width = 16;
 			beams.OnObjectsModified();
-			Assert.Equal(18, vf.Project.Areas[1].Mesh.Thickness);
-			Assert.Equal(20, vf.Project.Piers[0].Width);
-			Assert.Equal(16, vf.Project.GradeBeams[0].Width);
+			Select(vf.Project.Walls[0]);
+			var walls = WallInspector.TryConstruct();
+			walls.UIObjects.Single().Dimension2 = 10;
+			walls.OnObjectsModified();
+			Select(vf.Project.CompoundWalls[0]);
+			var compound = CompoundWallInspector.TryConstruct();
+			compound.UIObjects.Single().Radius = 10;
+			compound.OnObjectsModified();
+			Select(vf.Project.Piles.Single());
+			var piles = PileInspector.TryConstruct();
+			piles.UIObjects.Single().Length = 240;
+			piles.OnObjectsModified();
+			Select(vf.Project.Vertices.Single(v => At(v) == (-60.0, -30.0)));
+			var vertices = VertexInspector.TryConstruct();
+			vertices.UIObjects.Single().Location.X = -72;
+			vertices.OnObjectsModified();
+			var p = vf.Project;
+			Assert.Equal((18.0, 20.0, 16.0, 10.0, 10.0, 240.0), (p.Areas[1].Mesh.Thickness, p.Piers[0].Width, p.GradeBeams[0].Width, p.Walls[0].Width, p.CompoundWalls[0].ShapeRadius, p.Piles.Single().Length));
+			// A rectangle keeps its shape: moving a corner 12 in out moves it whole.
+			Assert.Equal(new[] { (-72.0, -30.0), (48.0, -30.0), (48.0, 30.0), (-72.0, 30.0) }, p.Areas[0].Vertices.Select(At));
 
 			// Where slabs overlap their thicknesses add, or the larger counts when the project says so.
 			Assert.Equal(30, vf.Project.Model.Thickness(new Point3D(45, 0, 0)), 6);
@@ -151,7 +196,7 @@ namespace IXRARIX.Tests.Program
 			settings.Title = "Warehouse";
 			Assert.Equal(18, vf.Project.Model.Thickness(new Point3D(45, 0, 0)), 6);
 			Assert.Equal("Warehouse", vf.Project.Criteria.ProjectTitle);
-			Assert.Equal(new[] { "Modify Criteria", "Modify Criteria", "Modify 1 Grade Beams", "Modify 1 piers", "Modify 1 Areas" }, vf.UndoItems.Take(5));
+			Assert.Equal(new[] { "Modify Criteria", "Modify Criteria", "Modify 1 Vertices", "Modify 1 Piles", "Modify 1 Compound Walls", "Modify 1 Walls", "Modify 1 Grade Beams", "Modify 1 piers", "Modify 1 Areas" }, vf.UndoItems.Take(9));
 			Assert.Empty(ui.Failures);
 		}
 	}
