@@ -2,10 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Core.Utility;
+using IXRARIX.Data;
+using IXRARIX.Data.Load;
 using IXRARIX.Data.Management;
+using IXRARIX.VisualFoundation;
+using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Structure;
 using Xunit;
 
@@ -168,6 +174,39 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(new[] { (-5.0, -2.5), (5.0, -2.5) }, Corners(new[] { walls.Single().Item1.StartPoint, walls.Single().Item1.EndPoint }));
 			Assert.Equal(new[] { (-5.0, -2.5), (5.0, -2.5), (5.0, 2.5), (-5.0, 2.5) }, Corners(polylines.Single().Item1.CornerPoints));
 			Assert.Equal(new[] { (7.0, 0.0), (5.0, 2.0), (3.0, 0.0), (5.0, -2.0) }, Corners(circles.Single().Item1.CornerPoints));
+		}
+
+		/// <summary>
+		/// Export to the base-plate program shows a WPF window that writes the selected piers'
+		/// factored reactions (BasePlateLink.TryWriteDataFile) and starts the program with the
+		/// file; the writing is run here.
+		/// </summary>
+		[Fact]
+		public void PiersGoToTheBasePlateProgramWithTheirFactoredReactions()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			vf.AddRectangleBoundary(new Point3D(0, 0, 0), 120, 60);
+			vf.AddPier(new Point3D(30, 0, 0));
+			var pier = vf.Project.Piers[0];
+			Assert.True(vf.ModifyPiers(ModificationSet.Create(pier, new Pier(pier) { Theta = Math.PI / 2 })));
+			new Pier().Theta = 0; // piers made later take the last rotation set
+			Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -10, Fx = 2 }, vf.Project.ServiceCases.Single(c => c.Name == "D")));
+			Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -5 }, vf.Project.ServiceCases.Single(c => c.Name == "L")));
+			var write = typeof(BasePlateLink).GetMethod("TryWriteDataFile", BindingFlags.NonPublic | BindingFlags.Static);
+			string Field(object result, string name) => (string)result.GetType().GetField(name).GetValue(result);
+
+			vf.UnselectAll();
+			Assert.Equal("Please select columns for base plate design.", Field(write.Invoke(null, new object[] { vf.Project }), "Error"));
+			vf.ChangeSelection(pier);
+			var file = XDocument.Load(Field(write.Invoke(null, new object[] { vf.Project }), "Path")).Root;
+			Assert.Equal("1 VisualFoundation Column(s)", file.Element("Connection").Element("Name").Value);
+			var reactions = file.Descendants("ColumnReactions").ToDictionary(r => r.Element("FactoredCaseName").Value, r => r.Element("Loads"));
+			Assert.Equal(vf.Project.LoadManager.FactoredCombinations.Where(c => c.CombinationType == CombinationType.Strength).Select(c => c.Name), reactions.Keys);
+			// 1.2 D + 1.6 L, turned into the pier's axes (a quarter turn takes global X to local -Y).
+			var loads = reactions["1.2D+1.6L"];
+			Assert.Equal((0.0, -2.4, -20.0), (Math.Round((double)loads.Element("Fx"), 9), Math.Round((double)loads.Element("Fy"), 9), Math.Round((double)loads.Element("Fz"), 9)));
 		}
 
 		/// <summary>

@@ -557,7 +557,7 @@ namespace IXRARIX.VisualFoundation
 					root.Add(baseplate);
 
 					//Add the Connection name
-					baseplate.Add("Name", $"{onlyColumns.Count} VisualFoundation Column(s)");
+					baseplate.Add(new XElement("Name", $"{onlyColumns.Count} VisualFoundation Column(s)"));
 
 					//Add the column
 					var col = new XElement("Column");
@@ -652,7 +652,8 @@ namespace IXRARIX.VisualFoundation
 											 let l = s.Key.Loads.OfType<PierLoad>().FirstOrDefault(l => l.DataElement == column)
 											 select new { Factor = s.Value, Load = l }).ToList();
 								//Now superimpose the load cases that are part of this combo
-								cases.ForEach(c => sets.CreateReaction(column, combo.Name).Superimpose(c.Load, c.Factor));
+								var reaction = sets.CreateReaction(column, combo.Name);
+								cases.ForEach(c => reaction.Superimpose(c.Load, c.Factor));
 							});
 						}
 
