@@ -337,13 +337,14 @@ namespace IXRARIX.Data.Report
 		}
 
 		/// <summary>
-		/// The generated tables one after the other, an empty line between them.
+		/// The generated tables one after the other, an empty line between them; as in the report
+		/// view, a table that made no rows is left out.
 		/// </summary>
 		public string AsDelimitedText( char delim )
 		{
 			GenerateReport();
 			var text = new StringBuilder();
-			foreach( var table in mIncluded )
+			foreach( var table in mIncluded.Where( t => t.HaveGeneratedRows ) )
 			{
 				text.Append( table.AsDelimitedText( this, delim ) );
 				text.AppendLine();

@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Xml.Linq;
+using IXRARIX.Core.Engineering;
+using IXRARIX.Core.Geometry;
+using IXRARIX.Core.Licensing;
+using IXRARIX.Data;
+using IXRARIX.Data.Management;
+using IXRARIX.Data.Report;
+using IXRARIX.Data.UI;
+using IXRARIX.VisualFoundation.Data;
+using IXRARIX.VisualFoundation.Data.Design.Beams;
+using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Reporting;
+using IXRARIX.VisualFoundation.Data.Structure;
+using IXRARIX.VisualFoundation.Management;
+using Xunit;
+
+namespace IXRARIX.Tests.Program
+{
+	/// <summary>
+	/// The report jobs as the report wizard, the report menu, the selected-table inspector and the
+	/// report view drive them. Most use a 20 ft square slab (12 in, 100 pci) with piers C001 at
+	/// (-5 ft, 0) loaded 50 kip down and C002 at (5 ft, 0) loaded 20 kip down in service case D,
+	/// which takes no self weight: the soil then carries 70 kip over 400 ft², 175 psf on average
+	/// times the combination's factor.
+	/// </summary>
+	public class ReportsTests
+	{
+		/// <summary>
+		/// Swallows what the pipeline posts back, so the runs the edits start never finish.
+		/// </summary>
+		class HeldBack : SynchronizationContext
+		{
+			public override void Post(SendOrPostCallback d, object state) { }
+		}
+
+		/// <summary>
+		/// A new project built by the given edits and then analysed and designed: while the edits
+		/// are made their background runs are held back, then RunAnalysis runs the whole pipeline
+		/// in the foreground, as it does where no UI thread is current. The project settings ask
+		/// for a mesh of about 200 elements, which keeps the runs short.
+		/// </summary>
+		internal static VF Analysed(Action<VF, IReadOnlyProject> build)
+		{
+			var vf = New();
+			var coarse = new Criteria(vf.Project.Criteria) { ApproximateElementCount = 200 };
+			Assert.True(vf.ModifyCriteria(vf.Project.Criteria, coarse));
+			build(vf, vf.Project);
+			SynchronizationContext.SetSynchronizationContext(null);
+			vf.RunAnalysis();
+			Assert.True(vf.Project.IsDesignDone);
+			return vf;
+		}
+
+		/// <summary>
+		/// A new project, the one before discarded, with the pipeline runs of the edits held back.
+		/// </summary>
+		internal static VF New()
+		{
+			var vf = ProgramStart.Controller;
+			SynchronizationContext.SetSynchronizationContext(new HeldBack());
+			vf.CloseProject(ProjectFile.CloseOption.Discard);
+			vf.NewProject();
+			return vf;
+		}
+
+		internal static void TwoPiers(VF vf, IReadOnlyProject p)
+		{
+			Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 240));
+			Assert.True(vf.AddPier(new Point3D(-60, 0, 0)));
+			Assert.True(vf.AddPier(new Point3D(60, 0, 0)));
+			var d = p.LoadManager.ServiceCases.First();
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers[0]) { Fz = -50 }, d));
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers[1]) { Fz = -20 }, d));
+		}
+
+		internal static IReportTable Factory(string typeName) => TableFactory.Instance.Tables.Single(t => t.GetType().Name == typeName);
+
+		static string[] Lines(string text) => text.Split(Environment.NewLine);
+
+		static string[] Column(IReportTable table, int column) => Enumerable.Range(0, table.GeneratedRowCount).Select(r => table.GeneratedCell(r, column).Text).ToArray();
+
+		[Fact]
+		public void WizardAndFullReportOfferEveryProgramTableThatHasData()
+		{
+			var vf = Analysed((vf, p) =>
+			{
+				Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 144));
+				Assert.True(vf.AddPier(new Point3D(-80, 0, 0)));
+				Assert.True(vf.AddPile(new Point3D(80, 0, 0)));
+				Assert.True(vf.AddGradeBeam(new Point3D(-100, -50, 0), new Point3D(100, -50, 0)));
+				Assert.True(vf.AddWall(new Point3D(-100, 50, 0), new Point3D(100, 50, 0)));
+				Assert.True(vf.AddCompoundWall(new Point3D(0, 0, 0), 36, 36));
+				Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(-80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "A", p.ColumnLines)));
+				Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "B", p.ColumnLines)));
+				var d = p.LoadManager.ServiceCases.First();
+				Assert.True(vf.AddLoad(new PierLoad(p.Piers[0]) { Fz = -50 }, d));
+				foreach (var member in p.GradeBeams.Concat(p.Walls))
+				{
+					var load = new MemberLoad(member);
+					load.SetDistributed(GlobalDOF.DZ, -1.0 / 12);
+					Assert.True(vf.AddLoad(load, d));
+				}
+				var walls = new MemberLoad(p.CompoundWalls.Single());
+				walls.SetResultant(GlobalDOF.DZ, -10);
+				Assert.True(vf.AddLoad(walls, d));
+				Assert.True(vf.AddLoad(new AreaLoad(p.Areas[0], p.Model.AreaLoadGeometryGenerator) { StartPressure = -100 / 144000.0, EndPressure = -100 / 144000.0 }, d));
+				Assert.True(vf.AddLoad(new AreaLoad(new Point3D(-40, 20, 0), 24, 24, p.Model.AreaLoadGeometryGenerator) { PressureLoadType = AreaLoad.PressureType.LinearX, StartPressure = 0, EndPressure = -100 / 144000.0 }, d));
+			});
+			var tables = TableFactory.Instance.Tables;
+			Assert.Equal(ReportTypeDefinitions.TableTypes, tables.Select(t => t.GetType()));
+			Assert.All(tables, t => Assert.Equal(t.GetType(), t.CloneDefault().GetType()));
+
+			// The wizard lists a table as having data when it would make rows for the project.
+			// This project lacks only a model problem, a one-layer slab and stirrups; whether a
+			// plate design fails is the design's business.
+			var withData = tables.Where(t => t.WouldGenerateRows(new TextReport(vf.Project))).ToList();
+			var lacking = new[] { "WarningsTable", "SlabSingleXFlexureDesignTable", "SlabSingleYFlexureDesignTable", "BeamTransverseMinSteelSpacingTable" };
+			Assert.Equal(tables.Select(t => t.GetType().Name).Except(lacking).Where(n => n != "PlateDesignErrors"),
+				withData.Select(t => t.GetType().Name).Where(n => n != "PlateDesignErrors"));
+
+			// The full report takes every one of them under its group.
+			var getTables = typeof(FullReport).GetMethod("GetTables", BindingFlags.NonPublic | BindingFlags.Static);
+			var full = (IEnumerable<BaseReportTable>)getTables.Invoke(null, new object[] { vf.Project, (Func<IReportTable, bool>)(t => t.Group != TableGroup.Graphic) });
+			Assert.Empty(withData.Select(t => t.GetType()).Except(full.Select(t => t.GetType())));
+
+			// Chosen in the wizard, each makes its rows (the pier interaction diagrams are WPF
+			// drawings, so that table is followed through the code instead).
+			Assert.True(vf.CreateReport());
+			foreach (var table in withData.Where(t => t.GetType().Name != "PierAndPileInteraction"))
+				Assert.True(vf.ActiveReportAddTable(table));
+			var report = vf.ActiveTextReport;
+			Assert.Equal(withData.Count - 1, report.IncludedTables.Count);
+			report.GetGeneratedReportTables();
+			Assert.All(report.IncludedTables, t => Assert.True(t.HaveGeneratedRows, t.Title));
+
+			// A one-layer slab and stirrups in the grade beam bring in the last three.
+			var area = vf.Project.Areas[0];
+			Assert.True(vf.ModifyReinforcingParameters(ModificationSet.Create(area, new Area(area) { SlabReinforcement = area.SlabReinforcement.WithUseOneLayer(true) })));
+			var beam = new UIBeamDesign(vf.Project.Design.DesignMembers.Single()) { StirrupCenterSpacing = 6 };
+			Assert.True(vf.ModifyDesignMembers(ModificationSet.Create(beam.Original, beam.Template)));
+			var after = new TextReport(vf.Project);
+			Assert.All(lacking.Skip(1), n => Assert.True(Factory(n).WouldGenerateRows(after), n));
+			Assert.False(Factory("SlabTopXFlexureDesignTable").WouldGenerateRows(after));
+		}
+
+		[Fact]
+		public void ReportOfTheSelectionHasTheSelectedObjectsTablesAndRowsOnly()
+		{
+			var vf = New();
+			TwoPiers(vf, vf.Project);
+			vf.UnselectAll();
+			Assert.False(vf.CreateSelectedModelReport(vf.Project.LoadManager.ServiceCases.First()));
+
+			// A refused command leaves a project restored from before it, so objects are looked
+			// up again.
+			var d = vf.Project.LoadManager.ServiceCases.First();
+			var c002 = vf.Project.Piers[1];
+			vf.ChangeSelection(new BaseData[] { c002, d.PierLoads.Single(l => l.DataElement == c002) });
+			Assert.True(vf.CreateSelectedModelReport(d));
+			var report = vf.ActiveTextReport;
+			var tables = report.GetGeneratedReportTables();
+			Assert.Equal(new[] { "Piers", "Pier Loads" }, tables.Select(t => t.Title));
+			Assert.Equal(new[] { "C002" }, Column(tables[0], 0));
+			Assert.Equal(new[] { "-20.00" }, Column(tables[1], 4));
+		}
+
+		[Fact]
+		public void ReportEditsUndoAtTheReportingLevelAndKeepTheAnalysis()
+		{
+			var vf = Analysed(TwoPiers);
+			var analysis = vf.Project.AnalysisInfo;
+			Assert.True(vf.CreateReport());
+			Assert.Empty(vf.ActiveTextReport.IncludedTables);
+			Assert.True(vf.ActiveReportAddTable(Factory("VertexTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PierTable"), 0));
+			Assert.True(vf.SetActiveReportTable("Piers"));
+			var columns = vf.ActiveTextReport.SelectedTable.AvailableColumns;
+			Assert.True(vf.ActiveReportColumnsChanged(new[] { columns[0], columns[3] }));
+			Assert.True(vf.ActiveReportChangeColumnWidths("Piers", new[] { 0.25, 0.75 }));
+			Assert.True(vf.ActiveReportChangePrefix<Pier>("C002"));
+			Assert.True(vf.ActiveReportChangeFilter<Pier>(ModelObjectFilter.ShowNameMatch));
+			Assert.True(vf.ActiveReportRenameSelectedTable("Pier Input"));
+			Assert.False(vf.ActiveReportRenameSelectedTable("Vertices"));
+
+			var report = vf.ActiveTextReport;
+			Assert.Equal(new[] { "Pier Input", "Vertices" }, report.IncludedTables.Select(t => t.Title));
+			Assert.Equal(new[] { "Pier Input", "Name\tLength (ft)", "C002\t4.00", "" }, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+
+			vf.Undo(3);
+			report = vf.ActiveTextReport;
+			Assert.Equal(new[] { "Piers", "Name\tLength (ft)", "C001\t4.00", "C002\t4.00", "" }, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+			Assert.Equal(new[] { 0.25, 0.75 }, report.SelectedTable.IncludedColumns.Select(c => c.TableFractionWidth));
+			Assert.True(vf.Project.IsDesignDone);
+			Assert.Same(analysis, vf.Project.AnalysisInfo);
+
+			vf.Redo(3);
+			report = vf.ActiveTextReport;
+			Assert.Equal(new[] { "Pier Input", "Name\tLength (ft)", "C002\t4.00", "" }, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+		}
+
+		[Fact]
+		public void BuiltInAndSavedStylesMakeReports()
+		{
+			var vf = New();
+			var styles = ReportStyleManager.Instance;
+			Assert.Equal(new[] { "Model Input", "Loads", "Stability", "Analysis Results", "Design Results" }, styles.IXRARIXList.Select(s => s.Name));
+			Assert.True(vf.CreateReport(styles.FindStyleByName("Model Input")));
+			var input = new[] { "Project Settings", "Model Summary", "Vertices", "Slabs", "Grade Beams", "Walls", "Compound Walls", "Piers", "Piles" };
+			Assert.Equal(input, vf.ActiveTextReport.IncludedTables.Select(t => t.Title));
+
+			Assert.True(vf.ActiveReportRemoveTable(vf.ActiveTextReport.IncludedTables[4]));
+			Assert.False(vf.SaveActiveReportAsStyle("Loads"));
+			Assert.True(vf.SaveActiveReportAsStyle("Slab Input"));
+			styles.SaveUserChanges();
+			var file = Path.Combine(DataFolders.CustomerFolder, "VisualFoundation Reports", "ReportStyles.xml");
+			var saved = XDocument.Load(file).Root.Elements("Report").Single(e => (string)e.Attribute("Name") == "Slab Input");
+			Assert.Equal(8, saved.Elements("Table").Count());
+
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.CreateReport(styles.FindStyleByName("Slab Input")));
+			Assert.Equal(input.Where(t => t != "Grade Beams"), vf.ActiveTextReport.IncludedTables.Select(t => t.Title));
+			Assert.True(vf.RemoveStyle(styles.FindStyleByName("Slab Input")));
+			styles.SaveUserChanges();
+			Assert.Empty(XDocument.Load(file).Root.Elements("Report"));
+		}
+
+		[Fact]
+		public void ClipboardAndPrintTakeTheGeneratedTables()
+		{
+			var vf = Analysed(TwoPiers);
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("PierLoadTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PileTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PierDesignTable")));
+			var report = vf.ActiveTextReport;
+			var loads = new[] { "Pier Loads", "Pier\tService Case\tSliding X (kip)\tSliding Y (kip)\tAxial (kip)\tMoment X (k-ft)\tMoment Y (k-ft)",
+				"C001\tD\t0.00\t0.00\t-50.00\t0.00\t0.00", "C002\tD\t0.00\t0.00\t-20.00\t0.00\t0.00", "" };
+
+			// Nothing selected: the whole report is copied, as the report view shows it.
+			var all = Lines(report.AsDelimitedText('\t'));
+			Assert.Equal(loads, all.Take(5));
+			Assert.Equal("Pier Warnings", all[5]);
+
+			// Printing lays out the generated tables: sub-tables in place of their table, and no
+			// table without rows.
+			var printed = report.GetGeneratedReportTables();
+			var design = report.IncludedTables[2];
+			Assert.Equal(new[] { "Pier Loads" }.Concat(design.SubTables.Select(t => t.Title)), printed.Select(t => t.Title));
+
+			Assert.True(vf.SetActiveReportTable("Pier Loads"));
+			Assert.Equal(loads, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+		}
+
+		[Fact]
+		public void TableExtremesSortingAndColumnOrderOnAProgramTable()
+		{
+			var vf = Analysed(TwoPiers);
+			const string title = "Bearing Pressure Summary";
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("PlateBearingPressuresSummaryTable")));
+			Assert.True(vf.SetActiveReportTable(title));
+			var report = vf.ActiveTextReport;
+			string[][] Rows() => Lines(report.SelectedTable.AsDelimitedText(report, '\t')).Skip(1).Where(l => l.Length > 0).Select(l => l.Split('\t')).ToArray();
+
+			// Sorted on the case names at first, digits compared as numbers.
+			var rows = Rows();
+			Assert.Equal(new[] { "Result Case", "Maximum Pressure (psf)", "Minimum Pressure (psf)", "Average Pressure (psf)" }, rows[0]);
+			Assert.Equal(new[] { "0.6D", "0.9D", "1.2D", "1.4D", "D (1)" }, rows.Skip(1).Select(r => r[0]));
+			Assert.Equal(new[] { "105.00", "157.50", "210.00", "245.00", "175.00" }, rows.Skip(1).Select(r => r[3]));
+
+			// A click on a header sorts on that column, descending first; moved, the column keeps
+			// the sort.
+			Assert.True(vf.ActiveReportSortTableColumn(title, 3));
+			Assert.True(vf.ActiveReportMoveTableColumn(title, 3, 1));
+			rows = Rows();
+			Assert.Equal("Average Pressure (psf)", rows[0][1]);
+			Assert.Equal(new[] { "1.4D", "1.2D", "D (1)", "0.9D", "0.6D" }, rows.Skip(1).Select(r => r[0]));
+			Assert.Equal(new[] { "245.00", "210.00", "175.00", "157.50", "105.00" }, rows.Skip(1).Select(r => r[1]));
+
+			// Extremes only, of the controlling (last) column: its largest and smallest rows.
+			var extremes = report.SelectedTable.ExtremeFilter.ToBuilder();
+			extremes.ExtremesOnly = true;
+			extremes.ShowAllExtremes = false;
+			extremes.IncludedRows = Included.MaxAndMin;
+			Assert.True(vf.ActiveReportShowExtremes(extremes.ToImmutable()));
+			Assert.Equal(new[] { "1.4D", "0.6D" }, Rows().Skip(1).Select(r => r[0]));
+			extremes.IncludedRows = Included.Min;
+			Assert.True(vf.ActiveReportShowExtremes(extremes.ToImmutable()));
+			Assert.Equal(new[] { "0.6D" }, Rows().Skip(1).Select(r => r[0]));
+		}
+	}
+}
