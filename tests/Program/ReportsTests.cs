@@ -124,7 +124,7 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(tables.Select(t => t.GetType().Name).Except(lacking).Where(n => n != "PlateDesignErrors"),
 				withData.Select(t => t.GetType().Name).Where(n => n != "PlateDesignErrors"));
 
-			// The full report takes every one of them under its group.
+			// The full report, asked for every group, takes every one of them.
 			var getTables = typeof(FullReport).GetMethod("GetTables", BindingFlags.NonPublic | BindingFlags.Static);
 			var full = (IEnumerable<BaseReportTable>)getTables.Invoke(null, new object[] { vf.Project, (Func<IReportTable, bool>)(t => t.Group != TableGroup.Graphic) });
 			Assert.Empty(withData.Select(t => t.GetType()).Except(full.Select(t => t.GetType())));
@@ -152,8 +152,7 @@ namespace IXRARIX.Tests.Program
 		[Fact]
 		public void ReportOfTheSelectionHasTheSelectedObjectsTablesAndRowsOnly()
 		{
-			var vf = New();
-			TwoPiers(vf, vf.Project);
+			var vf = Analysed(TwoPiers);
 			vf.UnselectAll();
 			Assert.False(vf.CreateSelectedModelReport(vf.Project.LoadManager.ServiceCases.First()));
 
@@ -168,6 +167,17 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(new[] { "Piers", "Pier Loads" }, tables.Select(t => t.Title));
 			Assert.Equal(new[] { "C002" }, Column(tables[0], 0));
 			Assert.Equal(new[] { "-20.00" }, Column(tables[1], 4));
+
+			// In the result view: the selected pier's results in the visible result case only.
+			var factored = vf.Project.Results.Single(r => r.FullName == "1.4D");
+			var c001 = vf.Project.Piers[0];
+			vf.ChangeSelection(new BaseData[] { factored.PierResults.Single(r => r.DataObject == c001) });
+			Assert.True(vf.CreateSelectedResultReport(factored));
+			tables = vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.Equal(new[] { "Pier Results" }, tables.Select(t => t.Title));
+			Assert.Equal(Enumerable.Repeat("C001", 5), Column(tables[0], 0));
+			Assert.Equal(Enumerable.Repeat("1.4D", 5), Column(tables[0], 1));
+			Assert.Equal(Enumerable.Repeat("70.00", 5), Column(tables[0], 3));
 		}
 
 		[Fact]

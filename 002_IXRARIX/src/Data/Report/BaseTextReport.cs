@@ -211,15 +211,16 @@ namespace IXRARIX.Data.Report
 
 		/// <summary>
 		/// Adds a copy of the table with its settings, before the included table at beforeTable
-		/// or, with -1, at the end; a title already in the report gets a number. Null when the
-		/// table cannot be copied.
+		/// or, with -1, at the end; a title already in the report gets a number. A table of the
+		/// factory stands for the defaults, which a new table takes from the preferences of the
+		/// moment. Null when the table cannot be copied.
 		/// </summary>
 		public ReportTable AddTable( IReportTable table, int beforeTable = -1 )
 		{
 			var added = table.CloneDefault();
 			if( added == null )
 				return null;
-			if( table is ReportTable source )
+			if( table is ReportTable source && TableFactory.Find( source.GetType().FullName ) != source )
 				added.CopySettings( source );
 			added.Title = UniqueTitle( added.Title );
 			if( beforeTable >= 0 && beforeTable < mIncluded.Count )
