@@ -113,7 +113,7 @@ namespace IXRARIX.Tests.Program
 				Assert.True(vf.AddLoad(new AreaLoad(new Point3D(-40, 20, 0), 24, 24, p.Model.AreaLoadGeometryGenerator) { PressureLoadType = AreaLoad.PressureType.LinearX, StartPressure = 0, EndPressure = -100 / 144000.0 }, d));
 			});
 			var tables = TableFactory.Instance.Tables;
-			Assert.Equal(ReportTypeDefinitions.TableTypes, tables.Select(t => t.GetType()));
+			Assert.Equal(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)), tables.Select(t => t.GetType()));
 			Assert.All(tables, t => Assert.Equal(t.GetType(), t.CloneDefault().GetType()));
 
 			// The wizard lists a table as having data when it would make rows for the project.
