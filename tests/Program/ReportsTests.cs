@@ -43,12 +43,12 @@ namespace IXRARIX.Tests.Program
 		/// A new project built by the given edits and then analysed and designed: while the edits
 		/// are made their background runs are held back, then RunAnalysis runs the whole pipeline
 		/// in the foreground, as it does where no UI thread is current. The project settings ask
-		/// for a mesh of about 200 elements, which keeps the runs short.
+		/// for a mesh of about 200 elements unless told otherwise, which keeps the runs short.
 		/// </summary>
-		internal static VF Analysed(Action<VF, IReadOnlyProject> build)
+		internal static VF Analysed(Action<VF, IReadOnlyProject> build, int elements = 200)
 		{
 			var vf = New();
-			var coarse = new Criteria(vf.Project.Criteria) { ApproximateElementCount = 200 };
+			var coarse = new Criteria(vf.Project.Criteria) { ApproximateElementCount = elements };
 			Assert.True(vf.ModifyCriteria(vf.Project.Criteria, coarse));
 			build(vf, vf.Project);
 			SynchronizationContext.SetSynchronizationContext(null);
@@ -265,6 +265,25 @@ namespace IXRARIX.Tests.Program
 
 			Assert.True(vf.SetActiveReportTable("Pier Loads"));
 			Assert.Equal(loads, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+		}
+
+		[Fact]
+		public void StaticsCheckOfASymmetricSlabIsInBalance()
+		{
+			// A pier in the middle of the slab: the moment sums are nil but for the solve's
+			// round-off, which a finer mesh of 600 elements makes larger.
+			var vf = Analysed((vf, p) =>
+			{
+				Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 240));
+				Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
+				Assert.True(vf.AddLoad(new PierLoad(p.Piers[0]) { Fz = -50 }, p.LoadManager.ServiceCases.First()));
+			}, 600);
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("StaticsCheckTable")));
+			var table = vf.ActiveTextReport.GetGeneratedReportTables().Single();
+			Assert.Equal(new[] { "0.6D", "0.9D", "1.2D", "1.4D", "D (1)" }, Column(table, 0));
+			Assert.All(Column(table, 1), status => Assert.Equal("OK", status));
+			Assert.Equal(new[] { "-30.00", "-45.00", "-60.00", "-70.00", "-50.00" }, Column(table, 2));
 		}
 
 		[Fact]

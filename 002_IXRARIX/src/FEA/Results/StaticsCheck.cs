@@ -28,12 +28,13 @@ namespace IXRARIX.FEA.Results
 
 		/// <summary>
 		/// The balance as a percentage of the larger of the applied sum and the reaction; zero
-		/// when both are nil.
+		/// when both are nil beside the case's largest sum, as the solve's round-off is.
 		/// </summary>
 		public double PercentError(GlobalDOF dof)
 		{
 			double scale = Math.Max(Math.Abs(Applied(dof)), Math.Abs(Reaction(dof)));
-			return scale > 1e-9 ? 100.0 * Math.Abs(Balance(dof)) / scale : 0.0;
+			double largest = mApplied.Concat(mReaction).Max(Math.Abs);
+			return scale > 1e-9 * Math.Max(largest, 1.0) ? 100.0 * Math.Abs(Balance(dof)) / scale : 0.0;
 		}
 	}
 }
