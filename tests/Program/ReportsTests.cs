@@ -265,6 +265,11 @@ namespace IXRARIX.Tests.Program
 
 			Assert.True(vf.SetActiveReportTable("Pier Loads"));
 			Assert.Equal(loads, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
+
+			// An edit of a load shows in the next copy.
+			var c002 = vf.Project.LoadManager.ServiceCases.First().PierLoads.Last();
+			Assert.True(vf.ModifyLoads(ModificationSet.Create(c002, new PierLoad(c002) { Fz = -30 })));
+			Assert.Equal("C002\tD\t0.00\t0.00\t-30.00\t0.00\t0.00", Lines(report.SelectedTable.AsDelimitedText(report, '\t'))[3]);
 		}
 
 		[Fact]
