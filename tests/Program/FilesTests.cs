@@ -191,7 +191,7 @@ namespace IXRARIX.Tests.Program
 			vf.AddPier(new Point3D(30, 0, 0));
 			var pier = vf.Project.Piers[0];
 			Assert.True(vf.ModifyPiers(ModificationSet.Create(pier, new Pier(pier) { Theta = Math.PI / 2 })));
-			new Pier().Theta = 0; // piers made later take the last rotation set
+			UserUI.ForgetLastPier();
 			Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -10, Fx = 2 }, vf.Project.ServiceCases.Single(c => c.Name == "D")));
 			Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -5 }, vf.Project.ServiceCases.Single(c => c.Name == "L")));
 			var write = typeof(BasePlateLink).GetMethod("TryWriteDataFile", BindingFlags.NonPublic | BindingFlags.Static);

@@ -161,7 +161,7 @@ namespace IXRARIX.Tests.Program
 			areas.OnObjectsModified();
 			Select(vf.Project.Piers[0]);
 			var piers = PierInspector.TryConstruct();
-			piers.UIObjects.Single().Width = 20;
+			piers.UIObjects.Single().Length = 36;
 			piers.OnObjectsModified();
 			Select(vf.Project.GradeBeams[0]);
 			var beams = GradeBeamInspector.TryConstruct();
@@ -184,7 +184,7 @@ namespace IXRARIX.Tests.Program
 			vertices.UIObjects.Single().Location.X = -72;
 			vertices.OnObjectsModified();
 			var p = vf.Project;
-			Assert.Equal((18.0, 20.0, 16.0, 10.0, 10.0, 240.0), (p.Areas[1].Mesh.Thickness, p.Piers[0].Width, p.GradeBeams[0].Width, p.Walls[0].Width, p.CompoundWalls[0].ShapeRadius, p.Piles.Single().Length));
+			Assert.Equal((18.0, 36.0, 16.0, 10.0, 10.0, 240.0), (p.Areas[1].Mesh.Thickness, p.Piers[0].Length, p.GradeBeams[0].Width, p.Walls[0].Width, p.CompoundWalls[0].ShapeRadius, p.Piles.Single().Length));
 			// A rectangle keeps its shape: moving a corner 12 in out moves it whole.
 			Assert.Equal(new[] { (-72.0, -30.0), (48.0, -30.0), (48.0, 30.0), (-72.0, 30.0) }, p.Areas[0].Vertices.Select(At));
 

@@ -97,6 +97,7 @@ namespace IXRARIX.Tests.Program
 			}
 
 			Assert.Equal(LaunchAction.Normal, CommandLine(new[] { "-VA", file }));
+			UserUI.ForgetLastPier();
 			Assert.True(vf.WasLaunchedFromVA);
 			var p = vf.Project;
 			Assert.Equal(new[] { (0.0, 0.0), (240.0, 0.0), (240.0, 120.0), (0.0, 120.0) }, Assert.Single(p.Areas).Vertices.Select(At));

@@ -7,6 +7,7 @@ using IXRARIX.Data;
 using IXRARIX.Data.Management;
 using IXRARIX.Data.Preferences;
 using IXRARIX.VisualFoundation.Data;
+using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Management;
 using IXRARIX.VisualFoundation.Validation;
 
@@ -52,6 +53,12 @@ namespace IXRARIX.Tests.Program
 				Thread.Sleep(20);
 			Xunit.Assert.True(condition());
 		}
+
+		/// <summary>
+		/// A new pier takes the shape, size and rotation last set on any pier; tests that set them
+		/// put the defaults back so later tests get the usual piers.
+		/// </summary>
+		public static void ForgetLastPier() => _ = new Pier { Shape = PierShape.Square, Width = 6, Height = 6, Radius = 3, Theta = 0 };
 
 		public void Dispose() => VF.Controller.SetUI(ValidationUI.Instance);
 
