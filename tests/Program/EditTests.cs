@@ -67,6 +67,12 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.AddPile(new Point3D(-30, 0, 0)));
 			Assert.False(vf.CanRedo);
 			Assert.Equal(new[] { "Add Pile", "Modify Concrete Parameters", "Add Pier", "Add Rectangle Boundary" }, vf.UndoItems);
+
+			// A command that fails is taken back, tells why, and leaves no step.
+			Assert.False(vf.AddCircleBoundary(new Point3D(0, 0, 0), 0));
+			Assert.Equal("Circle radius is not greater than zero", ui.Failures.Single());
+			Assert.Single(vf.Project.Areas);
+			Assert.Equal(4, vf.UndoItems.Count());
 		}
 
 		[Fact]
