@@ -79,6 +79,36 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.AddLoad(new PierLoad(p.Piers[1]) { Fz = -20 }, d));
 		}
 
+		/// <summary>
+		/// A 12 in slab with one of every kind of object and load, and two column lines. Its pier
+		/// is 18 in wide, which the model check warns of.
+		/// </summary>
+		internal static void EveryKind(VF vf, IReadOnlyProject p)
+		{
+			Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 144));
+			Assert.True(vf.AddPier(new Point3D(-80, 0, 0)));
+			Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Width = 18 })));
+			Assert.True(vf.AddPile(new Point3D(80, 0, 0)));
+			Assert.True(vf.AddGradeBeam(new Point3D(-100, -50, 0), new Point3D(100, -50, 0)));
+			Assert.True(vf.AddWall(new Point3D(-100, 50, 0), new Point3D(100, 50, 0)));
+			Assert.True(vf.AddCompoundWall(new Point3D(0, 0, 0), 36, 36));
+			Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(-80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "A", p.ColumnLines)));
+			Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "B", p.ColumnLines)));
+			var d = p.LoadManager.ServiceCases.First();
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers[0]) { Fz = -50 }, d));
+			foreach (var member in p.GradeBeams.Concat(p.Walls))
+			{
+				var load = new MemberLoad(member);
+				load.SetDistributed(GlobalDOF.DZ, -1.0 / 12);
+				Assert.True(vf.AddLoad(load, d));
+			}
+			var walls = new MemberLoad(p.CompoundWalls.Single());
+			walls.SetResultant(GlobalDOF.DZ, -10);
+			Assert.True(vf.AddLoad(walls, d));
+			Assert.True(vf.AddLoad(new AreaLoad(p.Areas[0], p.Model.AreaLoadGeometryGenerator) { StartPressure = -100 / 144000.0, EndPressure = -100 / 144000.0 }, d));
+			Assert.True(vf.AddLoad(new AreaLoad(new Point3D(-40, 20, 0), 24, 24, p.Model.AreaLoadGeometryGenerator) { PressureLoadType = AreaLoad.PressureType.LinearX, StartPressure = 0, EndPressure = -100 / 144000.0 }, d));
+		}
+
 		internal static IReportTable Factory(string typeName) => TableFactory.Instance.Tables.Single(t => t.GetType().Name == typeName);
 
 		static string[] Lines(string text) => text.Split(Environment.NewLine);
@@ -88,46 +118,24 @@ namespace IXRARIX.Tests.Program
 		[Fact]
 		public void WizardAndFullReportOfferEveryProgramTableThatHasData()
 		{
-			var vf = Analysed((vf, p) =>
-			{
-				Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 144));
-				Assert.True(vf.AddPier(new Point3D(-80, 0, 0)));
-				Assert.True(vf.AddPile(new Point3D(80, 0, 0)));
-				Assert.True(vf.AddGradeBeam(new Point3D(-100, -50, 0), new Point3D(100, -50, 0)));
-				Assert.True(vf.AddWall(new Point3D(-100, 50, 0), new Point3D(100, 50, 0)));
-				Assert.True(vf.AddCompoundWall(new Point3D(0, 0, 0), 36, 36));
-				Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(-80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "A", p.ColumnLines)));
-				Assert.True(vf.AddColumnLine(new ColumnLineXY(new Point3D(80, 0, 0), 120, ColumnLineXY.ETGridLineXYDir.Y, "B", p.ColumnLines)));
-				var d = p.LoadManager.ServiceCases.First();
-				Assert.True(vf.AddLoad(new PierLoad(p.Piers[0]) { Fz = -50 }, d));
-				foreach (var member in p.GradeBeams.Concat(p.Walls))
-				{
-					var load = new MemberLoad(member);
-					load.SetDistributed(GlobalDOF.DZ, -1.0 / 12);
-					Assert.True(vf.AddLoad(load, d));
-				}
-				var walls = new MemberLoad(p.CompoundWalls.Single());
-				walls.SetResultant(GlobalDOF.DZ, -10);
-				Assert.True(vf.AddLoad(walls, d));
-				Assert.True(vf.AddLoad(new AreaLoad(p.Areas[0], p.Model.AreaLoadGeometryGenerator) { StartPressure = -100 / 144000.0, EndPressure = -100 / 144000.0 }, d));
-				Assert.True(vf.AddLoad(new AreaLoad(new Point3D(-40, 20, 0), 24, 24, p.Model.AreaLoadGeometryGenerator) { PressureLoadType = AreaLoad.PressureType.LinearX, StartPressure = 0, EndPressure = -100 / 144000.0 }, d));
-			});
+			var vf = Analysed(EveryKind);
 			var tables = TableFactory.Instance.Tables;
 			Assert.Equal(ReportTypeDefinitions.TableTypes.Where(t => !typeof(GraphicTable).IsAssignableFrom(t)), tables.Select(t => t.GetType()));
 			Assert.All(tables, t => Assert.Equal(t.GetType(), t.CloneDefault().GetType()));
 
 			// The wizard lists a table as having data when it would make rows for the project.
-			// This project lacks only a model problem, a one-layer slab and stirrups; whether a
-			// plate design fails is the design's business.
+			// This project lacks only a one-layer slab and stirrups; whether a plate design fails
+			// is the design's business.
 			var withData = tables.Where(t => t.WouldGenerateRows(new TextReport(vf.Project))).ToList();
-			var lacking = new[] { "WarningsTable", "SlabSingleXFlexureDesignTable", "SlabSingleYFlexureDesignTable", "BeamTransverseMinSteelSpacingTable" };
+			var lacking = new[] { "SlabSingleXFlexureDesignTable", "SlabSingleYFlexureDesignTable", "BeamTransverseMinSteelSpacingTable" };
 			Assert.Equal(tables.Select(t => t.GetType().Name).Except(lacking).Where(n => n != "PlateDesignErrors"),
 				withData.Select(t => t.GetType().Name).Where(n => n != "PlateDesignErrors"));
 
-			// The full report, asked for every group, takes every one of them.
+			// The full report, asked for every group, takes every one of them; the warnings table
+			// only where the model check fails, not for warnings alone.
 			var getTables = typeof(FullReport).GetMethod("GetTables", BindingFlags.NonPublic | BindingFlags.Static);
 			var full = (IEnumerable<BaseReportTable>)getTables.Invoke(null, new object[] { vf.Project, (Func<IReportTable, bool>)(t => t.Group != TableGroup.Graphic) });
-			Assert.Empty(withData.Select(t => t.GetType()).Except(full.Select(t => t.GetType())));
+			Assert.Equal(new[] { typeof(WarningsTable) }, withData.Select(t => t.GetType()).Except(full.Select(t => t.GetType())));
 
 			// Chosen in the wizard, each makes its rows (the pier interaction diagrams are WPF
 			// drawings, so that table is followed through the code instead).
@@ -139,13 +147,13 @@ namespace IXRARIX.Tests.Program
 			report.GetGeneratedReportTables();
 			Assert.All(report.IncludedTables, t => Assert.True(t.HaveGeneratedRows, t.Title));
 
-			// A one-layer slab and stirrups in the grade beam bring in the last three.
+			// A one-layer slab and stirrups in the grade beam bring in the other three.
 			var area = vf.Project.Areas[0];
 			Assert.True(vf.ModifyReinforcingParameters(ModificationSet.Create(area, new Area(area) { SlabReinforcement = area.SlabReinforcement.WithUseOneLayer(true) })));
 			var beam = new UIBeamDesign(vf.Project.Design.DesignMembers.Single()) { StirrupCenterSpacing = 6 };
 			Assert.True(vf.ModifyDesignMembers(ModificationSet.Create(beam.Original, beam.Template)));
 			var after = new TextReport(vf.Project);
-			Assert.All(lacking.Skip(1), n => Assert.True(Factory(n).WouldGenerateRows(after), n));
+			Assert.All(lacking, n => Assert.True(Factory(n).WouldGenerateRows(after), n));
 			Assert.False(Factory("SlabTopXFlexureDesignTable").WouldGenerateRows(after));
 		}
 
@@ -252,16 +260,17 @@ namespace IXRARIX.Tests.Program
 			var loads = new[] { "Pier Loads", "Pier\tService Case\tSliding X (kip)\tSliding Y (kip)\tAxial (kip)\tMoment X (k-ft)\tMoment Y (k-ft)",
 				"C001\tD\t0.00\t0.00\t-50.00\t0.00\t0.00", "C002\tD\t0.00\t0.00\t-20.00\t0.00\t0.00", "" };
 
-			// Nothing selected: the whole report is copied, as the report view shows it.
-			var all = Lines(report.AsDelimitedText('\t'));
-			Assert.Equal(loads, all.Take(5));
-			Assert.Equal("Pier Warnings", all[5]);
-
 			// Printing lays out the generated tables: sub-tables in place of their table, and no
 			// table without rows.
 			var printed = report.GetGeneratedReportTables();
 			var design = report.IncludedTables[2];
+			Assert.NotEmpty(design.SubTables);
 			Assert.Equal(new[] { "Pier Loads" }.Concat(design.SubTables.Select(t => t.Title)), printed.Select(t => t.Title));
+
+			// Nothing selected: the whole report is copied, as the report view shows it.
+			var all = Lines(report.AsDelimitedText('\t'));
+			Assert.Equal(loads, all.Take(5));
+			Assert.Equal(printed[1].Title, all[5]);
 
 			Assert.True(vf.SetActiveReportTable("Pier Loads"));
 			Assert.Equal(loads, Lines(report.SelectedTable.AsDelimitedText(report, '\t')));
