@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using IXRARIX.Data.Management;
 using IXRARIX.UI.Validation;
 using IXRARIX.VisualFoundation.Validation;
 using Xunit;
@@ -13,10 +14,11 @@ namespace IXRARIX.Tests.Program
 	public class ValidationTests
 	{
 		/// <summary>
-		/// Validation mode's commands, as its runner hands them a script line's tokens, on a 20 ft
-		/// slab under its weight and 144 psf: Analyze waits (with the UI's background pipeline)
-		/// until design is done; the statics, footing, stability, bearing and design checks then
-		/// hold against hand values, and fail with their message when they should.
+		/// Validation mode's commands, as its runner hands them a script line's tokens, on a saved
+		/// project it opens (a 20 ft slab under its weight and 144 psf): Analyze waits, with the
+		/// pipeline in the background as the UI thread has it, until design is done; the statics,
+		/// footing, stability, bearing and design checks then hold against hand values, and fail
+		/// with their message when they should.
 		/// </summary>
 		[Fact]
 		public void ValidationActionsCheckAnAnalysedProject()
@@ -24,8 +26,13 @@ namespace IXRARIX.Tests.Program
 			var vf = Slab.New();
 			vf.SelfWeight("D");
 			Assert.True(vf.SetFullBoundaryLoad(vf.Case("D"), true, -0.001, 0, 0));
+			var path = UserUI.File("validation.vfp");
+			ProjectFile.SaveFileDialog = (title, filter, folder, name) => path;
+			Assert.True(vf.SaveProjectAs());
+			ProjectFile.SaveFileDialog = null;
 			Dispatcher.Run(async () =>
 			{
+				Assert.Null(ValidationActions.Open(path));
 				var actions = new ActionCommand[] { new Analyze(), new CheckStatics(), new FootingResult(), new Stability(), new BearingUnity(), new FlexureDesignRequired(), new UnityCheck(), new TossResults() }
 					.ToDictionary(a => a.Command, System.StringComparer.OrdinalIgnoreCase);
 				Task<string> Run(params string[] tokens) => actions[tokens[0]].ValidateAsync(tokens);
