@@ -161,5 +161,34 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(0.6 * 5, uplift.Applied, 9);
 			Assert.True(uplift.FactorOfSafety > 1e20);
 		}
+
+		/// <summary>
+		/// Punching around a 6 in square pier carrying 100 kip dead load in the middle of the
+		/// slab, worst in 1.4D: the critical perimeter lies d/2 off the pier faces (bo = 4 (6 + d)),
+		/// the concrete takes 4 sqrt(f'c) (psi) over bo d with phi 0.75, and the shear through
+		/// the perimeter is the factored pier load and the slab's weight inside it, less the soil
+		/// pressure inside it.
+		/// </summary>
+		[Fact]
+		public void PunchingAroundAPier()
+		{
+			var vf = Slab.New();
+			var p = vf.Project();
+			vf.SelfWeight("D");
+			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers.Single()) { Fz = -100 }, vf.Case("D")));
+
+			var check = p.Design.DesignPunchingGroups.Single().Check;
+			var worst = check.WorstCheck;
+			Assert.Equal("1.4D", worst.Demand.Info.EffectiveEquation);
+			var d = worst.Unity.TryGetDetailValue("d").Value;
+			var side = 6 + d;
+			Assert.Equal(4 * side, worst.Unity.TryGetDetailValue("bo").Value, 6);
+			Assert.Equal(0.75 * 4 * Math.Sqrt(1000 * p.Model.Concrete.Fc) / 1000 * 4 * side * d, worst.Unity.Capacity, 6);
+			Assert.Equal(-140, worst.Demand.AppliedLoadResultant, 6);
+			Assert.Equal(1.4 * p.Model.Concrete.Gamma * 12 * side * side, worst.Demand.FootingWeight, 6);
+			Assert.Equal(140 + worst.Demand.FootingWeight - worst.Demand.BearingResultant, worst.Demand.Vu, 6);
+			Assert.Equal(worst.Demand.Vu / worst.Unity.Capacity, check.WorstCaseUnity, 6);
+		}
 	}
 }
