@@ -129,6 +129,14 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.Exit());
 			Assert.False(vf.IsProjectOpen);
 			Assert.Equal(3, ui.Questions.Count);
+
+			// The shipped examples, as the start screen lists them; one opened has its model.
+			var shipped = IXRARIX.UI.Utilities.RecentFileExtensions.SetupExampleFiles(".vfp").Select(f => f.FilePath).ToList();
+			Assert.Equal(new[] { "Pile Cap.vfp", "Slab on Two Piers.vfp" }, shipped.Select(Path.GetFileName));
+			Assert.True(vf.OpenProject(shipped[0], true, true, true));
+			Assert.Equal((4, 1, 3), (vf.Project.Piles.Count(), vf.Project.Piers.Count(), vf.Project.ServiceCases.Count(s => !s.IsEmpty)));
+			Assert.Null(vf.CurrentFileName);
+			vf.CloseProject(ProjectFile.CloseOption.Discard);
 		}
 
 		[Fact]

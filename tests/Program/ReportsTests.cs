@@ -188,6 +188,44 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(Enumerable.Repeat("70.00", 5), Column(tables[0], 3));
 		}
 
+		/// <summary>
+		/// A selected grade beam in each view: the model report takes the grade beam table, the
+		/// result report its forces and displacements, the design report its beam design; each
+		/// with that beam's rows only (the wall beside it is a member too). A selected wall takes
+		/// the walls table.
+		/// </summary>
+		[Fact]
+		public void ReportOfASelectedGradeBeamOrWallHasItsTables()
+		{
+			var vf = Analysed(EveryKind);
+			var d = vf.Project.LoadManager.ServiceCases.First();
+			vf.ChangeSelection(new BaseData[] { vf.Project.Walls.Single() });
+			Assert.True(vf.CreateSelectedModelReport(d));
+			Assert.Equal(new[] { "Walls" }, vf.ActiveTextReport.GetGeneratedReportTables().Select(t => t.Title));
+
+			var beam = vf.Project.GradeBeams.Single();
+			vf.ChangeSelection(new BaseData[] { beam });
+			Assert.True(vf.CreateSelectedModelReport(d));
+			var tables = vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.Equal(new[] { "Grade Beams" }, tables.Select(t => t.Title));
+			Assert.Equal(new[] { beam.Name }, Column(tables[0], 0));
+
+			var factored = vf.Project.Results.Single(r => r.FullName == "1.4D");
+			vf.ChangeSelection(new BaseData[] { factored.MemberResults.Single(r => r.DataObject == beam) });
+			Assert.True(vf.CreateSelectedResultReport(factored));
+			tables = vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.Equal(new[] { "Grade Beam Forces", "Grade Beam Displacements" }, tables.Select(t => t.Title));
+			Assert.All(tables, t => Assert.Equal(new[] { (beam.Name, "1.4D") }, Enumerable.Range(0, t.GeneratedRowCount).Select(r => (t.GeneratedCell(r, 0).Text, t.GeneratedCell(r, 1).Text)).Distinct()));
+
+			// Every grade beam design table but the stirrup spacing, which wants stirrups.
+			vf.ChangeSelection(new BaseData[] { beam });
+			Assert.True(vf.CreateSelectedDesignReport(DesignViewResult.SteelRequired, ReinforcingPatternBoundary.ByPlates));
+			tables = vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.Equal(new[] { "Beam Design Summary", "Beam Limit State Summary", "Beam Design Parameters", "Beam Flexural Strength", "Beam Shear Strength",
+				"Beam Torsional Strength", "Beam Flexural Minimum Steel", "Beam Transverse Min. Steel Area" }, tables.Select(t => t.Title));
+			Assert.All(tables, t => Assert.Equal(new[] { beam.Name }, Column(t, 0).Distinct()));
+		}
+
 		[Fact]
 		public void ReportEditsUndoAtTheReportingLevelAndKeepTheAnalysis()
 		{

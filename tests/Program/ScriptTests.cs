@@ -56,6 +56,7 @@ namespace IXRARIX.Tests.Program
 			await Run("AddCustomCombo(\"Twice\", \"Allowable\", (2.0, \"D\"))");
 			Assert.Equal("Successful", await Run("await Analysis()"));
 			Assert.Equal("Successful", await Run("await Stability()"));
+			Assert.Equal("Successful", await Run("await Design()"));
 
 			Assert.Equal("0.6D, 0.9D, 1.2D, 1.4D, D (1), Twice", await Run("string.Join(\", \", Results().OrderBy(r => r))"));
 			double Number(string answer) => double.Parse(answer, System.Globalization.CultureInfo.InvariantCulture);

@@ -48,6 +48,9 @@ namespace IXRARIX.Tests.Program
 				Assert.Null(await Run("CheckStatics", "D (1)", "dz", "Applied", (-q * 240 * 240).ToString("R")));
 				Assert.Null(await Run("FootingResult", "Validate", "0.6D", "Dz", "Min", (-0.6 * q / 0.1).ToString("R")));
 				Assert.StartsWith("FootingResult: Expected", await Run("FootingResult", "Validate", "D (1)", "Dz", "Min", (-0.9 * q / 0.1).ToString("R")));
+				// A pressure in ksi is held to its share, not to a thousandth of a ksi.
+				Assert.Null(await Run("FootingResult", "Validate", "D (1)", "Bearing", "Max", (q * 1.0005).ToString("R")));
+				Assert.StartsWith("FootingResult: Expected", await Run("FootingResult", "Validate", "D (1)", "Bearing", "Max", (q * 1.5).ToString("R")));
 				Assert.Null(await Run("Stability", "Validate", "Sliding", "FS", "100"));
 				Assert.Null(await Run("BearingUnity", "Max", (q / vf.Project.Criteria.AllowableBearingPressure).ToString("R")));
 				Assert.Equal("BearingUnity: Only the Max bearing unity can be checked.", await Run("BearingUnity", "Min", "0"));

@@ -13,14 +13,15 @@ namespace IXRARIX.UI.Validation
     public abstract class ActionCommand
     {
         /// <summary>
-        /// The largest absolute difference ValidateValue accepts.
-        /// </summary>
-        private const double cAbsoluteTolerance = 1e-3;
-
-        /// <summary>
-        /// The largest difference ValidateValueRelative accepts, as a share of the expected value.
+        /// The largest difference ValidateValue and ValidateValueRelative accept, as a share of the
+        /// expected value.
         /// </summary>
         private const double cRelativeTolerance = 1e-3;
+
+        /// <summary>
+        /// The round-off ValidateValue accepts about an expected zero.
+        /// </summary>
+        private const double cRoundOff = 1e-9;
 
         protected ActionCommand(string command)
         {
@@ -45,8 +46,13 @@ namespace IXRARIX.UI.Validation
         protected string CheckSingleInputToken(string token, string expected)
             => string.Equals(token, expected, StringComparison.OrdinalIgnoreCase) ? null : Fail($"Expected {expected} but found {token}.");
 
+        /// <summary>
+        /// Scripts write their values in the program's internal units (kip, inch) whatever the
+        /// quantity, from a bearing pressure in ksi to a moment in kip-in, so the difference is
+        /// taken as a share of the expected value, not as a fixed amount.
+        /// </summary>
         protected string ValidateValue(double expected, double actual)
-            => Math.Abs(actual - expected) <= cAbsoluteTolerance ? null : Mismatch(expected, actual);
+            => Math.Abs(actual - expected) <= cRelativeTolerance * Math.Abs(expected) || Math.Abs(actual - expected) <= cRoundOff ? null : Mismatch(expected, actual);
 
         protected string ValidateValueRelative(double expected, double actual)
             => Math.Abs(actual - expected) <= cRelativeTolerance * Math.Abs(expected) || Math.Abs(actual - expected) <= double.Epsilon

@@ -612,9 +612,17 @@ namespace IXRARIX.VisualFoundation.Management
     }
 
     /// <summary>
-    /// How the open project's design step ended; null while it has not run.
+    /// How the open project's design step ended; while it has not run, null if the pipeline may
+    /// still reach it, or a DesignSlab not run when a step before it failed (stability does not
+    /// hold the pipeline back).
     /// </summary>
-    public TaskInfo GetDesignLock() => mCurrentProject?.DesignInfo;
+    public TaskInfo GetDesignLock()
+    {
+      var p = mCurrentProject;
+      if (p == null || p.DesignInfo != null) return p?.DesignInfo;
+      var before = new[] { p.MeshingInfo, p.MemberMeshInfo, p.LoadGenerationInfo, p.AnalysisInfo };
+      return before.Any(i => i != null && i.HasError) ? new TaskInfo(TaskName.DesignSlab) : null;
+    }
 
     // Modifies the user preferences - just auxillary things like default filenames, autoviewing css files, etc.
     public void ModifyUserPreferences()

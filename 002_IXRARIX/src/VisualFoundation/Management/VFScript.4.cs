@@ -185,10 +185,9 @@ namespace IXRARIX.VisualFoundation.Management
 
 		#region Analysis
 		/// <summary>
-		/// The design task runs under the controller's design lock, which is passed as a factory so
-		/// it is taken only when the task runs.
+		/// Waits, as the other steps do, for the pipeline's design step (see VF.GetDesignLock).
 		/// </summary>
-		public Task<string> Design() => Analyze(() => new TaskInfo(TaskName.DesignSlab), () => VF.Controller.GetDesignLock());
+		public Task<string> Design() => Analyze(VF.Controller.GetDesignLock, () => null);
 		#endregion
 
 		#region Geotechnical Pile Capacity

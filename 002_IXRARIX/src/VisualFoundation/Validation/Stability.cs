@@ -75,8 +75,8 @@ namespace IXRARIX.VisualFoundation.Validation
 							return Fail(error);
 						}
 					}
-					// Relative comparison, unlike the absolute one in FootingResult, so large
-					// factors of safety are not held to a tight absolute tolerance.
+					// Relative comparison, so large factors of safety are not held to a tight
+					// absolute tolerance.
 					return ValidateValueRelative(expected.Value, result.Value);
 				}
 			}

@@ -63,7 +63,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 			}
 		}
 
-		public override DataType DataType { get { return typeof(DesignMember); } }
+		public override DataType DataType { get { return typeof(GradeBeam); } }
 
 		/// <summary>
 		/// Depends on the project having design members, while the rows come from

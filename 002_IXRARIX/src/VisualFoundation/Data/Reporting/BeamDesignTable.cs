@@ -21,7 +21,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 		protected BeamDesignTable(string title, bool isPrimary = false)
 		    : base(title, TableGroup.Design, isPrimary) {}
 
-		public override Type DataType => typeof(IProgramTextReport);
+		public override Type DataType => typeof(Structure.GradeBeam);
 
 		public override bool IsAvailableForProject(IReadOnlyProject project) => project.Design.HaveMemberChecks;
 

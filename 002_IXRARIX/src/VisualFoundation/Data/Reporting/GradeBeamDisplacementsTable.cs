@@ -27,7 +27,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override ReportTable CloneDefault() => new GradeBeamDisplacementsTable();
 
-        public override Type DataType => typeof(MemberResult);
+        public override Type DataType => typeof(Structure.GradeBeam);
 
         /// <summary>
         /// Tells the base table that MemberResultLocations sets how many points each beam is

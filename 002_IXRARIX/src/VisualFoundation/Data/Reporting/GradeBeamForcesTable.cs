@@ -32,7 +32,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override ReportTable CloneDefault() => new GradeBeamForcesTable();
 
-        public override Type DataType => typeof(MemberResult);
+        public override Type DataType => typeof(Structure.GradeBeam);
 
         public override bool UsesMemberResultLocations => true;
 

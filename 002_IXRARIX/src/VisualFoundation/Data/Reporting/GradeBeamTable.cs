@@ -72,7 +72,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         {
             get
             {
-                return typeof(Member);
+                return typeof(GradeBeam);
             }
         }
 

@@ -29,7 +29,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             return new PierDesignSummaryTable();
         }
 
-        public override Type DataType => typeof(Data.Design.DesignPier);
+        public override Type DataType => typeof(Structure.Pier);
 
         public override bool IsAvailableForProject(IReadOnlyProject project)
         {

@@ -34,7 +34,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             return new PierDesignTable();
         }
 
-        public override Type DataType => typeof(DesignPier);
+        public override Type DataType => typeof(Pier);
 
         public override bool CouldShowExtremesOnly => true;
 

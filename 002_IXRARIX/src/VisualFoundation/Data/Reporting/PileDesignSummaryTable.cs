@@ -31,7 +31,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             return new PileDesignSummaryTable();
         }
 
-        public override Type DataType => typeof(Data.Design.DesignPile);
+        public override Type DataType => typeof(Pile);
 
         public override bool IsAvailableForProject(IReadOnlyProject project)
         {

@@ -32,7 +32,7 @@ public class PileDesignTable : BaseReportTable {
     return new PileDesignTable();
   }
 
-  public override Type DataType => typeof(DesignPile);
+  public override Type DataType => typeof(Pile);
 
   public override bool CouldShowExtremesOnly => true;
 

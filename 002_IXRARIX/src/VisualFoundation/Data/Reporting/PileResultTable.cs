@@ -28,7 +28,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override ReportTable CloneDefault() => new PileResultTable();
 
-        public override Type DataType => typeof(PileResult);
+        public override Type DataType => typeof(Pile);
 
         protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
         {            

@@ -33,7 +33,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override ReportTable CloneDefault() => new PlateBearingPressuresTable();
 
-        public override Type DataType => typeof(PlateResult);
+        public override Type DataType => typeof(Plate);
 
         protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
         {

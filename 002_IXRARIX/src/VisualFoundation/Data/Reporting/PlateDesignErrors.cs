@@ -26,7 +26,7 @@ public class PlateDesignErrors : BaseReportTable {
 
   public override string Description => "Displays one row for each plate with a design error.";
 
-  public override Type DataType => typeof(DesignPlate);
+  public override Type DataType => typeof(Structure.Plate);
 
   public override bool IsAvailableForProject(IReadOnlyProject project) {
     return project.Design.HavePlateChecks;

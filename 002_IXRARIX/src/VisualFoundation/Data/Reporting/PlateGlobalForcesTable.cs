@@ -38,7 +38,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 
         public override ReportTable CloneDefault() => new PlateGlobalForcesTable();
 
-        public override Type DataType => typeof(PlateResult);
+        public override Type DataType => typeof(Plate);
 
         protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
         {

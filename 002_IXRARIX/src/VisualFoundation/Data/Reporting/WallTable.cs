@@ -54,7 +54,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
         {
             get 
             {
-                return typeof(Member);
+                return typeof(Wall);
             }
         }
 
