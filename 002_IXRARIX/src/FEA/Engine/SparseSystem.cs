@@ -45,19 +45,6 @@ namespace IXRARIX.FEA.Engine
 			}
 		}
 
-		public double[] Diagonal()
-		{
-			var d = new double[mSize];
-			for (int k = 0; k < mRows.Count; k++)
-			{
-				if (mRows[k] == mColumns[k])
-				{
-					d[mRows[k]] += mValues[k];
-				}
-			}
-			return d;
-		}
-
 		/// <summary>
 		/// Throws InvalidOperationException when the matrix is not positive definite.
 		/// </summary>
