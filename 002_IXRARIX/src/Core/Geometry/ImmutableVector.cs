@@ -24,19 +24,6 @@ namespace IXRARIX.Core.Geometry
 		public double Z { get; }
 		public double Length => Math.Sqrt(X * X + Y * Y + Z * Z);
 
-		/// <summary>
-		/// True when the vector points along the axis (the other components zero); the negative
-		/// direction counts only with eitherSense.
-		/// </summary>
-		public bool IsAligned(Cartesian axis, bool eitherSense)
-		{
-			double along = axis == Cartesian.X ? X : axis == Cartesian.Y ? Y : Z;
-			bool across = (axis != Cartesian.X && X.NotZero()) || (axis != Cartesian.Y && Y.NotZero()) || (axis != Cartesian.Z && Z.NotZero());
-			if (along.IsZero() || across)
-				return false;
-			return eitherSense || along > 0;
-		}
-
 		public override string ToString()
 		{
 			return $"<{X}, {Y}, {Z}>";

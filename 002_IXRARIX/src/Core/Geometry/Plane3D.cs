@@ -36,8 +36,6 @@ namespace IXRARIX.Core.Geometry
 			return new Plane3D(normal, ab, a);
 		}
 
-		public IVector3D Normal => mNormal;
-
 		/// <summary>
 		/// The signed distance, positive on the side the normal points to.
 		/// </summary>

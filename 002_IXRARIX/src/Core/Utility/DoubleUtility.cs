@@ -50,11 +50,6 @@ namespace IXRARIX.Core.Utility
 			return values.Max();
 		}
 
-		public static double Min(params double[] values)
-		{
-			return values.Min();
-		}
-
 		public static double ToRadians(double degrees)
 		{
 			return degrees * System.Math.PI / 180.0;
@@ -73,14 +68,6 @@ namespace IXRARIX.Core.Utility
 			for (int i = 0; i < rows; i++)
 				result[i] = new double[columns];
 			return result;
-		}
-
-		/// <summary>The value when it lies from minimum to maximum; throws ArgumentOutOfRangeException otherwise.</summary>
-		public static double Validate(this double value, double minimum, double maximum)
-		{
-			if (!(value >= minimum && value <= maximum))
-				throw new ArgumentOutOfRangeException("value", value, $"The value must be from {minimum} to {maximum}.");
-			return value;
 		}
 
 		/// <summary>The number written in the text (invariant culture), or null when it holds none.</summary>

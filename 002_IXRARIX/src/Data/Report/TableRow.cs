@@ -25,11 +25,6 @@ namespace IXRARIX.Data.Report
 		/// </summary>
 		public IBaseData Data { get; }
 
-		/// <summary>
-		/// The cells by column index; a column given no cell holds an empty one.
-		/// </summary>
-		public IReadOnlyList<TableCell> Cells => mCells;
-
 		public TableCell Cell( int column ) => column >= 0 && column < mCells.Count ? mCells[column] : TableCell.Empty;
 
 		public void AddCell( int column, string text, string tipText = "" )

@@ -89,8 +89,6 @@ namespace IXRARIX.FEA.Engine
 
 		public double[,] GlobalStiffness => mGlobalK;
 
-		public double[,] Rotation => mR;
-
 		/// <summary>
 		/// Turns a load of the member (global components) into local stretches of load.
 		/// </summary>

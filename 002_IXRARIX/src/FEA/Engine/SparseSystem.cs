@@ -30,8 +30,6 @@ namespace IXRARIX.FEA.Engine
 			mValues.AddRange(copy.mValues);
 		}
 
-		public int Size => mSize;
-
 		/// <summary>
 		/// Adds to entry (i, j); entries below the diagonal are ignored, their mirror being added.
 		/// </summary>

@@ -87,7 +87,6 @@ namespace IXRARIX.VisualFoundation.Graphics
 		}
 
 		public Point ScreenBoxStart => mBoxStart;
-		public Point ScreenBoxEnd => mBoxEnd;
 
 		public void StartDraggingLine(Point3D start) => Start(Kind.Line, start);
 

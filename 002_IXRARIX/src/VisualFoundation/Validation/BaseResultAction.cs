@@ -32,15 +32,6 @@ namespace IXRARIX.VisualFoundation.Validation
         }
 
         /// <summary>
-        /// Null when the token is the one accepted word (case ignored), otherwise the failure
-        /// message.
-        /// </summary>
-        protected string CheckSingleInputToken(string token, string accepted)
-        {
-            return CheckTrueFalseInput(token, accepted, accepted) == null ? Fail($"Expecting {accepted}, but got {token}") : null;
-        }
-
-        /// <summary>
         /// Returns null when the token is usable, otherwise the failure message.
         /// </summary>
         protected string CheckUnityTokenForError(string token)

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.Core.Engineering.Plate
@@ -27,18 +26,6 @@ namespace IXRARIX.Core.Engineering.Plate
 				throw new IXRARIXException("A plate has at most four nodes.");
 			}
 			return (PlanarLocation)nodeIndex;
-		}
-
-		/// <summary>
-		/// The plate's corner locations in node order, then its centroid.
-		/// </summary>
-		public static IEnumerable<PlanarLocation> ResultLocations(this IPlate plate)
-		{
-			for (int i = 0; i < plate.NodeCount; i++)
-			{
-				yield return (PlanarLocation)i;
-			}
-			yield return PlanarLocation.Centroid;
 		}
 	}
 }
