@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using IXRARIX.Data.Grids;
 using IXRARIX.Data.UI;
+using IXRARIX.UI.Utilities;
 using IXRARIX.VisualFoundation;
 using IXRARIX.VisualFoundation.Management;
 
@@ -19,7 +20,7 @@ namespace IXRARIX.UI.Graphics
 	{
 		private const int MAX_LINES = 400;
 
-		private readonly BaseMultiLineVisual3D mLines = new BaseMultiLineVisual3D(null) { LineColor = Colors.LightGray, LineThickness = 1.0 };
+		private readonly BaseMultiLineVisual3D mLines = new BaseMultiLineVisual3D(null) { LineThickness = 1.0 };
 		private bool mShown;
 		private Rect3D mExtent = new Rect3D(-120, -120, 0, 240, 240, 0);
 
@@ -78,6 +79,7 @@ namespace IXRARIX.UI.Graphics
 				}
 			}
 			positions.Freeze();
+			mLines.LineColor = GridManager.GridLineColorPreference.ColorValue.ToMediaColor();
 			mLines.Positions = positions;
 		}
 
