@@ -88,6 +88,7 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.AddRectangleBoundary(new Point3D(0, 0, 0), 240, 144));
 			Assert.True(vf.AddPier(new Point3D(-80, 0, 0)));
 			Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Width = 18 })));
+			UserUI.ForgetLastPier();
 			Assert.True(vf.AddPile(new Point3D(80, 0, 0)));
 			Assert.True(vf.AddGradeBeam(new Point3D(-100, -50, 0), new Point3D(100, -50, 0)));
 			Assert.True(vf.AddWall(new Point3D(-100, 50, 0), new Point3D(100, 50, 0)));
