@@ -1,4 +1,6 @@
+using System;
 using IXRARIX.Core.Engineering.Results;
+using IXRARIX.Core.Utility;
 using IXRARIX.Design.Model;
 
 namespace IXRARIX.Design.Members.Model
@@ -59,7 +61,9 @@ namespace IXRARIX.Design.Members.Model
 		}
 
 		/// <summary>
-		/// The force at any offset, linear between the stations on either side.
+		/// The force at any offset, linear between the stations on either side; at an offset the
+		/// result gives twice (the two sides of a joint between elements), the side of the larger
+		/// magnitude.
 		/// </summary>
 		public double ForceAt(MemberForce type, double offset)
 		{
@@ -73,6 +77,11 @@ namespace IXRARIX.Design.Members.Model
 				double o0 = Offset(i - 1), o1 = Offset(i);
 				if (offset <= o1)
 				{
+					if (i + 1 < count && DoubleUtility.EqualsWithTolerance(offset, o1, 1e-6) && DoubleUtility.EqualsWithTolerance(Offset(i + 1), o1, 1e-6)
+						&& Math.Abs(Force(type, i + 1)) > Math.Abs(Force(type, i)))
+					{
+						return Force(type, i + 1);
+					}
 					double t = o1 > o0 ? (offset - o0) / (o1 - o0) : 1.0;
 					return Force(type, i - 1) + t * (Force(type, i) - Force(type, i - 1));
 				}

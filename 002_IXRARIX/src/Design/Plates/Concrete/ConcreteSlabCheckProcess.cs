@@ -119,7 +119,7 @@ namespace IXRARIX.Design.Plates.Concrete
 			var bars = Reinforcement.GetBars(face, x);
 			double d = Reinforcement.D(face, x, H);
 			double sd = mSpec.EnvironmentalDurabilityFactor(Fy, H, bars.Spacing, bars.BarDiameter, mParameters.EnviroParameters);
-			var strength = mSpec.Flexure(Fc, Fy, 1.0, d, bars.AreaPerInch);
+			var strength = PerWidth(mSpec.Flexure(Fc, Fy, 1.0, d, bars.AreaPerInch));
 			double? asRequired = mSpec.RequiredFlexuralSteel(sd * mu, Fc, Fy, 1.0, d);
 			var unity = strength.Check(sd * mu, ETUnit.LINEAR_MOMENT_UNIT)
 				.WithDetail("d", d, ETUnit.LENGTH_SMALL_UNIT)
@@ -129,7 +129,7 @@ namespace IXRARIX.Design.Plates.Concrete
 				unity = unity.WithDetail("Sd", sd, ETUnit.UNITLESS_UNIT);
 			}
 			unity = asRequired.HasValue
-				? unity.WithDetail("As required", asRequired.Value, ETUnit.AREA_SMALL_UNIT)
+				? unity.WithDetail(Area("As required", asRequired.Value))
 				: unity.WithText("No tension-controlled steel area reaches the demand");
 			double maxSpacing = mSpec.MaxSlabBarSpacing(H);
 			if (bars.Spacing > maxSpacing + 1e-9)
@@ -182,7 +182,7 @@ namespace IXRARIX.Design.Plates.Concrete
 					double flexMin = mSpec.FlexuralAsMin(Fc, Fy, 1.0, d, H);
 					double byFlexure = demands.Max(f => f.Details.AsFlexRequired ?? double.MaxValue);
 					double flexRequired = Math.Min(flexMin, 4.0 / 3.0 * byFlexure);
-					unityDetails.Add(new PhysicalDetail("As,min flexure", flexRequired, ETUnit.AREA_SMALL_UNIT));
+					unityDetails.Add(Area("As,min flexure", flexRequired));
 					if (flexRequired > required)
 					{
 						required = flexRequired;
@@ -195,7 +195,7 @@ namespace IXRARIX.Design.Plates.Concrete
 			{
 				unity = unity.WithDetail(detail);
 			}
-			unity = unity.WithDetail("As,min", required, ETUnit.AREA_SMALL_UNIT).WithDetail("As provided", bars.AreaPerInch, ETUnit.AREA_SMALL_UNIT);
+			unity = unity.WithDetail(Area("As,min", required)).WithDetail(Area("As provided", bars.AreaPerInch));
 			return new MinimumSteelCheckResult(unity, face > 0, x);
 		}
 
@@ -204,9 +204,20 @@ namespace IXRARIX.Design.Plates.Concrete
 			var bars = Reinforcement.GetBars(face, x);
 			double d = Reinforcement.D(face, x, H);
 			double rhoW = d > 0 ? bars.AreaPerInch / d : 0.0;
-			var strength = mSpec.OneWaySlabShear(Fc, 1.0, d, H, rhoW, mParameters.IsSizeEffectNeglected, mParameters.IsHighSeismic);
+			var strength = PerWidth(mSpec.OneWaySlabShear(Fc, 1.0, d, H, rhoW, mParameters.IsSizeEffectNeglected, mParameters.IsHighSeismic));
 			var unity = strength.Check(vu, ETUnit.LINEAR_FORCE_UNIT).WithDetail("d", d, ETUnit.LENGTH_SMALL_UNIT);
 			return new ConcreteShearCheckResult(point, unity, x);
 		}
+
+		private static PhysicalDetail Area(string name, double areaPerInch) => new PhysicalDetail(name, areaPerInch, ETUnit.AREA_SMALL_UNIT, true);
+
+		/// <summary>
+		/// A strength worked out for a width of one inch, its areas and forces shown per unit width.
+		/// </summary>
+		private static Strength PerWidth(Strength strength) => new Strength(strength.Capacity, strength.Phi, strength.Reference, strength.Details.Select(d =>
+			!(d is PhysicalDetail p) ? d
+			: p.Unit == ETUnit.FORCE_UNIT ? new PhysicalDetail(p.Name, p.Value, ETUnit.LINEAR_FORCE_UNIT)
+			: p.Unit == ETUnit.AREA_SMALL_UNIT ? Area(p.Name, p.Value)
+			: d));
 	}
 }
