@@ -55,7 +55,7 @@ namespace IXRARIX.Tests.Design
 		{
 			var check = (ConcretePlateCheck)new ConcreteSlabCheckProcess(Plate12(), Parameters(ConcreteCodes.Specification.ACI2014, MinimumSteelOption.None, FiveAtTwelve),
 				Demands(5.0, 0.0), CancellationToken.None).CalculateUnityChecks();
-			var flexure = check.Checks.OfType<ConcreteFlexureCheckResult>().Single(c => c.IsPositiveM && c.IsXDirection);
+			var flexure = check.Checks.OfType<ConcreteFlexureCheckResult>().Single(c => !c.IsPositiveM && c.IsXDirection);
 
 			double As = 0.31 / 12;
 			double a = As * 60 / (0.85 * 4 * 1);
@@ -94,15 +94,15 @@ namespace IXRARIX.Tests.Design
 		public void MinimumSteelGovernsTheBarsChosen()
 		{
 			var patterns = new OptimizationSets(new[] { new SlabRebarSet(RebarSize.REBAR_4, 24.0), new SlabRebarSet(RebarSize.REBAR_4, 18.0), new SlabRebarSet(RebarSize.REBAR_5, 12.0) });
-			var parameters = Parameters(ConcreteCodes.Specification.ACI2019, MinimumSteelOption.SlabST, FiveAtTwelve.WithBars(-1, true, SlabRebarSet.FourAtTwelve));
+			var parameters = Parameters(ConcreteCodes.Specification.ACI2019, MinimumSteelOption.SlabST, FiveAtTwelve.WithBars(1, true, SlabRebarSet.FourAtTwelve));
 			var result = ConcreteSlabDesign.DesignReinforcement(Plate12(), parameters, Demands(0.5, 0.0), patterns, new EventTaskProgress(), CancellationToken.None);
 
-			Assert.Equal(new SlabRebarSet(RebarSize.REBAR_4, 18.0), result.Reinforcement.GetBars(1, true));
+			Assert.Equal(new SlabRebarSet(RebarSize.REBAR_4, 18.0), result.Reinforcement.GetBars(-1, true));
 			var check = (ConcretePlateCheck)new ConcreteSlabCheckProcess(Plate12(), parameters.WithReinforcement(result.Reinforcement), Demands(0.5, 0.0), CancellationToken.None).CalculateUnityChecks();
-			var minimum = check.MinSteelCheck(true, true);
+			var minimum = check.MinSteelCheck(false, true);
 			Assert.Equal(0.0018 * H / 2, minimum.Unity.Demand, 9);
 			Assert.Equal(0.0018 * H / 2 / (0.2 / 18), minimum.Unity.Ratio, 9);
-			Assert.True(check.Checks.OfType<ConcreteFlexureCheckResult>().Single(c => c.IsPositiveM && c.IsXDirection).Details.AsFlexRequired < minimum.Unity.Demand);
+			Assert.True(check.Checks.OfType<ConcreteFlexureCheckResult>().Single(c => !c.IsPositiveM && c.IsXDirection).Details.AsFlexRequired < minimum.Unity.Demand);
 		}
 	}
 }

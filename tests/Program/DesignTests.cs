@@ -46,7 +46,8 @@ namespace IXRARIX.Tests.Program
 
 		/// <summary>
 		/// At the corner with the largest bending demand next to the pier: Mu = m + |mxy| of the
-		/// plate result there, the bottom bars in tension, As required from Mu = phi As fy (d - a/2)
+		/// plate result there, the bottom bars in tension (the program's bottom layer: its positive
+		/// bending is the top's), As required from Mu = phi As fy (d - a/2)
 		/// with phi 0.9, phi Mn of the bars chosen, and the unity the larger of flexure and
 		/// minimum steel; the report's working shows the areas per foot.
 		/// </summary>
@@ -57,12 +58,12 @@ namespace IXRARIX.Tests.Program
 			var p = vf.Project();
 			var fc = p.Model.Concrete.Fc;
 			var (design, check) = p.Design.DesignPlates.SelectMany(d => d.Check.FlexureChecks.Select(c => (d.Check, c))).MaxBy(x => x.c.Mu);
-			Assert.True(check.IsPositiveMoment);
+			Assert.False(check.IsPositiveMoment);
 
 			var forces = p.Results.Single(r => r.Tag == check.ResultCaseTag).PlateResults.Single(r => r.Plate.ID == design.PlateID).ResultAtPoint(check.Point.X, check.Point.Y);
 			var mu = Math.Abs(forces[check.IsXDirection ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY]) + Math.Abs(forces[PlateGlobalForce.MomentXY]);
-			var bars = design.MomentSteel(true, check.IsXDirection);
-			var d = H - Cover - (check.IsXDirection ? 0 : design.MomentSteel(true, true).BarDiameter) - bars.BarDiameter / 2;
+			var bars = design.MomentSteel(false, check.IsXDirection);
+			var d = H - Cover - (check.IsXDirection ? 0 : design.MomentSteel(false, true).BarDiameter) - bars.BarDiameter / 2;
 			var As = bars.AreaPerInch;
 			var asRequired = 0.85 * fc * d / Fy * (1 - Math.Sqrt(1 - 2 * mu / (0.9 * 0.85 * fc * d * d)));
 			var phiMn = 0.9 * As * Fy * (d - As * Fy / (0.85 * fc) / 2);
@@ -76,6 +77,7 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(phiMn, check.PhiMn, 9);
 			Assert.Equal(Math.Max(mu / phiMn, AsMin / As), check.Unity, 9);
 			Assert.InRange(check.Unity, 0.5, 1.0);
+			Assert.Contains("Bars: " + bars.Text() + " bottom " + (check.IsXDirection ? "X" : "Y"), check.Details.Select(x => x.Display));
 			Assert.Contains("As required = " + Unit.ShowWithUnit(12 * asRequired, ETUnit.AREA_SMALL_UNIT) + "/ft", check.Details.Select(x => x.Display));
 		}
 
@@ -94,9 +96,9 @@ namespace IXRARIX.Tests.Program
 			var forces = p.Results.Single(r => r.Tag == check.ResultCaseTag).PlateResults.Single(r => r.Plate.ID == design.PlateID).ResultAtPoint(check.Point.X, check.Point.Y);
 			var x = check.IsXDirection;
 			var vu = Math.Abs(forces[x ? PlateGlobalForce.ShearX : PlateGlobalForce.ShearY]);
-			var bottom = forces[x ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY] >= 0;
-			var bars = design.MomentSteel(bottom, x);
-			var d = H - Cover - (x ? 0 : design.MomentSteel(bottom, true).BarDiameter) - bars.BarDiameter / 2;
+			var top = forces[x ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY] < 0;
+			var bars = design.MomentSteel(top, x);
+			var d = H - Cover - (x ? 0 : design.MomentSteel(top, true).BarDiameter) - bars.BarDiameter / 2;
 			var vc = 8 * Math.Sqrt(2 / (1 + d / 10)) * Math.Cbrt(bars.AreaPerInch / d) * RootFc(vf) * d;
 
 			Assert.Equal(vu, check.Vu, 9);

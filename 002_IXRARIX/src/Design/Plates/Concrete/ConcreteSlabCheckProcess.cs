@@ -14,9 +14,10 @@ namespace IXRARIX.Design.Plates.Concrete
 {
 	/// <summary>
 	/// Checks a reinforced plate per unit width: flexure of each face and direction at the
-	/// bending points (twisting moments added as Wood-Armer moments, m ± |mxy|), one-way shear
-	/// at the shear points, the spacing of the bars and the minimum steel of each face and
-	/// direction. Without CheckAll it stops at the first check above the success limit.
+	/// bending points (twisting moments added as Wood-Armer moments, m ± |mxy|; a positive plate
+	/// moment puts the bottom in tension, a negative one the top, face 1), one-way shear at the
+	/// shear points, the spacing of the bars and the minimum steel of each face and direction.
+	/// Without CheckAll it stops at the first check above the success limit.
 	/// </summary>
 	public sealed class ConcreteSlabCheckProcess
 	{
@@ -63,13 +64,13 @@ namespace IXRARIX.Design.Plates.Concrete
 				{
 					double m = forces[x ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY];
 					double twist = Math.Abs(forces[PlateGlobalForce.MomentXY]);
-					if (m + twist > 0 && Wants(1, x))
+					if (m + twist > 0 && Wants(-1, x))
 					{
-						flexure.Add(Flexure(point, 1, x, m + twist));
+						flexure.Add(Flexure(point, -1, x, m + twist));
 					}
-					if (m - twist < 0 && Wants(-1, x))
+					if (m - twist < 0 && Wants(1, x))
 					{
-						flexure.Add(Flexure(point, -1, x, twist - m));
+						flexure.Add(Flexure(point, 1, x, twist - m));
 					}
 				}
 				results.AddRange(flexure.Skip(results.Count));
@@ -100,7 +101,7 @@ namespace IXRARIX.Design.Plates.Concrete
 				var forces = point.Result.At(point.Location);
 				foreach (bool x in new[] { true, false })
 				{
-					int face = forces[x ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY] >= 0 ? 1 : -1;
+					int face = forces[x ? PlateGlobalForce.MomentX : PlateGlobalForce.MomentY] >= 0 ? -1 : 1;
 					if (Wants(face, x))
 					{
 						results.Add(Shear(point, x, face, Math.Abs(forces[x ? PlateGlobalForce.ShearX : PlateGlobalForce.ShearY])));
@@ -123,7 +124,7 @@ namespace IXRARIX.Design.Plates.Concrete
 			double? asRequired = mSpec.RequiredFlexuralSteel(sd * mu, Fc, Fy, 1.0, d);
 			var unity = strength.Check(sd * mu, ETUnit.LINEAR_MOMENT_UNIT)
 				.WithDetail("d", d, ETUnit.LENGTH_SMALL_UNIT)
-				.WithText("Bars: " + bars.Text() + (face > 0 ? " bottom" : " top") + (x ? " X" : " Y"));
+				.WithText("Bars: " + bars.Text() + (face > 0 ? " top" : " bottom") + (x ? " X" : " Y"));
 			if (sd > 1.0)
 			{
 				unity = unity.WithDetail("Sd", sd, ETUnit.UNITLESS_UNIT);

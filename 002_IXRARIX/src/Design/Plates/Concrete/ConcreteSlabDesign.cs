@@ -111,6 +111,6 @@ namespace IXRARIX.Design.Plates.Concrete
 		}
 
 		private static string Name(int face, bool x, bool oneLayer) =>
-			(oneLayer ? "single mat" : face > 0 ? "bottom" : "top") + " " + (x ? "X" : "Y") + " bars";
+			(oneLayer ? "single mat" : face > 0 ? "top" : "bottom") + " " + (x ? "X" : "Y") + " bars";
 	}
 }

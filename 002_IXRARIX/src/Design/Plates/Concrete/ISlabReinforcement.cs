@@ -1,8 +1,8 @@
 namespace IXRARIX.Design.Plates.Concrete
 {
 	/// <summary>
-	/// The bars of a slab. A face of 1 is the bottom (positive bending puts it in tension), -1 the
-	/// top; x picks the bars along global X.
+	/// The bars of a slab. A face of 1 is the top (positive bending, as the program's bar layers
+	/// name it, puts it in tension), -1 the bottom; x picks the bars along global X.
 	/// </summary>
 	public interface ISlabReinforcement
 	{

@@ -62,10 +62,10 @@ namespace IXRARIX.Design.Plates.Concrete
 		public IEnumerable<SlabRebarSet> Flat(bool oneLayer) => Locations(oneLayer).SelectMany(l => l).Distinct();
 
 		/// <summary>
-		/// The patterns for the bars of a face (1 bottom, -1 top) and direction.
+		/// The patterns for the bars of a face (1 top, -1 bottom) and direction.
 		/// </summary>
 		public IReadOnlyList<SlabRebarSet> For(bool oneLayer, int face, bool x) =>
-			oneLayer ? (x ? SingleX : SingleY) : face > 0 ? (x ? BottomX : BottomY) : (x ? TopX : TopY);
+			oneLayer ? (x ? SingleX : SingleY) : face > 0 ? (x ? TopX : TopY) : (x ? BottomX : BottomY);
 
 		public void Write(BinaryWriter stream)
 		{

@@ -33,15 +33,15 @@ namespace IXRARIX.Design.Plates.Concrete
 
 		/// <summary>
 		/// The bars' height above the bottom is the cover plus their offset in the mat: the depth
-		/// from the top for bottom tension is the thickness less that, for top tension it is that.
+		/// for top tension (from the bottom) is that, for bottom tension the thickness less that.
 		/// </summary>
 		public double D(int face, bool x, double thickness)
 		{
 			double height = BottomCover + Mat.Offset(x, false);
-			return face > 0 ? thickness - height : height;
+			return face > 0 ? height : thickness - height;
 		}
 
-		public double MinD(bool topTension, double thickness) => System.Math.Min(D(topTension ? -1 : 1, true, thickness), D(topTension ? -1 : 1, false, thickness));
+		public double MinD(bool topTension, double thickness) => System.Math.Min(D(topTension ? 1 : -1, true, thickness), D(topTension ? 1 : -1, false, thickness));
 
 		public ISlabReinforcement WithBars(int face, bool x, SlabRebarSet bars) => WithMat(Mat.WithBars(x, bars));
 

@@ -30,15 +30,15 @@ namespace IXRARIX.Design.Plates.Concrete
 		public TwoMatReinforcement WithBottomCover(double cover) => new TwoMatReinforcement(TopMat, BottomMat, TopCover, cover, Fy);
 		public TwoMatReinforcement WithFy(double fy) => new TwoMatReinforcement(TopMat, BottomMat, TopCover, BottomCover, fy);
 
-		public SlabRebarSet GetBars(int face, bool x) => (face > 0 ? BottomMat : TopMat).Bars(x);
+		public SlabRebarSet GetBars(int face, bool x) => (face > 0 ? TopMat : BottomMat).Bars(x);
 
 		public double D(int face, bool x, double thickness) =>
-			face > 0 ? thickness - BottomCover - BottomMat.Offset(x, false) : thickness - TopCover - TopMat.Offset(x, true);
+			face > 0 ? thickness - TopCover - TopMat.Offset(x, true) : thickness - BottomCover - BottomMat.Offset(x, false);
 
-		public double MinD(bool topTension, double thickness) => System.Math.Min(D(topTension ? -1 : 1, true, thickness), D(topTension ? -1 : 1, false, thickness));
+		public double MinD(bool topTension, double thickness) => System.Math.Min(D(topTension ? 1 : -1, true, thickness), D(topTension ? 1 : -1, false, thickness));
 
 		public ISlabReinforcement WithBars(int face, bool x, SlabRebarSet bars) =>
-			face > 0 ? WithBottomMat(BottomMat.WithBars(x, bars)) : WithTopMat(TopMat.WithBars(x, bars));
+			face > 0 ? WithTopMat(TopMat.WithBars(x, bars)) : WithBottomMat(BottomMat.WithBars(x, bars));
 
 		public string Error() =>
 			Fy <= 0 ? "Reinforcement Fy must be positive."
