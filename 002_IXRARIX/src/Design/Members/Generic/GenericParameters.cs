@@ -1,65 +1,30 @@
-using System.IO;
-using IXRARIX.Core.Interfaces;
-
 namespace IXRARIX.Design.Members.Generic
 {
 	/// <summary>
-	/// Generic member design parameters: the shared ones only. The foundation program designs
-	/// no generic members, so MemberChecker reports them as not checked.
+	/// Generic member design parameters; the foundation program designs no such members.
 	/// </summary>
-	public sealed class GenericParameters : MemberParameters
+	public sealed class GenericParameters : UncheckedParameters
 	{
 		private GenericParameters(Builder b)
 			: base(b)
 		{
-			IsStrengthDesign = b.IsStrengthDesign;
 		}
 
-		public override MemberDesignType DesignType => MemberDesignType.Generic;
-
-		public override bool IsStrengthDesign { get; }
-
-		public sealed class Builder : ParametersBuilder
+		public sealed class Builder : UncheckedBuilder
 		{
-			private const int DetailsVersion = 20180515;
-
-			private bool mIsStrengthDesign;
-
-			/// <summary>
-			/// Strength design unless only allowable loads make sense.
-			/// </summary>
 			public Builder(LoadCaseSummary summary)
+				: base(MemberDesignType.Generic, summary)
 			{
-				mIsStrengthDesign = summary.LRFDDesignMakesSense;
 			}
 
 			public Builder(Builder other)
 				: base(other)
 			{
-				mIsStrengthDesign = other.mIsStrengthDesign;
 			}
-
-			public override MemberDesignType DesignType => MemberDesignType.Generic;
-
-			public bool IsStrengthDesign { get => mIsStrengthDesign; set { CheckFrozen(); mIsStrengthDesign = value; } }
 
 			public override ParametersBuilder Clone() => new Builder(this);
 
 			public override MemberParameters ToImmutable() => new GenericParameters(this);
-
-			protected override void WriteDetails(BinaryWriter stream)
-			{
-				stream.Write(DetailsVersion);
-				stream.Write(mIsStrengthDesign);
-				stream.Write(DetailsVersion);
-			}
-
-			protected override void ReadDetails(BinaryReader stream, IReadReference project)
-			{
-				int version = stream.CheckVersion(nameof(GenericParameters), DetailsVersion);
-				mIsStrengthDesign = stream.ReadBoolean();
-				stream.DoubleCheckVersion(version);
-			}
 		}
 	}
 }
