@@ -47,6 +47,8 @@ namespace IXRARIX.Tests.Load
 
 		static BuildingCodeManager<Case> Manager(Criteria criteria, string code, CombinationType type, List<Case> cases, params double[] reductions)
 		{
+			// LoadDatabase looks for the customer's copy, in the folder the program's start names.
+			Assert.NotNull(Program.ProgramStart.Controller);
 			Assert.Empty(BuildingCodes.LoadDatabase());
 			var manager = new BuildingCodeManager<Case>(criteria, () => new Combo(), true);
 			manager.ActivateCode(code, type, cases, reductions);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using IXRARIX.Core.Engineering;
@@ -77,6 +78,47 @@ namespace IXRARIX.Tests.Program
 			var result = p.Results.Single(r => r.Parent.Name == custom.Name);
 			var weight = 240 * 240 * 12 * p.Model.Concrete.Gamma;
 			Assert.Equal(-(1.1 * weight + 0.7 * 120 * 240 * -AreaLoad.DefaultPressure), result.StaticsCheck.Applied(GlobalDOF.DZ), 6);
+		}
+
+		/// <summary>
+		/// Load Combinations > Customize, as the editor's OK runs it: an equation LoadDatabase would
+		/// refuse is refused and nothing is saved; a changed factor is saved to the customer's copy,
+		/// the project's code combinations are made again with it, and the codes read again keep it
+		/// while the shipped file stays as it was.
+		/// </summary>
+		[Fact]
+		public void CombinationEditorSavesTheCodesToTheCustomerFolder()
+		{
+			var vf = Slab.New();
+			var p = vf.Project();
+			vf.SelfWeight("D");
+			const string code = "ASCE 7-16 LRFD";
+			var equations = BuildingCodes.Combos.BuildingCode(code).EquationTexts.ToArray();
+			string edited = null, error = null;
+			BuildingCodes.ShowCombinationEditorCallback = () => (error = BuildingCodes.SaveEquations(new Dictionary<string, string[]>
+				{ [code] = equations.Select(e => e == "1.4D + 1.4F" ? edited : e).ToArray() })) == null;
+			try
+			{
+				edited = "1.5D + 1.4X";
+				Assert.True(vf.ShowCombinationEditor());
+				Assert.Contains("'1.4X'", error);
+				Assert.False(File.Exists(BuildingCodes.CustomerFileName));
+				Assert.Contains("1.4D", Equations(p));
+
+				edited = "1.5D + 1.4F";
+				Assert.True(vf.ShowCombinationEditor());
+				Assert.Null(error);
+				Assert.Equal(new[] { "D", "0.6D", "1.5D", "1.2D", "0.9D" }, Equations(p));
+				Assert.Empty(BuildingCodes.LoadDatabase());
+				Assert.Contains("1.5D + 1.4F", BuildingCodes.Combos.BuildingCode(code).EquationTexts);
+				Assert.Contains("\"1.4D + 1.4F\"", File.ReadAllText(BuildingCodes.FileName));
+			}
+			finally
+			{
+				BuildingCodes.ShowCombinationEditorCallback = null;
+				File.Delete(BuildingCodes.CustomerFileName);
+				Assert.Empty(BuildingCodes.LoadDatabase());
+			}
 		}
 
 

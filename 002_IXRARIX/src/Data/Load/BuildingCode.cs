@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace IXRARIX.Data.Load
 {
@@ -22,5 +23,10 @@ namespace IXRARIX.Data.Load
 		public CombinationType CombinationType { get; }
 
 		internal IReadOnlyList<CodeEquation> Equations { get; }
+
+		/// <summary>
+		/// The equations as the data file writes them, such as "1.2D + 1.6L + 0.5Lr".
+		/// </summary>
+		public IEnumerable<string> EquationTexts => Equations.Select(e => e.Text);
 	}
 }

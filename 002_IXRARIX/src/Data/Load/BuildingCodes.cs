@@ -4,13 +4,15 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
+using IXRARIX.Core.Licensing;
 using IXRARIX.Core.Utility;
 
 namespace IXRARIX.Data.Load
 {
 	/// <summary>
-	/// The building codes and their load combination equations, read from BuildingCodes.xml in the
-	/// BuildingCodes folder beside the program.
+	/// The building codes and their load combination equations, read from the customer's copy of
+	/// BuildingCodes.xml (written by the combination editor) when there is one, else from the one
+	/// in the BuildingCodes folder beside the program.
 	/// </summary>
 	public class BuildingCodes
 	{
@@ -24,6 +26,8 @@ namespace IXRARIX.Data.Load
 		}
 
 		public static string FileName => Path.Combine(AppContext.BaseDirectory, "BuildingCodes", "BuildingCodes.xml");
+
+		public static string CustomerFileName => DataFolders.GetCustomerFilePath("BuildingCodes.xml");
 
 		public static BuildingCodes Combos
 		{
@@ -61,7 +65,8 @@ namespace IXRARIX.Data.Load
 		{
 			var errors = new List<BaseDataError>();
 			var codes = new List<BuildingCode>();
-			string file = FileName;
+			bool customer = File.Exists(CustomerFileName);
+			string file = customer ? CustomerFileName : FileName;
 			try
 			{
 				foreach (var element in XDocument.Load(file).Root.Elements("Code"))
@@ -83,10 +88,43 @@ namespace IXRARIX.Data.Load
 			}
 			catch (Exception ex) when (ex is IOException || ex is XmlException || ex is UnauthorizedAccessException)
 			{
-				errors.Add(new BaseDataError("The building codes could not be read.", "Reinstall the program.", file, file, true, ex));
+				errors.Add(new BaseDataError("The building codes could not be read.", customer ? "Delete the file to go back to the shipped building codes." : "Reinstall the program.", file, file, true, ex));
 			}
 			sCombos = new BuildingCodes(codes);
 			return errors;
+		}
+
+		/// <summary>
+		/// The combination editor's OK: checks the equations as LoadDatabase does, each code's from
+		/// the editor or else its own, and when all are good writes the codes to the customer's copy
+		/// and takes them. Null when saved, else what is wrong.
+		/// </summary>
+		public static string SaveEquations(IReadOnlyDictionary<string, string[]> equations)
+		{
+			var codes = new List<BuildingCode>();
+			foreach (var code in Combos.mCodes)
+			{
+				var texts = equations.TryGetValue(code.Name, out var edited) ? edited : code.EquationTexts.ToArray();
+				try
+				{
+					codes.Add(new BuildingCode(code.Name, code.CombinationType, texts.Select(t => new CodeEquation(t)).ToList()));
+				}
+				catch (FormatException ex)
+				{
+					return code.Name + ": " + ex.Message;
+				}
+			}
+			try
+			{
+				new XDocument(new XElement("BuildingCodes", codes.Select(c => new XElement("Code", new XAttribute("Name", c.Name), new XAttribute("Type", c.CombinationType),
+					c.EquationTexts.Select(t => new XElement("Combination", new XAttribute("Equation", t))))))).Save(CustomerFileName);
+			}
+			catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+			{
+				return "The building codes could not be saved to " + CustomerFileName + ": " + ex.Message;
+			}
+			sCombos = new BuildingCodes(codes);
+			return null;
 		}
 
 		public IEnumerable<string> Names => mCodes.Select(c => c.Name);

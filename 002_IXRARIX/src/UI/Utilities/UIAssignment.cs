@@ -1,13 +1,15 @@
 using System.Windows;
 using IXRARIX.Core.Utility;
+using IXRARIX.Data.Load;
 using IXRARIX.Data.Management;
+using IXRARIX.UI.Dialogs;
 using Microsoft.Win32;
 
 namespace IXRARIX.UI.Utilities
 {
     /// <summary>
-    /// Hands the user interface's message boxes and the project file dialogs to the layers below
-    /// it.
+    /// Hands the user interface's message boxes, the project file dialogs and the combination
+    /// editor to the layers below it.
     /// </summary>
     public static class UIAssignment
     {
@@ -25,6 +27,7 @@ namespace IXRARIX.UI.Utilities
                 var dialog = new SaveFileDialog { Title = title, Filter = filter, InitialDirectory = folder, FileName = name, AddExtension = true };
                 return dialog.ShowDialog() == true ? dialog.FileName : null;
             };
+            BuildingCodes.ShowCombinationEditorCallback = () => new CombinationEditorDialog(Application.Current?.MainWindow).ShowDialog() == true;
         }
     }
 }
