@@ -4,6 +4,7 @@ using System.Linq;
 using IXRARIX.Core.Geometry;
 using IXRARIX.Core.Interfaces;
 using IXRARIX.Data;
+using IXRARIX.Data.Management;
 using IXRARIX.Data.UI;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
@@ -209,6 +210,30 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(("Soil report: 3 ksf", (40.0, 50.0)), (note.Text, At(note.Location)));
 			vf.Undo();
 			Assert.Equal(("Check the soil report", (40.0, 50.0)), (vf.Project.Notes.Single().Text, At(vf.Project.Notes.Single().Location)));
+		}
+
+		/// <summary>
+		/// Add Sticky Note, twice: each new note placed at the model view's centre (in screen
+		/// pixels, as the handler places it) goes in under its own name and reopens with the project.
+		/// </summary>
+		[Fact]
+		public void StickyNotesFromTheRibbonSaveWithTheProject()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			Assert.True(vf.AddNote(new StickeyNote { Location = new Point3D(400, 300, 0) }));
+			Assert.True(vf.AddNote(new StickeyNote { Location = new Point3D(410, 310, 0) }));
+			var path = UserUI.File("Notes.vfp");
+			ProjectFile.SaveFileDialog = (title, filter, folder, name) => path;
+			Assert.True(vf.SaveProject());
+			ProjectFile.SaveFileDialog = null;
+			Assert.True(vf.CloseProject(ProjectFile.CloseOption.AskToSave));
+
+			Assert.True(vf.OpenProject(path, false, true, true));
+			Assert.Equal(new[] { ("SN001", "A Note", (400.0, 300.0)), ("SN002", "A Note", (410.0, 310.0)) },
+			             vf.Project.Notes.Select(n => (n.Name, n.Text, At(n.Location))).OrderBy(n => n.Name));
+			Assert.Empty(ui.Failures);
 		}
 
 		/// <summary>

@@ -1056,6 +1056,18 @@ namespace IXRARIX.VisualFoundation
       e.Handled = true;
     }
 
+    /// <summary>
+    /// A new note at the centre of the model view; NotesCanvas then lets the user edit and drag it.
+    /// </summary>
+    private void OnAddStickyNote(object sender, ExecutedRoutedEventArgs e)
+    {
+      var view = TabbedWindowFrame.ActiveGraphicView;
+      var note = new StickeyNote();
+      if (NotesCanvas.SetNoteLocation(note, new System.Windows.Point(view.ActualWidth / 2, view.ActualHeight / 2)))
+        VF.Controller.AddNote(note);
+      e.Handled = true;
+    }
+
     private void OnDrawGradeBeams(object sender, ExecutedRoutedEventArgs e)
     {
       ModelFilter.Filter.DrawMode = DrawMode.DRAW_GRADEBEAMS;

@@ -2432,6 +2432,8 @@ namespace IXRARIX.VisualFoundation.Data {
       public Change AddNote(StickeyNote note) {
          Debugging.AssertObject(note, "note sent to VAProject.AddNode");
          Change c = new Change(ChangeType.Data);
+         // Names must be unique, so each new note takes the next of SN001, SN002, ...
+         note.Name = mStickeyNotes.NextName();
          mStickeyNotes.Add(note, c);
          FinishChange(c);
          return c;
