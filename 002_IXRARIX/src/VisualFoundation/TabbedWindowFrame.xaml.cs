@@ -713,7 +713,7 @@ namespace IXRARIX.VisualFoundation
                 var filter = new DesignFilter(DesignFilter.Filter);
                 var resultFilter = new ResultFilter(ResultFilter.Filter);
                 var modelFilter = new ModelFilter(ModelFilter.Filter);
-                var tabIndex = TabIndex;
+                var tabIndex = mTabControl.SelectedIndex;
 
                 // One working filter is reused for every design image. Each step changes only the
                 // fields it needs, so the order of assignments matters: a later image inherits any
@@ -814,7 +814,7 @@ namespace IXRARIX.VisualFoundation
                 ModelFilter.ReplaceFilter(modelFilter);
                 ResultFilter.ReplaceFilter(resultFilter);
                 mGraphicController.LoadAllVisuals(false);
-                TabIndex = tabIndex;
+                mTabControl.SelectedIndex = tabIndex;
                 GraphicController.RestoreTitleBlock();
             }
 
