@@ -320,6 +320,82 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal("C002\tD\t0.00\t0.00\t-30.00\t0.00\t0.00", Lines(report.SelectedTable.AsDelimitedText(report, '\t'))[3]);
 		}
 
+		/// <summary>
+		/// The report view's clicks: a click in a table selects it, a click on a column header
+		/// sorts that table on the column, descending first. A table sorted by name without
+		/// being selected shows its sort too.
+		/// </summary>
+		[Fact]
+		public void AClickSelectsATableAndAHeaderClickSortsIt()
+		{
+			var vf = Analysed(TwoPiers);
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("PierTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PierLoadTable")));
+			var shown = vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.True(vf.SetActiveReportTable(shown[1].GetFullName()));
+			Assert.Equal("Pier Loads", vf.ActiveTextReport.SelectedTable.Title);
+
+			Assert.True(vf.ActiveReportSortTableColumn("Pier Loads", 4));
+			Assert.Equal(new[] { "-20.00", "-50.00" }, Column(vf.ActiveTextReport.GetGeneratedReportTables()[1], 4));
+			Assert.True(vf.ActiveReportSortTableColumn("Piers", 0));
+			Assert.Equal(new[] { "C002", "C001" }, Column(vf.ActiveTextReport.GetGeneratedReportTables()[0], 0));
+		}
+
+		/// <summary>
+		/// A change of the report's filters shows in the next generation of its tables.
+		/// </summary>
+		[Fact]
+		public void ReportFiltersShowInTheRegeneratedTables()
+		{
+			var vf = Analysed(TwoPiers);
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("PlateBearingPressuresSummaryTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PierTable")));
+			IReadOnlyList<IReportTable> Shown() => vf.ActiveTextReport.GetGeneratedReportTables();
+			Assert.Equal(5, Shown()[0].GeneratedRowCount);
+
+			Assert.True(vf.ActiveReportResultCaseFilter(new[] { "D (1)" }));
+			Assert.Equal(new[] { "D (1)" }, Column(Shown()[0], 0));
+			Assert.True(vf.ActiveReportChangePrefix<Pier>("C002"));
+			Assert.True(vf.ActiveReportChangeFilter<Pier>(ModelObjectFilter.ShowNameMatch));
+			Assert.Equal(new[] { "C002" }, Column(Shown()[1], 0));
+
+			Assert.True(vf.ActiveReportClearFilters());
+			Assert.Equal(5, Shown()[0].GeneratedRowCount);
+			Assert.Equal(new[] { "C001", "C002" }, Column(Shown()[1], 0));
+		}
+
+		/// <summary>
+		/// Save as PDF (the script console's ExportReport) writes each generated table as the
+		/// report view does (ReportView.SaveAsPDF; the view is WPF): headers with their units, and
+		/// a one-cell text table whole, line by line.
+		/// </summary>
+		[Fact]
+		public void PdfOfAReportHasHeaderUnitsAndWholeTextTables()
+		{
+			var vf = Analysed(TwoPiers);
+			Assert.True(vf.CreateReport());
+			Assert.True(vf.ActiveReportAddTable(Factory("ProjectSettingsTable")));
+			Assert.True(vf.ActiveReportAddTable(Factory("PierLoadTable")));
+			var writer = typeof(VF).Assembly.GetType("IXRARIX.VisualFoundation.Graphics.PdfReportWriter");
+			var pdf = Activator.CreateInstance(writer, false, 0.5, 0.5, 0.5, 0.5);
+			var tables = vf.ActiveTextReport.GetGeneratedReportTables();
+			foreach (var table in tables)
+			{
+				writer.GetMethod("AddTitle").Invoke(pdf, new object[] { table.Title });
+				writer.GetMethod("AddTable").Invoke(pdf, new object[] { table });
+			}
+			var path = Path.Combine(Path.GetTempPath(), "vf-tests-" + Environment.ProcessId, "Report.pdf");
+			writer.GetMethod("Save").Invoke(pdf, new object[] { path });
+
+			var text = File.ReadAllText(path);
+			Assert.Contains("Axial \\(kip\\)", text);
+			var settings = tables[0].GeneratedCell(0, 0).Text.Split('\n');
+			Assert.True(settings.Length > 10);
+			Assert.All(settings, line => Assert.Contains("(" + line.TrimEnd('\r').Replace("(", "\\(").Replace(")", "\\)") + ") Tj", text));
+		}
+
 		[Fact]
 		public void StaticsCheckOfASymmetricSlabIsInBalance()
 		{

@@ -105,14 +105,27 @@ namespace IXRARIX.Data.Report
 
 		public bool ContainsFilterableType( Type t ) => mFilters.ContainsKey( t );
 
-		public void SetFilter<T>( ModelObjectFilter filter ) => FilterOf( typeof( T ) ).FilterSetting = filter;
+		/// <summary>
+		/// Any table may read a filter, so a change of one marks every included table for
+		/// generation.
+		/// </summary>
+		public void SetFilter<T>( ModelObjectFilter filter )
+		{
+			FilterOf( typeof( T ) ).FilterSetting = filter;
+			SetTablesDirty( null );
+		}
 
-		public void SetNameFilter<T>( string names ) => FilterOf( typeof( T ) ).NameFilter.SetFilter( names );
+		public void SetNameFilter<T>( string names )
+		{
+			FilterOf( typeof( T ) ).NameFilter.SetFilter( names );
+			SetTablesDirty( null );
+		}
 
 		public void SetAllFilters( ModelObjectFilter filter )
 		{
 			foreach( var f in mFilters.Values )
 				f.FilterSetting = filter;
+			SetTablesDirty( null );
 		}
 
 		ModelFilter FilterOf( Type t )
@@ -170,6 +183,7 @@ namespace IXRARIX.Data.Report
 				var names = value?.ToList() ?? new List<string>();
 				mServiceCaseNameFilter.Clear();
 				mServiceCaseNameFilter.AddRange( names );
+				SetTablesDirty( null );
 			}
 		}
 
@@ -181,6 +195,7 @@ namespace IXRARIX.Data.Report
 				var names = value?.ToList() ?? new List<string>();
 				mResultCaseNameFilterList.Clear();
 				mResultCaseNameFilterList.AddRange( names );
+				SetTablesDirty( null );
 			}
 		}
 

@@ -5,13 +5,15 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Media.Imaging;
+using IXRARIX.Data.Report;
 
 namespace IXRARIX.VisualFoundation.Graphics
 {
 	/// <summary>
 	/// Writes a report as a plain PDF: titles in bold Helvetica, tables as aligned columns of
-	/// Courier text (too wide a table goes on in further column blocks) and pictures as JPEG
-	/// images scaled to the page width. Pages are US letter; margins are in inches.
+	/// Courier text (too wide a table goes on in further column blocks), a table of one column as
+	/// its text line by line, and pictures as JPEG images scaled to the page width. Pages are US
+	/// letter; margins are in inches.
 	/// </summary>
 	internal class PdfReportWriter
 	{
@@ -73,15 +75,27 @@ namespace IXRARIX.VisualFoundation.Graphics
 		}
 
 		/// <summary>
-		/// Rows of cells, the first usually the headers; columns are as wide as their longest
-		/// cell (at most MAX_COLUMN characters).
+		/// A generated table's included columns: the headers with their units, if shown, then the
+		/// rows. Columns are as wide as their header or longest cell (at most MAX_COLUMN
+		/// characters); a table of one column is written whole, line by line.
 		/// </summary>
-		public void AddTable(List<string[]> rows)
+		public void AddTable(IReportTable table)
 		{
+			var included = table.IncludedColumns;
+			var rows = Enumerable.Range(0, table.GeneratedRowCount).Select(r => Enumerable.Range(0, included.Count).Select(c => table.GeneratedCell(r, c)?.Text ?? "").ToArray()).ToList();
+			if (table.ShowColumnHeaders)
+				rows.Insert(0, included.Select(c => string.IsNullOrEmpty(c.SubHeader) ? c.Header : c.Header + " (" + c.SubHeader + ")").ToArray());
 			if (rows.Count == 0)
 				return;
-			int columns = rows.Max(r => r.Length);
-			var widths = Enumerable.Range(0, columns).Select(c => Math.Min(MAX_COLUMN, rows.Max(r => c < r.Length ? (r[c] ?? "").Length : 0))).ToArray();
+			if (included.Count == 1)
+			{
+				foreach (var row in rows)
+					AddLine(row[0]);
+				mY -= TEXT_SIZE;
+				return;
+			}
+			int columns = included.Count;
+			var widths = Enumerable.Range(0, columns).Select(c => Math.Max(table.ShowColumnHeaders ? rows[0][c].Length : 0, Math.Min(MAX_COLUMN, rows.Max(r => r[c].Length)))).ToArray();
 			int perLine = Math.Max(1, (int)(Usable / (TEXT_SIZE * COURIER_WIDTH)));
 
 			int first = 0;
@@ -98,7 +112,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 					var line = new StringBuilder();
 					for (int c = first; c <= last; c++)
 					{
-						string cell = c < row.Length ? (row[c] ?? "") : "";
+						string cell = row[c];
 						if (cell.Length > widths[c])
 							cell = cell.Substring(0, widths[c]);
 						line.Append(cell.PadRight(widths[c] + 2));

@@ -476,7 +476,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 if (columnIndex != table.SortColumn)
                     table.SortColumn = columnIndex;
                 table.ToggleSortOrder();
-                FinishChange(change, ActiveTable);
+                FinishChange(change, table);
             }
         }
 
@@ -497,7 +497,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             if (table != null)
             {
                 table.MoveColumn(iColumnFrom, iColumnTo);
-                FinishChange(change, ActiveTable);
+                FinishChange(change, table);
             }
         }
 
