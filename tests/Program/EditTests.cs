@@ -177,10 +177,12 @@ namespace IXRARIX.Tests.Program
 			vf.AddRectangleBoundary(new Point3D(0, 0, 0), 120, 60);
 			vf.AddPier(new Point3D(30, 0, 0));
 			vf.AddPier(new Point3D(-30, 0, 0));
+			vf.AddCompoundWall(new Point3D(0, 0, 0), 12);
 
 			Assert.True(vf.MoveModel(60, 30, StructureObject.MoveMethod.EntireModel));
 			Assert.Equal(new[] { (0.0, 0.0), (120.0, 0.0), (120.0, 60.0), (0.0, 60.0) }, vf.Project.Areas[0].Vertices.Select(At));
 			Assert.Equal(new[] { (30.0, 30.0), (90.0, 30.0) }, Piers);
+			Assert.Equal((60.0, 30.0), At(vf.Project.CompoundWalls.Single().Center));
 
 			Select(vf.Project.Piers.Single(x => x.X == 90));
 			Assert.True(vf.MoveModel(0, 12, StructureObject.MoveMethod.Selected));

@@ -175,7 +175,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
       // With a whole-model method every movable point is moved. With Selected only the selected
       // points are moved.
-      GetMoveablePoints(method == StructureObject.MoveMethod.Selected, out var nodes, out var vertices, out var piers, out var piles);
+      GetMoveablePoints(method == StructureObject.MoveMethod.Selected, out var nodes, out var vertices, out var piers, out var piles, out var compoundWalls);
 
       moveX = x;
       moveY = y;
@@ -227,6 +227,13 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         p.Y += moveY;
         p.PrivateProjectSuppressIDCheck(false);
         change.Modify(p);
+      }
+      foreach (var w in compoundWalls)
+      {
+        w.PrivateProjectSuppressIDCheck(true);
+        w.Center = new Point3D(w.Center.X + moveX, w.Center.Y + moveY, w.Center.Z);
+        w.PrivateProjectSuppressIDCheck(false);
+        change.Modify(w);
       }
       // Boundaries are rebuilt after all vertices have moved, and the foundation is reset last so
       // it sees the final positions.
@@ -437,7 +444,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
       trafo.Children.Add(new RotateTransform3D(rot));
       trafo.Children.Add(translateMatrix);
 
-      GetMoveablePoints(onlySelection, out var nodes, out var vertices, out var piers, out var piles);
+      GetMoveablePoints(onlySelection, out var nodes, out var vertices, out var piers, out var piles, out var compoundWalls);
       
       foreach (var n in nodes)
       {
@@ -466,6 +473,14 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         n.X = pt.X; n.Y = pt.Y;
         n.PrivateProjectSuppressIDCheck(false);
         change.Modify(n);
+      }
+      foreach (var w in compoundWalls)
+      {
+        var pt = trafo.Transform(new Media3D.Point3D(w.Center.X, w.Center.Y, 0.0));
+        w.PrivateProjectSuppressIDCheck(true);
+        w.Center = new Point3D(pt.X, pt.Y, w.Center.Z);
+        w.PrivateProjectSuppressIDCheck(false);
+        change.Modify(w);
       }
 
       // Each non-boundary area that uses any moving vertex is queued once. The break avoids adding

@@ -235,9 +235,9 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         /// <summary>
         /// In selected mode, selected beams, walls and areas bring in their end nodes, vertices
         /// and, for non-triangle areas, the center vertex, so that moving a selection also moves
-        /// the points that define it; each point is added once.
+        /// the points that define it; each point is added once. Compound walls move by their centre.
         /// </summary>
-        private void GetMoveablePoints(bool onlySelected, out List<Node> nodes, out List<Vertex> vertices, out List<Pier> piers, out List<Pile> piles)
+        private void GetMoveablePoints(bool onlySelected, out List<Node> nodes, out List<Vertex> vertices, out List<Pier> piers, out List<Pile> piles, out List<CompoundWall> compoundWalls)
         {
             if (!onlySelected)
             {
@@ -245,9 +245,11 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 vertices = Vertices.ToList();
                 piles = mPiles.ToList();
                 piers = mPiers.ToList();
+                compoundWalls = mCompoundWalls.ToList();
             }
             else
             {
+                compoundWalls = CompoundWalls.Where(w => w.IsSelected).ToList();
                 nodes = Nodes.Where(node => node.IsSelected).ToList();
                 piles = Piles.Where(p => p.IsSelected).ToList();
                 piers = Piers.Where(p => p.IsSelected).ToList();
