@@ -185,6 +185,25 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
+		/// A file that isn't ASCII DXF (the dialog offers *.dwg; a binary DXF) is refused before the
+		/// import dialog shows, as a failed command: the model stays as it was.
+		/// </summary>
+		[Fact]
+		public void ImportRefusesAFileThatIsNotAsciiDxf()
+		{
+			var vf = ProgramStart.Controller;
+			using var ui = UserUI.Use();
+			vf.NewProject();
+			vf.AddRectangleBoundary(new Point3D(0, 0, 0), 120, 60);
+			var file = UserUI.File("Binary.dxf");
+			File.WriteAllText(file, "AutoCAD Binary DXF\r\n\u001a\0");
+			Assert.False(vf.ImportDxf(file, DispatchProxy.Create<IDXFImportControl, NoDialog>()));
+			Assert.Equal("Binary DXF files cannot be read. Save the drawing as an ASCII DXF file.", Assert.Single(ui.Failures));
+			Assert.Single(vf.Project.Areas);
+			Assert.Equal(new[] { "Add Rectangle Boundary" }, vf.UndoItems);
+		}
+
+		/// <summary>
 		/// Export to the base-plate program shows a WPF window that writes the selected piers'
 		/// factored reactions (BasePlateLink.TryWriteDataFile) and starts the program with the
 		/// file; the writing is run here.
@@ -215,6 +234,14 @@ namespace IXRARIX.Tests.Program
 			// 1.2 D + 1.6 L, turned into the pier's axes (a quarter turn takes global X to local -Y).
 			var loads = reactions["1.2D+1.6L"];
 			Assert.Equal((0.0, -2.4, -20.0), (Math.Round((double)loads.Element("Fx"), 9), Math.Round((double)loads.Element("Fy"), 9), Math.Round((double)loads.Element("Fz"), 9)));
+		}
+
+		/// <summary>
+		/// An import dialog that must not be asked anything.
+		/// </summary>
+		public class NoDialog : DispatchProxy
+		{
+			protected override object Invoke(MethodInfo method, object[] args) => throw new InvalidOperationException("The import asked " + method.Name);
 		}
 
 		/// <summary>

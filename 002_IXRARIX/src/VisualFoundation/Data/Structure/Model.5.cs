@@ -99,7 +99,15 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 return;
             }
             List<CadFileInformation> layerInfo; Point3D bounds, min;
-            DXFSupport.Instance.GetCadFileCounts(filePath, out layerInfo, out bounds, out min);
+            try
+            {
+                DXFSupport.Instance.GetCadFileCounts(filePath, out layerInfo, out bounds, out min);
+            }
+            catch (IXRARIXException e) // a file that isn't ASCII DXF (a DWG, a binary DXF)
+            {
+                change.ErrorMsg = e.Message;
+                return;
+            }
             control.SetInitialCounts(layerInfo, bounds, min);
             // A false result from the input dialog means the user cancelled, so nothing is read or
             // added.
