@@ -113,6 +113,9 @@ namespace IXRARIX.Tests.Program
 			var corner = p.Vertices.Single(v => v.X == 240 && v.Y == 120);
 			var moved = new Vertex(corner) { X = 300 };
 			Assert.True(vf.ModifyVertex(corner, moved));
+			// Undo and redo make the project anew from a snapshot: the hand-off file stays.
+			vf.Undo();
+			vf.Redo();
 			ui.Choice = 1;
 			Assert.True(vf.Exit());
 			using (var r = new BinaryReader(File.OpenRead(file)))

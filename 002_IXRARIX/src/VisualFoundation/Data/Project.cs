@@ -70,6 +70,8 @@ namespace IXRARIX.VisualFoundation.Data {
 
       public bool HaveVAData => mVADataFile != null;
 
+      internal string VADataFile { get => mVADataFile; init => mVADataFile = value; }
+
       /// <summary>
       /// Imports a legacy binary exchange file of versions 1 to 8. Sections are read in a fixed
       /// order: boundary, thickness, title, piers, walls, reactions, criteria (version 3 and up),

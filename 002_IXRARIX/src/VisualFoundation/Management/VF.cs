@@ -38,9 +38,11 @@ namespace IXRARIX.VisualFoundation.Management
 
     #region Controller Overridden Methods
 
+    // A restore (undo, redo, a refused edit) makes its project while the one it replaces is still
+    // current, and the -VA hand-off file goes on to it; a new or opened project follows a closed one.
     protected override Project MakeProject()
     {
-      return new Project(ThreadDone);
+      return new Project(ThreadDone) { VADataFile = mCurrentProject?.VADataFile };
     }
 
     // Invoked by the Progress Bar when a long running task is completed
