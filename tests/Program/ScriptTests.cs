@@ -68,6 +68,13 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.CreateReport());
 			Assert.Equal("Bearing Pressures and Displacements added to report.", await Run("AddTable(\"Bearing Pressures and Displacements\")"));
 			Assert.Contains(vf.ActiveTextReport.IncludedTables, t => t.Title == "Bearing Pressures and Displacements");
+
+			// The area loads take their centres in ft as their sizes: (5 ft, 5 ft) is (60 in, 60 in).
+			foreach (var line in new[] { "RectangularLoad(\"D\", 5, 5, 4, 4, -500, 0, 0)", "CircularLoad(\"D\", 5, 5, 2, -500, 0, 0)",
+				"TubeLoad(\"D\", 5, 5, 4, 4, 1, -500, 0, 0)", "RingLoad(\"D\", 5, 5, 2, 1, -500, 0, 0)" })
+				Assert.Equal("Loaded", await Run(line));
+			Assert.Equal(Enumerable.Repeat((60.0, 60.0), 4), vf.Project.ServiceCases.Single(c => c.Name == "D").AreaLoads
+				.Where(l => l.Type != AreaLoad.AreaLoadType.AllBoundariesLoad).Select(l => (l.Center.X, l.Center.Y)));
 		}
 	}
 }

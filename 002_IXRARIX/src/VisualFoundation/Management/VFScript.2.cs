@@ -766,9 +766,9 @@ namespace IXRARIX.VisualFoundation.Management
 		private string AddRectLoad(string @case, double x, double y, double dx, double dy
 			, AreaLoad.PressureType type, double wStart, double wEnd, double mx, double my)
 		{
-			// The extents dx and dy go through ConvLL here, while the corner point and the
-			// pressures are passed on as given.
-			return AddRegionLoad(@case, new AreaLoad(new Point3D(x, y), ConvLL(dx), ConvLL(dy)
+			// The centre and the extents dx and dy go through ConvLL here, the pressures in
+			// AddRegionLoad.
+			return AddRegionLoad(@case, new AreaLoad(new Point3D(ConvLL(x), ConvLL(y)), ConvLL(dx), ConvLL(dy)
 				, VF.Controller.Project.Model.AreaLoadGeometryGenerator), type, wStart, wEnd, mx, my);
 		}
 	}

@@ -39,12 +39,11 @@ namespace IXRARIX.VisualFoundation.Management
       AddCircLoad(@case, x, y, radius, linearX ? AreaLoad.PressureType.LinearX : AreaLoad.PressureType.LinearY, wStart, wEnd, mx, my);
 
     /// <summary>
-    /// The radius goes through ConvLL before being used in the geometry, while the centre x and y
-    /// are passed as given.
+    /// The centre x and y and the radius go through ConvLL before being used in the geometry.
     /// </summary>
     private string AddCircLoad(string @case, double x, double y, double radius, AreaLoad.PressureType type, double wStart, double wEnd, double mx, double my) =>
       AddRegionLoad(@case,
-        new(new Point3D(x, y),
+        new(new Point3D(ConvLL(x), ConvLL(y)),
           ConvLL(radius),
           VF.Controller.Project.Model.AreaLoadGeometryGenerator),
         type, wStart, wEnd, mx, my);
@@ -62,12 +61,12 @@ namespace IXRARIX.VisualFoundation.Management
       AddTubeLoad(@case, x, y, dx, dy, t, linearX ? AreaLoad.PressureType.LinearX : AreaLoad.PressureType.LinearY, wStart, wEnd, mx, my);
 
     /// <summary>
-    /// The outer dimensions dx and dy and the wall thickness t are all converted with ConvLL, and
-    /// the centre is not.
+    /// The centre, the outer dimensions dx and dy and the wall thickness t are all converted with
+    /// ConvLL.
     /// </summary>
     private string AddTubeLoad(string @case, double x, double y, double dx, double dy, double t, AreaLoad.PressureType type, double wStart, double wEnd, double mx, double my) =>
       AddRegionLoad(@case,
-        new(new Point3D(x, y),
+        new(new Point3D(ConvLL(x), ConvLL(y)),
           ConvLL(dx),
           ConvLL(dy),
           ConvLL(t),
@@ -96,7 +95,7 @@ namespace IXRARIX.VisualFoundation.Management
     /// </summary>
     private string AddRignLoad(string @case, double x, double y, double radius, double t, AreaLoad.PressureType type, double wStart, double wEnd, double mx, double my) =>
       AddRegionLoad(@case,
-        new(new Point3D(x, y),
+        new(new Point3D(ConvLL(x), ConvLL(y)),
           Tuple.Create(ConvLL(radius), ConvLL(t)),
           VF.Controller.Project.Model.AreaLoadGeometryGenerator),
         type, wStart, wEnd, mx, my);
