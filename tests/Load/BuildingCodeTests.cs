@@ -107,6 +107,10 @@ namespace IXRARIX.Tests.Load
 			Assert.Equal(new[] { "1.3D+2.5Ex+0.6Ey", "1.3D+2Ey+0.75Ex", "0.8D-2Ey-0.75Ex" },
 				manager.CodeCombinations.Where(c => c.IsSeismicOS).Select(c => c.Name).Where(n => n == "1.3D+2.5Ex+0.6Ey" || n == "1.3D+2Ey+0.75Ex" || n == "0.8D-2Ey-0.75Ex"));
 			Assert.Equal(16, manager.CodeCombinations.Count(c => c.IsSeismicOS));
+			// Categories D to F meet the orthogonal combinations as C does (Section 12.5.4).
+			criteria.SeismicDesignCategory = SeismicDesignCategory.D;
+			manager.RegenerateBuildingCodeEquations(cases, new double[0]);
+			Assert.Equal(names, Names(manager, "ASCE 7-16 LRFD"));
 
 			criteria.Type5Irregularity = false;
 			criteria.SDS = 1.0;

@@ -196,6 +196,8 @@ namespace IXRARIX.Tests.Program
 			settings.Title = "Warehouse";
 			Assert.Equal(18, vf.Project.Model.Thickness(new Point3D(45, 0, 0)), 6);
 			Assert.Equal("Warehouse", vf.Project.Criteria.ProjectTitle);
+			// The Type 5 irregularity is asked in seismic design categories C to F (ASCE 7-16 12.5.4).
+			Assert.True(new UIProjectSettings(new VisualFoundation.Data.Criteria(vf.Project.Criteria) { SeismicDesignCategory = IXRARIX.Data.Load.SeismicDesignCategory.D }).Visible("Type5Irreg", null));
 			Assert.Equal(new[] { "Modify Criteria", "Modify Criteria", "Modify 1 Vertices", "Modify 1 Piles", "Modify 1 Compound Walls", "Modify 1 Walls", "Modify 1 Grade Beams", "Modify 1 piers", "Modify 1 Areas" }, vf.UndoItems.Take(9));
 			Assert.Empty(ui.Failures);
 		}

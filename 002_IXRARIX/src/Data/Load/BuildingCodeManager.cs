@@ -190,7 +190,7 @@ namespace IXRARIX.Data.Load
 				return ways;
 			}
 
-			bool orthogonal = mCriteria.Type5Irregularity && mCriteria.SeismicDesignCategory == SeismicDesignCategory.C &&
+			bool orthogonal = mCriteria.Type5Irregularity && mCriteria.SeismicDesignCategory >= SeismicDesignCategory.C &&
 				sources.Contains(LoadSource.EQ_Load_Final_Horiz1) && sources.Contains(LoadSource.EQ_Load_Final_Horiz2);
 			foreach (var source in sources)
 			{

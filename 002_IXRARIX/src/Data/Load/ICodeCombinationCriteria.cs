@@ -21,8 +21,8 @@ namespace IXRARIX.Data.Load
 		double OmegaY { get; }
 
 		/// <summary>
-		/// Type 5 horizontal irregularity (nonparallel systems): in category C, seismic loads are
-		/// combined 100 % in one direction with 30 % in the other (Section 12.5.3).
+		/// Type 5 horizontal irregularity (nonparallel systems): in categories C to F, seismic loads
+		/// are combined 100 % in one direction with 30 % in the other (Sections 12.5.3, 12.5.4).
 		/// </summary>
 		bool Type5Irregularity { get; }
 

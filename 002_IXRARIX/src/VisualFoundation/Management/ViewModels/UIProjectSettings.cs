@@ -866,8 +866,8 @@ may be placed before they are combined.")]
             switch (propertyName)
             {
                 case "Type5Irreg":
-                    // The irregularity option is shown only when the seismic design category is C.
-                    retVal = (ECategory == IXRARIX.Data.Load.SeismicDesignCategory.C);
+                    // The irregularity option is shown only in seismic design categories C to F.
+                    retVal = (ECategory >= IXRARIX.Data.Load.SeismicDesignCategory.C);
                     break;
                 case "MeshApproximateElementCount":
                     // The element count matters only for a user-defined mesh density, so it is
