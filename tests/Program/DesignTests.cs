@@ -133,26 +133,30 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
-		/// A 24 x 12 in grade beam under a pier load, with its default bars (2 #3 top and bottom,
-		/// #3 stirrup size, none placed; 1.5 in top and 3 in bottom cover): at every station of the
-		/// member result, the flexure unity is |Mz| / phi Mn of the face in tension (the bottom
-		/// where the analysis' Mz is negative, as under the pier), and the shear unity |Vy| / phi Vc
-		/// (ACI 318-19 without stirrups); both sides of a joint between the beam's elements count.
+		/// A 24 in deep grade beam, 12 in wide or wider than deep (30 in), under a pier load, with
+		/// its default bars (2 #3 top and bottom, #3 stirrup size, none placed; 1.5 in top and 3 in
+		/// bottom cover): at every station of the member result, the flexure unity is |Mz| / phi Mn
+		/// of the face in tension (the bottom where the analysis' Mz is negative, as under the
+		/// pier), and the shear unity |Vy| / phi Vc (ACI 318-19 without stirrups); both sides of a
+		/// joint between the beam's elements count.
 		/// </summary>
-		[Fact]
-		public void GradeBeamFlexureAndShear()
+		[Theory]
+		[InlineData(12.0)]
+		[InlineData(30.0)]
+		public void GradeBeamFlexureAndShear(double b)
 		{
 			var vf = Slab.New();
 			var p = vf.Project();
 			vf.SelfWeight("D");
 			Assert.True(vf.AddGradeBeam(new Point3D(-100, 0, 0), new Point3D(100, 0, 0)));
+			Assert.True(vf.ModifyGradeBeams(ModificationSet.Create(p.GradeBeams[0], new Member(p.GradeBeams[0]) { Width = b })));
 			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
 			Assert.True(vf.AddLoad(new PierLoad(p.Piers.Single()) { Fz = -40 }, vf.Case("D")));
 
 			var fc = p.Model.Concrete.Fc;
 			double D(bool bottom) => 24 - (bottom ? 3 : 1.5) - 0.375 - 0.375 / 2;
-			double PhiMn(bool bottom) => 0.9 * 0.22 * Fy * (D(bottom) - 0.22 * Fy / (0.85 * fc * 12) / 2);
-			double PhiVc(bool bottom) => 0.75 * 8 * Math.Sqrt(2 / (1 + D(bottom) / 10)) * Math.Cbrt(0.22 / (12 * D(bottom))) * RootFc(vf) * 12 * D(bottom);
+			double PhiMn(bool bottom) => 0.9 * 0.22 * Fy * (D(bottom) - 0.22 * Fy / (0.85 * fc * b) / 2);
+			double PhiVc(bool bottom) => 0.75 * 8 * Math.Sqrt(2 / (1 + D(bottom) / 10)) * Math.Cbrt(0.22 / (b * D(bottom))) * RootFc(vf) * b * D(bottom);
 			var forces = p.Results.Single(r => r.Parent.EffectiveEquation == "1.4D").MemberResults.Single().Core;
 			var stations = Enumerable.Range(0, forces.Locations).ToList();
 			bool Sagging(int i) => forces[MemberForce.Mz, i] < 0;

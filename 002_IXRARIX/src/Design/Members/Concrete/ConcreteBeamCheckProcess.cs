@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Units;
+using IXRARIX.Core.Utility;
 using IXRARIX.Data.Shapes;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.Design.Members.Results;
@@ -130,7 +131,10 @@ namespace IXRARIX.Design.Members.Concrete
 		{
 			var point = new CheckPoint(demands.Parent, new MemberLocation(offset));
 			var region = Region(offset);
-			double mu = demands.ForceAt(MemberForce.Mz, offset);
+			// A beam wider than deep (PrincipalAngle 90°) has its bending as My, positive with the
+			// top in tension, and its shear as Vz (BeamDesigner turns its results).
+			bool turned = mMember.Section.PrincipalAngle.NotZero();
+			double mu = turned ? -demands.ForceAt(MemberForce.My, offset) : demands.ForceAt(MemberForce.Mz, offset);
 			bool bottom = mu >= 0;
 			var (As, d, text) = TensionSteel(bottom, region);
 			double fy = mParameters.Reinforcement.Fy;
@@ -157,7 +161,7 @@ namespace IXRARIX.Design.Members.Concrete
 			{
 				shearAt = Math.Max(EndFace - d, 0.0);
 			}
-			double vu = Math.Abs(demands.ForceAt(MemberForce.Vy, shearAt));
+			double vu = Math.Abs(demands.ForceAt(turned ? MemberForce.Vz : MemberForce.Vy, shearAt));
 			double tu = Math.Abs(demands.ForceAt(MemberForce.Mx, shearAt));
 			double nu = demands.ForceAt(MemberForce.Fx, offset);
 			var stirrup = mParameters.Stirrups.Stirrup;
