@@ -170,13 +170,16 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
-		/// A 12 in square pier 48 in tall (kLu/r = 48 / 3.6, not slender) with its default 4 #6 at
-		/// 1.5 in cover and #3 ties, loaded in 1.4D at its base with half the balanced point
-		/// (c = 0.003 d / (0.003 + fy/Es), phi 0.65): the interaction unity is 0.5, and the axial
-		/// unity Pu over 0.80 phi (0.85 f'c (Ag - Ast) + fy Ast). Pu takes in the pier's weight.
+		/// A pier 12 in deep in Y, 12 in or 24 in wide in X, 48 in tall (kLu/r = 48 / 3.6, not
+		/// slender) with its default 4 #6 at 1.5 in cover and #3 ties, loaded in 1.4D at its base
+		/// with half the balanced point about X (c = 0.003 d / (0.003 + fy/Es), phi 0.65): the
+		/// interaction unity is 0.5, and the axial unity Pu over 0.80 phi (0.85 f'c (Ag - Ast) +
+		/// fy Ast). Pu takes in the pier's weight.
 		/// </summary>
-		[Fact]
-		public void PierInteractionAtHalfTheBalancedPoint()
+		[Theory]
+		[InlineData(PierShape.Square, 12.0)]
+		[InlineData(PierShape.Rectangle, 24.0)]
+		public void PierInteractionAtHalfTheBalancedPoint(PierShape shape, double b)
 		{
 			var vf = Slab.New();
 			var p = vf.Project();
@@ -184,18 +187,18 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
 			try
 			{
-				Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Width = 12, Height = 12 })));
+				Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Shape = shape, Width = b, Height = 12 })));
 				var fc = p.Model.Concrete.Fc;
 				double ast = 4 * 0.44, y = 6 - 1.5 - 0.375 - 0.375, d = 6 + y, dPrime = 6 - y;
 				double c = 0.003 * d / (0.003 + Fy / 29000);
-				double a = 0.85 * c, cc = 0.85 * fc * a * 12;
+				double a = 0.85 * c, cc = 0.85 * fc * a * b;
 				double compression = (29000 * 0.003 * (c - dPrime) / c - 0.85 * fc) * ast / 2, tension = Fy * ast / 2;
 				double pb = 0.65 * (cc + compression - tension), mb = 0.65 * (cc * (6 - a / 2) + (compression + tension) * y);
 				var pier = p.Piers.Single();
 				Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -(pb / 2 / 1.4 - pier.Weight), Mx = mb / 2 / 1.4 }, vf.Case("D")));
 
 				var check = p.Design.DesignPiers.Single().Check;
-				Assert.Equal(pb / 2 / (0.80 * 0.65 * (0.85 * fc * (144 - ast) + Fy * ast)), check.WorstCheckByType(CheckType.Compression).Unity.Ratio, 6);
+				Assert.Equal(pb / 2 / (0.80 * 0.65 * (0.85 * fc * (12 * b - ast) + Fy * ast)), check.WorstCheckByType(CheckType.Compression).Unity.Ratio, 6);
 				Assert.Equal(0.5, check.WorstCheckByType(CheckType.Interaction).Unity.Ratio, 2);
 			}
 			finally

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using IXRARIX.Core.Engineering.Results;
 using IXRARIX.Core.Units;
+using IXRARIX.Core.Utility;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Results;
@@ -119,8 +120,11 @@ namespace IXRARIX.Design.Members.Concrete.Column
 		{
 			var point = new CheckPoint(demands.Parent, new MemberLocation(offset));
 			double pu = demands.ForceAt(MemberForce.Fx, offset);
-			double muz = Math.Abs(demands.ForceAt(MemberForce.Mz, offset)) * mParameters.MagnifierZ;
-			double muy = Math.Abs(demands.ForceAt(MemberForce.My, offset)) * mParameters.MagnifierY;
+			// The demands are about the principal axes, Mz about the major one; a section wider
+			// than deep (PrincipalAngle 90°, the analysis turns such a pier) has them swapped.
+			bool turned = mMember.Section.PrincipalAngle.NotZero();
+			double muz = Math.Abs(demands.ForceAt(turned ? MemberForce.My : MemberForce.Mz, offset)) * mParameters.MagnifierZ;
+			double muy = Math.Abs(demands.ForceAt(turned ? MemberForce.Mz : MemberForce.My, offset)) * mParameters.MagnifierY;
 			var curveZ = diagram.AboutZ;
 
 			mChecks.Add(pu >= 0
@@ -182,8 +186,8 @@ namespace IXRARIX.Design.Members.Concrete.Column
 			}
 			mChecks.Add(new InteractionCheckResult(CheckType.Interaction, point, unity, new InteractionDemand(pu, muz, muy)));
 
-			mChecks.Add(new CheckResult(CheckType.StrongShear, point, Shear(Math.Abs(demands.ForceAt(MemberForce.Vy, offset)), pu, true)));
-			mChecks.Add(new CheckResult(CheckType.WeakShear, point, Shear(Math.Abs(demands.ForceAt(MemberForce.Vz, offset)), pu, false)));
+			mChecks.Add(new CheckResult(CheckType.StrongShear, point, Shear(Math.Abs(demands.ForceAt(turned ? MemberForce.Vz : MemberForce.Vy, offset)), pu, true)));
+			mChecks.Add(new CheckResult(CheckType.WeakShear, point, Shear(Math.Abs(demands.ForceAt(turned ? MemberForce.Vy : MemberForce.Vz, offset)), pu, false)));
 		}
 
 		/// <summary>
