@@ -14,6 +14,7 @@ using IXRARIX.Design.Members.KFactors;
 using IXRARIX.Design.Members.Model;
 using IXRARIX.Design.Members.Results;
 using IXRARIX.Design.Members.Steel;
+using IXRARIX.Design.Results;
 using Xunit;
 
 namespace IXRARIX.Tests.Design
@@ -57,6 +58,24 @@ namespace IXRARIX.Tests.Design
 			double phiVn = 0.75 * (2 * RootFc * 12 * d + 2 * 0.11 * 60 * d / 10);
 			Assert.Equal(1200 / phiMn, check.WorstCheckByType(CheckType.StrongFlexure).Unity.Ratio, 6);
 			Assert.Equal(20 / phiVn, check.WorstCheckByType(CheckType.StrongShear).Unity.Ratio, 6);
+		}
+
+		/// <summary>
+		/// ACI 318-19 9.6.3.1: the same beam without stirrups needs the minimum stirrups only where
+		/// Vu exceeds phi sqrt(f'c) bw d (lambda = 1), not above half phi Vc.
+		/// </summary>
+		[Fact]
+		public void MinimumStirrupsAboveTheAci318_19Threshold()
+		{
+			var reinforcement = BeamReinforcement.Empty.With(BeamBarLocation.TopContinuous, 2, RebarSize.REBAR_5).With(BeamBarLocation.BottomContinuous, 3, RebarSize.REBAR_8);
+			var parameters = new ConcreteBeamParameters(1.0, false, null, null, null, SizeConstraint.None, ConcreteCodes.Specification.ACI2019, false, false,
+				new ConcreteBeamCover(1.5, 3.0, 1.5), 12.0, 0.0, 0.0, false, false, reinforcement, ShearReinforcement.Empty, CheckLevel.EachLimitState);
+			CheckResult MinStirrups(double vu) => ConcreteBeamCheckProcess.TryConstruct(Member(Concrete.Default, new RectangleShape(24.0, 12.0), 240.0, Framing.Beam, Demands(240.0, 0.0, vu, 100.0)),
+				parameters, CancellationToken.None, out _).CalculateUnity().WorstCheckByType(CheckType.MinTransArea);
+
+			double threshold = 0.75 * RootFc * 12 * (24 - 3 - 0.375 - 0.5);
+			Assert.Null(MinStirrups(0.99 * threshold));
+			Assert.Equal(CheckUnity.FailedRatio, MinStirrups(1.01 * threshold).Unity.Ratio);
 		}
 
 		/// <summary>

@@ -125,11 +125,12 @@ namespace IXRARIX.Tests.Program
 			Assert.All(tables, t => Assert.Equal(t.GetType(), t.CloneDefault().GetType()));
 
 			// The wizard lists a table as having data when it would make rows for the project.
-			// This project lacks only a one-layer slab and stirrups; whether a plate design fails
-			// is the design's business.
+			// This project lacks only a one-layer slab, stirrups and a beam shear above phi sqrt(f'c)
+			// bw d, which asks for the minimum stirrups; whether a plate design fails is the
+			// design's business.
 			var withData = tables.Where(t => t.WouldGenerateRows(new TextReport(vf.Project))).ToList();
 			var lacking = new[] { "SlabSingleXFlexureDesignTable", "SlabSingleYFlexureDesignTable", "BeamTransverseMinSteelSpacingTable" };
-			Assert.Equal(tables.Select(t => t.GetType().Name).Except(lacking).Where(n => n != "PlateDesignErrors"),
+			Assert.Equal(tables.Select(t => t.GetType().Name).Except(lacking.Append("BeamTransverseMinSteelAreaTable")).Where(n => n != "PlateDesignErrors"),
 				withData.Select(t => t.GetType().Name).Where(n => n != "PlateDesignErrors"));
 
 			// The full report, asked for every group, takes every one of them; the warnings table
@@ -218,12 +219,13 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(new[] { "Grade Beam Forces", "Grade Beam Displacements" }, tables.Select(t => t.Title));
 			Assert.All(tables, t => Assert.Equal(new[] { (beam.Name, "1.4D") }, Enumerable.Range(0, t.GeneratedRowCount).Select(r => (t.GeneratedCell(r, 0).Text, t.GeneratedCell(r, 1).Text)).Distinct()));
 
-			// Every grade beam design table but the stirrup spacing, which wants stirrups.
+			// Every grade beam design table but the stirrup ones: it has no stirrups, and its shear
+			// is below the one that asks for the minimum (phi sqrt(f'c) bw d).
 			vf.ChangeSelection(new BaseData[] { beam });
 			Assert.True(vf.CreateSelectedDesignReport(DesignViewResult.SteelRequired, ReinforcingPatternBoundary.ByPlates));
 			tables = vf.ActiveTextReport.GetGeneratedReportTables();
 			Assert.Equal(new[] { "Beam Design Summary", "Beam Limit State Summary", "Beam Design Parameters", "Beam Flexural Strength", "Beam Shear Strength",
-				"Beam Torsional Strength", "Beam Flexural Minimum Steel", "Beam Transverse Min. Steel Area" }, tables.Select(t => t.Title));
+				"Beam Torsional Strength", "Beam Flexural Minimum Steel" }, tables.Select(t => t.Title));
 			Assert.All(tables, t => Assert.Equal(new[] { beam.Name }, Column(t, 0).Distinct()));
 		}
 

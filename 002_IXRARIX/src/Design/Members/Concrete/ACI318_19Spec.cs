@@ -56,6 +56,11 @@ namespace IXRARIX.Design.Members.Concrete
 			return Math.Max(0.0, Math.Min(vc, 5 * SqrtFc(fc) * bw * d));
 		}
 
+		/// <summary>
+		/// Minimum stirrups where Vu exceeds phi lambda sqrt(f'c) bw d (9.6.3.1), lambda = 1.
+		/// </summary>
+		public override double MinShearReinforcementThreshold(double fc, double bw, double d, double h, double phiVc) => ShearPhi(false) * SqrtFc(fc) * bw * d;
+
 		protected override double PunchingSizeEffect(double d, bool neglect) => SizeEffect(d, neglect);
 	}
 }
