@@ -133,26 +133,30 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
-		/// A 24 x 12 in grade beam under a pier load, with its default bars (2 #3 top and bottom,
-		/// #3 stirrup size, none placed; 1.5 in top and 3 in bottom cover): at every station of the
-		/// member result, the flexure unity is |Mz| / phi Mn of the face in tension (the bottom
-		/// where the analysis' Mz is negative, as under the pier), and the shear unity |Vy| / phi Vc
-		/// (ACI 318-19 without stirrups); both sides of a joint between the beam's elements count.
+		/// A 24 in deep grade beam, 12 in wide or wider than deep (30 in), under a pier load, with
+		/// its default bars (2 #3 top and bottom, #3 stirrup size, none placed; 1.5 in top and 3 in
+		/// bottom cover): at every station of the member result, the flexure unity is |Mz| / phi Mn
+		/// of the face in tension (the bottom where the analysis' Mz is negative, as under the
+		/// pier), and the shear unity |Vy| / phi Vc (ACI 318-19 without stirrups); both sides of a
+		/// joint between the beam's elements count.
 		/// </summary>
-		[Fact]
-		public void GradeBeamFlexureAndShear()
+		[Theory]
+		[InlineData(12.0)]
+		[InlineData(30.0)]
+		public void GradeBeamFlexureAndShear(double b)
 		{
 			var vf = Slab.New();
 			var p = vf.Project();
 			vf.SelfWeight("D");
 			Assert.True(vf.AddGradeBeam(new Point3D(-100, 0, 0), new Point3D(100, 0, 0)));
+			Assert.True(vf.ModifyGradeBeams(ModificationSet.Create(p.GradeBeams[0], new Member(p.GradeBeams[0]) { Width = b })));
 			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
 			Assert.True(vf.AddLoad(new PierLoad(p.Piers.Single()) { Fz = -40 }, vf.Case("D")));
 
 			var fc = p.Model.Concrete.Fc;
 			double D(bool bottom) => 24 - (bottom ? 3 : 1.5) - 0.375 - 0.375 / 2;
-			double PhiMn(bool bottom) => 0.9 * 0.22 * Fy * (D(bottom) - 0.22 * Fy / (0.85 * fc * 12) / 2);
-			double PhiVc(bool bottom) => 0.75 * 8 * Math.Sqrt(2 / (1 + D(bottom) / 10)) * Math.Cbrt(0.22 / (12 * D(bottom))) * RootFc(vf) * 12 * D(bottom);
+			double PhiMn(bool bottom) => 0.9 * 0.22 * Fy * (D(bottom) - 0.22 * Fy / (0.85 * fc * b) / 2);
+			double PhiVc(bool bottom) => 0.75 * 8 * Math.Sqrt(2 / (1 + D(bottom) / 10)) * Math.Cbrt(0.22 / (b * D(bottom))) * RootFc(vf) * b * D(bottom);
 			var forces = p.Results.Single(r => r.Parent.EffectiveEquation == "1.4D").MemberResults.Single().Core;
 			var stations = Enumerable.Range(0, forces.Locations).ToList();
 			bool Sagging(int i) => forces[MemberForce.Mz, i] < 0;
@@ -166,13 +170,16 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
-		/// A 12 in square pier 48 in tall (kLu/r = 48 / 3.6, not slender) with its default 4 #6 at
-		/// 1.5 in cover and #3 ties, loaded in 1.4D at its base with half the balanced point
-		/// (c = 0.003 d / (0.003 + fy/Es), phi 0.65): the interaction unity is 0.5, and the axial
-		/// unity Pu over 0.80 phi (0.85 f'c (Ag - Ast) + fy Ast). Pu takes in the pier's weight.
+		/// A pier 12 in deep in Y, 12 in or 24 in wide in X, 48 in tall (kLu/r = 48 / 3.6, not
+		/// slender) with its default 4 #6 at 1.5 in cover and #3 ties, loaded in 1.4D at its base
+		/// with half the balanced point about X (c = 0.003 d / (0.003 + fy/Es), phi 0.65): the
+		/// interaction unity is 0.5, and the axial unity Pu over 0.80 phi (0.85 f'c (Ag - Ast) +
+		/// fy Ast). Pu takes in the pier's weight.
 		/// </summary>
-		[Fact]
-		public void PierInteractionAtHalfTheBalancedPoint()
+		[Theory]
+		[InlineData(PierShape.Square, 12.0)]
+		[InlineData(PierShape.Rectangle, 24.0)]
+		public void PierInteractionAtHalfTheBalancedPoint(PierShape shape, double b)
 		{
 			var vf = Slab.New();
 			var p = vf.Project();
@@ -180,18 +187,18 @@ namespace IXRARIX.Tests.Program
 			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
 			try
 			{
-				Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Width = 12, Height = 12 })));
+				Assert.True(vf.ModifyPiers(ModificationSet.Create(p.Piers[0], new Pier(p.Piers[0]) { Shape = shape, Width = b, Height = 12 })));
 				var fc = p.Model.Concrete.Fc;
 				double ast = 4 * 0.44, y = 6 - 1.5 - 0.375 - 0.375, d = 6 + y, dPrime = 6 - y;
 				double c = 0.003 * d / (0.003 + Fy / 29000);
-				double a = 0.85 * c, cc = 0.85 * fc * a * 12;
+				double a = 0.85 * c, cc = 0.85 * fc * a * b;
 				double compression = (29000 * 0.003 * (c - dPrime) / c - 0.85 * fc) * ast / 2, tension = Fy * ast / 2;
 				double pb = 0.65 * (cc + compression - tension), mb = 0.65 * (cc * (6 - a / 2) + (compression + tension) * y);
 				var pier = p.Piers.Single();
 				Assert.True(vf.AddLoad(new PierLoad(pier) { Fz = -(pb / 2 / 1.4 - pier.Weight), Mx = mb / 2 / 1.4 }, vf.Case("D")));
 
 				var check = p.Design.DesignPiers.Single().Check;
-				Assert.Equal(pb / 2 / (0.80 * 0.65 * (0.85 * fc * (144 - ast) + Fy * ast)), check.WorstCheckByType(CheckType.Compression).Unity.Ratio, 6);
+				Assert.Equal(pb / 2 / (0.80 * 0.65 * (0.85 * fc * (12 * b - ast) + Fy * ast)), check.WorstCheckByType(CheckType.Compression).Unity.Ratio, 6);
 				Assert.Equal(0.5, check.WorstCheckByType(CheckType.Interaction).Unity.Ratio, 2);
 			}
 			finally
