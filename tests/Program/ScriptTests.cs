@@ -33,7 +33,8 @@ namespace IXRARIX.Tests.Program
 		/// Lines typed into the script console, in display units (ft, psf, in): criteria, a 20 ft
 		/// slab, self weight and a 144 psf load in D, a custom combination twice D, the pipeline,
 		/// and results read back: 144 psf + 150 psf for 12 in of concrete bears on the soil and
-		/// settles it by that over the subgrade modulus; a report table added.
+		/// settles it by that over the subgrade modulus, on the slab's own plates too; a report
+		/// table added.
 		/// </summary>
 		[Fact]
 		public async Task ConsoleLinesBuildAnalyseAndReadBack()
@@ -63,6 +64,7 @@ namespace IXRARIX.Tests.Program
 			var bearing = 144 + 12 * vf.Project.Model.Concrete.Gamma * 144000;
 			Assert.Equal(bearing, Number(await Run("Bearing(\"D (1)\", true).ToString(\"R\")")), 6);
 			Assert.Equal(2 * bearing, Number(await Run("Bearing(\"Twice\", false).ToString(\"R\")")), 6);
+			Assert.Equal(bearing, Number(await Run("SlabBearing(\"A001\", \"D (1)\", true).ToString(\"R\")")), 6);
 			Assert.Equal(-bearing / 144000 / 0.1, Number(await Run("Displacement(\"D (1)\", true).ToString(\"R\")")), 9);
 
 			Assert.True(vf.CreateReport());

@@ -13,6 +13,7 @@ using IXRARIX.Design.Members.Concrete;
 using Column = IXRARIX.Design.Members.Concrete.Column;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
+using IXRARIX.VisualFoundation.Data.Meshing;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Results;
 
@@ -77,9 +78,8 @@ namespace IXRARIX.VisualFoundation.Management
 			CheckCancel();
 
 			var slab = FindSlab(slabName) ?? throw new ArgumentException(CouldntFind(slabName));
-			// Results are matched on the slab's stored name rather than on the name passed in,
-			// because the lookup may match without regard to case.
-			var results = all.Where(x => x.PlateName == slab.Name).ToArray();
+			// Results are matched on the plates meshed from the slab (named after it, e.g. A001-P12).
+			var results = all.Where(x => (x.ModelObject as MeshedPlate)?.BelongsTo(slab) ?? false).ToArray();
 
 			// Throws when the slab exists but has no plate results, so a script never receives a
 			// made-up zero.
