@@ -71,5 +71,25 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal("Bearing Pressures and Displacements added to report.", await Run("AddTable(\"Bearing Pressures and Displacements\")"));
 			Assert.Contains(vf.ActiveTextReport.IncludedTables, t => t.Title == "Bearing Pressures and Displacements");
 		}
+
+		/// <summary>
+		/// A triangular slab of three points, 20 ft on its legs (200 ft2), meshes and bears its
+		/// 12 in of concrete (150 psf) under self weight.
+		/// </summary>
+		[Fact]
+		public async Task TriangularSlabMeshesAndBearsItsWeight()
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+			var vf = ProgramStart.Controller;
+			vf.CloseProject(ProjectFile.CloseOption.Discard);
+			vf.NewProject();
+			var script = new VFScript(new Window());
+			Assert.Equal("A001", await script.Evaluate("AddSlab(new List<double> { 0, 20, 0 }, new List<double> { 0, 0, 20 })"));
+			await script.Evaluate("VerticalSelfWeight(\"D\")");
+			Assert.Equal("Successful", await script.Evaluate("await Analysis()"));
+			Assert.Equal(200 * 144, vf.Project.Model.Plates.Sum(p => p.Area), 6);
+			var bearing = double.Parse(await script.Evaluate("SlabBearing(\"A001\", \"D (1)\", false).ToString(\"R\")"), System.Globalization.CultureInfo.InvariantCulture);
+			Assert.Equal(12 * vf.Project.Model.Concrete.Gamma * 144000, bearing, 6);
+		}
 	}
 }
