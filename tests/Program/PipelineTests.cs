@@ -6,8 +6,10 @@ using IXRARIX.Core.Geometry;
 using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Design;
 using IXRARIX.VisualFoundation.Data.Loads;
+using IXRARIX.VisualFoundation.Data.Meshing;
 using IXRARIX.VisualFoundation.Data.Pipeline;
 using IXRARIX.VisualFoundation.Data.Stability;
+using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.VisualFoundation.Validation;
 using Xunit;
 
@@ -44,6 +46,27 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(-q / k, service.Extremes.Plates.GlobalDisplacements.DZ.Max, 7);
 			var strength = p.Results.Single(r => r.Parent.EffectiveEquation == "1.4D");
 			Assert.Equal(1.4 * q, strength.Extremes.Plates.BearingPressure.Max, 9);
+		}
+
+		/// <summary>
+		/// Two 12 in slabs, 10 ft square, overlap over 3 ft by 6 ft, the second on soil twice as
+		/// stiff. Under the default overlap rules the plates there take 24 in and the average
+		/// modulus, and the mesh follows the overlap's edges, so each kind covers its part exactly.
+		/// </summary>
+		[Fact]
+		public void OverlapOfEqualSlabsIsMeshedAlongItsEdges()
+		{
+			var vf = Slab.New(120);
+			Assert.True(vf.AddRectangleBoundary(new Point3D(84, 48, 0), 120, 120));
+			var second = vf.Project.Areas[1];
+			var k = second.SubgradeModulus;
+			Assert.True(vf.ModifyArea(second, new Area(second) { SubgradeModulus = 2 * k }));
+
+			var covered = vf.Project.Model.Plates.Cast<MeshedPlate>()
+				.GroupBy(pl => (pl.Thickness, Math.Round(pl.SubgradeModulus / k, 9)))
+				.Select(g => (g.Key.Thickness, g.Key.Item2, Math.Round(g.Sum(pl => pl.Area), 6)))
+				.OrderBy(x => x);
+			Assert.Equal(new[] { (12.0, 1.0, 11808.0), (12.0, 2.0, 11808.0), (24.0, 1.5, 2592.0) }, covered);
 		}
 
 		/// <summary>

@@ -9,19 +9,24 @@ using IXRARIX.Core.Utility;
 namespace IXRARIX.Core.Mesher
 {
 	/// <summary>
-	/// Turns overlapping slab outlines and holes into mesh areas of one thickness that do not
+	/// Turns overlapping slab outlines and holes into mesh areas of equal properties that do not
 	/// overlap: the plane is cut into the pieces covered by the same slabs, a piece covered by
 	/// several takes the largest thickness (and that slab's material), and holes are cut out.
 	/// </summary>
 	public class AreaBinder
 	{
 		private readonly bool mMergeEqualRegions;
+		private readonly Func<IEnumerable<int>, double[]> mProperties;
 
-		/// <param name="mergeEqualRegions">True joins touching pieces of one thickness into one
+		/// <param name="mergeEqualRegions">True joins touching pieces of equal properties into one
 		/// mesh area; false keeps each piece apart.</param>
-		public AreaBinder(bool mergeEqualRegions)
+		/// <param name="properties">The properties a piece takes from the IDs of the slabs covering
+		/// it. Null: the thickness of slabs all of one thickness; a piece under slabs of several
+		/// thicknesses stays apart.</param>
+		public AreaBinder(bool mergeEqualRegions, Func<IEnumerable<int>, double[]> properties = null)
 		{
 			mMergeEqualRegions = mergeEqualRegions;
+			mProperties = properties;
 		}
 
 		/// <param name="shapes">Each slab: outline, ID, name, thickness, material.</param>
@@ -57,16 +62,19 @@ namespace IXRARIX.Core.Mesher
 				.Where(p => PolygonMath.Area(p.Item1) > 0)
 				.ToList();
 
-			// Pieces that become one mesh area. With merging, the pieces under slabs all of one
-			// thickness join those of that thickness; a piece under slabs of several thicknesses
-			// stays apart, so that the mesh follows the edges of such overlaps.
+			// Pieces that become one mesh area. With merging, pieces of equal properties join; a
+			// piece of other properties than its neighbours' stays apart, so that the mesh follows
+			// the edges of such overlaps.
+			double[] Properties(List<int> covering) => mProperties != null
+				? mProperties(covering.Select(s => slabs[s].Item2))
+				: covering.All(s => DoubleUtility.Equals(slabs[s].Item4, slabs[covering[0]].Item4)) ? new[] { slabs[covering[0]].Item4 } : null;
 			var groups = new List<List<(PathsD Paths, List<int> Slabs, int Top)>>();
 			foreach (var (paths, covering) in pieces)
 			{
 				var top = covering.OrderByDescending(s => slabs[s].Item4).First();
-				var uniform = covering.All(s => DoubleUtility.Equals(slabs[s].Item4, slabs[top].Item4));
-				var group = mMergeEqualRegions && uniform
-					? groups.FirstOrDefault(g => g[0].Slabs.All(s => DoubleUtility.Equals(slabs[s].Item4, slabs[top].Item4)))
+				var properties = Properties(covering);
+				var group = mMergeEqualRegions && properties != null
+					? groups.FirstOrDefault(g => Properties(g[0].Slabs)?.Zip(properties, (a, b) => DoubleUtility.Equals(a, b)).All(e => e) == true)
 					: null;
 				if (group == null)
 					groups.Add(group = new List<(PathsD, List<int>, int)>());

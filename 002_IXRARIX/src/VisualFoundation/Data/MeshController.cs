@@ -302,7 +302,7 @@ namespace IXRARIX.VisualFoundation.Data
 
     /// <summary>Return a suitable soil modulus - which in VisualFoundation is a single
     /// number that applies to all grid points of a plate.  The latter due to the mesher. </summary>
-    static double SoilModulus(ISet<Area> areas, FoundationBoundary.OverlapModulus overlapType)
+    internal static double SoilModulus(ISet<Area> areas, FoundationBoundary.OverlapModulus overlapType)
     {
       var ka = areas.Select(a => a.SubgradeModulus);
       // The overlap rule applies only when the moduli differ. Equal values return that value, even
@@ -324,7 +324,7 @@ namespace IXRARIX.VisualFoundation.Data
         return ka.First();
     }
 
-    static double Thickness(ISet<Area> areas, FoundationBoundary.OverlapThickness overlapRule)
+    internal static double Thickness(ISet<Area> areas, FoundationBoundary.OverlapThickness overlapRule)
     {
       var thicknesses = areas.Select(a => a.Mesh.Thickness);
       Debugging.AssertCondition(thicknesses.All(t => t > 0), "bad thickness in MeshController");

@@ -50,7 +50,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
 
         #region Boundary update
 
-        public void UpdateBoundary(int meshElementCount, IEnumerable<Area> areas, Concrete material)
+        public void UpdateBoundary(IModelCriteria criteria, IEnumerable<Area> areas, Concrete material)
         {
             mProjectAreas = areas;
             mHaveOverlaps = false;
@@ -58,7 +58,13 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             mOutsideBoundary = null;
             if (areas.Count() > 0)
             {
-                var binder = new AreaBinder(true);
+                // Pieces join where the thickness and modulus that their plates take under the
+                // overlap rules are equal.
+                var binder = new AreaBinder(true, ids =>
+                {
+                    var over = areas.Where(a => ids.Contains(a.ID)).ToHashSet();
+                    return new[] { MeshController.Thickness(over, criteria.OverlapThicknessType), MeshController.SoilModulus(over, criteria.OverlapModulusType) };
+                });
                 var shapes = new List<Tuple<IPolygon3D, int, string, double, IMeshMaterial>>();
                 var outlineShapes = new List<Tuple<IPolygon3D, int, string, double, IMeshMaterial>>();
                 var holes = new List<IPolygon3D>();
@@ -84,7 +90,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 {
                     foreach (var meshArea in meshAreas)
                     {
-                        meshArea.MeshElementMaximumArea = totalArea / meshElementCount * 1.5;
+                        meshArea.MeshElementMaximumArea = totalArea / criteria.ApproximateElementCount * 1.5;
                     }
                     if (meshAreas[0].Boundary.HasClockwiseOrdering)
                     {
@@ -93,7 +99,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                     if (meshAreas.Count() > 1)
                     {
                         List<MeshArea> outline;
-                        if (binder.Bind(outlineShapes, holes, out outline) && outline.Count() == 1)
+                        if (new AreaBinder(true).Bind(outlineShapes, holes, out outline) && outline.Count() == 1)
                         {
                             if (outline[0].Boundary.HasClockwiseOrdering)
                             {

@@ -26,5 +26,10 @@ namespace IXRARIX.VisualFoundation.Data.Structure
         /// The thickness type that provides the most unity
         /// </summary>
         FoundationBoundary.OverlapThickness OverlapThicknessType { get; }
+
+        /// <summary>
+        /// How the subgrade moduli of overlapping slabs combine
+        /// </summary>
+        FoundationBoundary.OverlapModulus OverlapModulusType { get; }
     }
 }

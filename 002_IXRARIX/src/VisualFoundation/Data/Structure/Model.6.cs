@@ -279,7 +279,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             {
                 // Rebuilt from all areas and the current concrete, so it must run after any area,
                 // vertex or material change.
-                mFoundation.UpdateBoundary(mCriteria.ApproximateElementCount, Areas, Concrete);
+                mFoundation.UpdateBoundary(mCriteria, Areas, Concrete);
             }
 
             public FoundationBoundary Foundation => mFoundation;
