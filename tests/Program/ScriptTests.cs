@@ -33,7 +33,8 @@ namespace IXRARIX.Tests.Program
 		/// Lines typed into the script console, in display units (ft, psf, in): criteria, a 20 ft
 		/// slab, self weight and a 144 psf load in D, a custom combination twice D, the pipeline,
 		/// and results read back: 144 psf + 150 psf for 12 in of concrete bears on the soil and
-		/// settles it by that over the subgrade modulus; a report table added.
+		/// settles it by that over the subgrade modulus, on the slab's own plates too; a report
+		/// table added.
 		/// </summary>
 		[Fact]
 		public async Task ConsoleLinesBuildAnalyseAndReadBack()
@@ -63,6 +64,7 @@ namespace IXRARIX.Tests.Program
 			var bearing = 144 + 12 * vf.Project.Model.Concrete.Gamma * 144000;
 			Assert.Equal(bearing, Number(await Run("Bearing(\"D (1)\", true).ToString(\"R\")")), 6);
 			Assert.Equal(2 * bearing, Number(await Run("Bearing(\"Twice\", false).ToString(\"R\")")), 6);
+			Assert.Equal(bearing, Number(await Run("SlabBearing(\"A001\", \"D (1)\", true).ToString(\"R\")")), 6);
 			Assert.Equal(-bearing / 144000 / 0.1, Number(await Run("Displacement(\"D (1)\", true).ToString(\"R\")")), 9);
 
 			Assert.True(vf.CreateReport());
@@ -75,6 +77,26 @@ namespace IXRARIX.Tests.Program
 				Assert.Equal("Loaded", await Run(line));
 			Assert.Equal(Enumerable.Repeat((60.0, 60.0), 4), vf.Project.ServiceCases.Single(c => c.Name == "D").AreaLoads
 				.Where(l => l.Type != AreaLoad.AreaLoadType.AllBoundariesLoad).Select(l => (l.Center.X, l.Center.Y)));
+		}
+
+		/// <summary>
+		/// A triangular slab of three points, 20 ft on its legs (200 ft2), meshes and bears its
+		/// 12 in of concrete (150 psf) under self weight.
+		/// </summary>
+		[Fact]
+		public async Task TriangularSlabMeshesAndBearsItsWeight()
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+			var vf = ProgramStart.Controller;
+			vf.CloseProject(ProjectFile.CloseOption.Discard);
+			vf.NewProject();
+			var script = new VFScript(new Window());
+			Assert.Equal("A001", await script.Evaluate("AddSlab(new List<double> { 0, 20, 0 }, new List<double> { 0, 0, 20 })"));
+			await script.Evaluate("VerticalSelfWeight(\"D\")");
+			Assert.Equal("Successful", await script.Evaluate("await Analysis()"));
+			Assert.Equal(200 * 144, vf.Project.Model.Plates.Sum(p => p.Area), 6);
+			var bearing = double.Parse(await script.Evaluate("SlabBearing(\"A001\", \"D (1)\", false).ToString(\"R\")"), System.Globalization.CultureInfo.InvariantCulture);
+			Assert.Equal(12 * vf.Project.Model.Concrete.Gamma * 144000, bearing, 6);
 		}
 	}
 }
