@@ -217,7 +217,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             foreach (var i in lines)
             {
                 if (control.UserLayerNames)
-                    this.SetSmartNamePrefix(typeof(Member), wall.Name + i.Item2);
+                    mWalls.NamePrefix = wall.Name + i.Item2;
                 AddWall(Point3DTodxf(i.Item1.StartPoint, sc, swap, control.InsertionPoint), Point3DTodxf(i.Item1.EndPoint, sc, swap, control.InsertionPoint), wall, change);
                 if (ReportErrorsAndExit(change.ErrorMsg))
                     return;
@@ -225,7 +225,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
             foreach (var i in lines3)
             {
                 if (control.UserLayerNames)
-                    this.SetSmartNamePrefix(typeof(Member), wall.Name + i.Item2);
+                    mWalls.NamePrefix = wall.Name + i.Item2;
                 AddWall(Point3DTodxf(i.Item1.StartPoint, sc, swap, control.InsertionPoint), Point3DTodxf(i.Item1.EndPoint, sc, swap, control.InsertionPoint), wall, change);
                 if (ReportErrorsAndExit(change.ErrorMsg))
                     return;
