@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using IXRARIX.Core.Engineering;
@@ -370,16 +372,17 @@ namespace IXRARIX.Tests.Program
 
 		/// <summary>
 		/// Save as PDF (the script console's ExportReport) writes each generated table as the
-		/// report view does (ReportView.SaveAsPDF; the view is WPF): headers with their units, and
-		/// a one-cell text table whole, line by line.
+		/// report view does (ReportView.SaveAsPDF; the view is WPF): every header with its unit
+		/// and every cell whole, long and multi-line ones included, with their ², ° and Greek
+		/// letters.
 		/// </summary>
 		[Fact]
-		public void PdfOfAReportHasHeaderUnitsAndWholeTextTables()
+		public void PdfOfAReportSaysWhatItsTablesSay()
 		{
 			var vf = Analysed(TwoPiers);
 			Assert.True(vf.CreateReport());
-			Assert.True(vf.ActiveReportAddTable(Factory("ProjectSettingsTable")));
-			Assert.True(vf.ActiveReportAddTable(Factory("PierLoadTable")));
+			foreach (var table in TableFactory.Instance.Tables.Where(t => t.WouldGenerateRows(new TextReport(vf.Project)) && t.GetType().Name != "PierAndPileInteraction"))
+				Assert.True(vf.ActiveReportAddTable(table));
 			var writer = typeof(VF).Assembly.GetType("IXRARIX.VisualFoundation.Graphics.PdfReportWriter");
 			var pdf = Activator.CreateInstance(writer, false, 0.5, 0.5, 0.5, 0.5);
 			var tables = vf.ActiveTextReport.GetGeneratedReportTables();
@@ -391,11 +394,34 @@ namespace IXRARIX.Tests.Program
 			var path = Path.Combine(Path.GetTempPath(), "vf-tests-" + Environment.ProcessId, "Report.pdf");
 			writer.GetMethod("Save").Invoke(pdf, new object[] { path });
 
-			var text = File.ReadAllText(path);
-			Assert.Contains("Axial \\(kip\\)", text);
-			var settings = tables[0].GeneratedCell(0, 0).Text.Split('\n');
-			Assert.True(settings.Length > 10);
-			Assert.All(settings, line => Assert.Contains("(" + line.TrimEnd('\r').Replace("(", "\\(").Replace(")", "\\)") + ") Tj", text));
+			static string Visible(string text) => string.Concat(text.Where(c => !char.IsWhiteSpace(c)));
+			var shown = PdfColumns(path).Select(Visible).ToList();
+			var said = tables.SelectMany(t => t.IncludedColumns.Where(_ => t.ShowColumnHeaders).Select(c => string.IsNullOrEmpty(c.SubHeader) ? c.Header : c.Header + " (" + c.SubHeader + ")")
+				.Concat(Enumerable.Range(0, t.GeneratedRowCount).SelectMany(r => Enumerable.Range(0, t.IncludedColumns.Count).Select(c => t.GeneratedCell(r, c)?.Text ?? "")))).ToList();
+			Assert.Contains("Gross Area (ft²)", said);
+			Assert.Contains(said, s => s.Contains('φ') && s.Contains('\n') && s.Length > 100);
+			Assert.All(said, s => Assert.Contains(shown, c => c.Contains(Visible(s))));
+		}
+
+		/// <summary>
+		/// The text a PDF shows, each column's pieces (those starting at one x) joined in order;
+		/// the Symbol font's letters are read back as the Greek letters they show.
+		/// </summary>
+		static IEnumerable<string> PdfColumns(string path)
+		{
+			const string greek = "ΑΒΧΔΕΦΓΗΙϑΚΛΜΝΟΠΘΡΣΤΥςΩΞΨΖαβχδεφγηιϕκλμνοπθρστυϖωξψζ";
+			var columns = new Dictionary<string, StringBuilder>();
+			foreach (Match text in Regex.Matches(File.ReadAllText(path, Encoding.Latin1), @"BT ([\d.]+) [\d.]+ Td(.*?) ET"))
+			{
+				if (!columns.TryGetValue(text.Groups[1].Value, out var column))
+					columns[text.Groups[1].Value] = column = new StringBuilder();
+				foreach (Match run in Regex.Matches(text.Groups[2].Value, @"/(F\d) [\d.]+ Tf \(((?:\\.|[^\\)])*)\) Tj"))
+				{
+					var codes = Regex.Replace(run.Groups[2].Value, @"\\([0-7]{3}|.)", m => m.Groups[1].Length == 3 ? ((char)Convert.ToInt32(m.Groups[1].Value, 8)).ToString() : m.Groups[1].Value);
+					column.Append(run.Groups[1].Value == "F3" ? string.Concat(codes.Select(c => char.IsAsciiLetter(c) ? greek[c < 'a' ? c - 'A' : 26 + c - 'a'] : c)) : codes);
+				}
+			}
+			return columns.Values.Select(c => c.ToString());
 		}
 
 		[Fact]
