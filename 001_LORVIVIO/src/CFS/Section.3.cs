@@ -58,7 +58,7 @@ namespace LORVIVIO.CFS
                     // B1 is the direction of the resultant curvature; the farthest fibers
                     // perpendicular to the neutral axis give the peak stresses.
                     B1 = (float)System.Math.Atan2(Y / I1, X / I0);
-                    e = ExtremeFibers(Prop.Alphan - B1);
+                    e = ExtremeFibers(Prop.Alphan + B1);
                     // Dividing by the larger component keeps away from a cosine or sine near zero.
                     if (System.Math.Abs(X / I0) > System.Math.Abs(Y / I1))
                     {
@@ -310,8 +310,8 @@ namespace LORVIVIO.CFS
             }
             else
             {
-                mX = (float)(Mx * System.Math.Cos(Prop.Alpha) - My * System.Math.Sin(Prop.Alpha));
-                mY = (float)(My * System.Math.Cos(Prop.Alpha) + Mx * System.Math.Sin(Prop.Alpha));
+                mX = (float)(Mx * System.Math.Cos(Prop.Alphan) - My * System.Math.Sin(Prop.Alphan));
+                mY = (float)(My * System.Math.Cos(Prop.Alphan) + Mx * System.Math.Sin(Prop.Alphan));
                 mMmax = Material.Fy[2];
                 A0 = mMmax * Prop.An;
                 Extremes e = ExtremeFibers(Prop.Alphan);
