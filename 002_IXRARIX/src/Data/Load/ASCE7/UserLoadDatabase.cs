@@ -105,19 +105,18 @@ namespace IXRARIX.Data.Load.ASCE7
         }
 
         /// <summary>
-        /// Returns null on success, or a message saying why the load was not added. The name clash
-        /// is settled first, so a confirmed replacement deletes and saves before the definition
-        /// check runs.
+        /// Returns null on success, or a message saying why the load was not added. The definition
+        /// check runs first, so a confirmed replacement deletes and saves only after it passes.
         /// </summary>
         public string AddLoad(UserLoad load)
         {
-            var errorMessage = ReplaceExisting(load);
+            var errorMessage = CanAdd(load);
             if (errorMessage != null)
             {
                 return errorMessage;
             }
 
-            errorMessage = CanAdd(load);
+            errorMessage = ReplaceExisting(load);
             if (errorMessage != null)
             {
                 return errorMessage;
@@ -169,7 +168,8 @@ namespace IXRARIX.Data.Load.ASCE7
         /// </summary>
         private string CanAdd(UserLoad load)
         {
-            if (!mLoads.Any(l => l == load))
+            var existingLoad = FindLoadByName(load);
+            if (!mLoads.Any(l => l == load && !ReferenceEquals(l, existingLoad)))
             {
                 return null;
             }
