@@ -62,12 +62,11 @@ namespace IXRARIX.Data.Load.ASCE7.Wind
         public double? zBar { get; }
 
         /// <summary>
-        /// Iz is the unitless turbulence intensity but is tagged with the inertia unit, so the grid
-        /// converts it as an inertia value.
+        /// Iz is the unitless turbulence intensity.
         /// </summary>
         [DisplayName("Iz-bar")]
         [Description("The intensity of turbulence at height z-bar.")]
-        [Units(ETUnit.INERTIA_UNIT)]
+        [Units(ETUnit.UNITLESS_UNIT)]
         public double? Iz { get; }
 
         [DisplayName("Lz-bar")]
