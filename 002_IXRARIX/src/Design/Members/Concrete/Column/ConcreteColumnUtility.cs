@@ -91,8 +91,8 @@ namespace IXRARIX.Design.Members.Concrete.Column
             {
                 var longitudinalAs = shape.Reinforcement.LongitudinalAs();
                 // For round patterns the total area is shared out evenly over the override count;
-                // with no override the whole total is used per bar.
-                barArea = longitudinalAs / (circleCountOverride ?? 1);
+                // with no override the single bar area is used per bar.
+                barArea = circleCountOverride.HasValue ? longitudinalAs / circleCountOverride.Value : Rebar.RebarArea(shape.Reinforcement.BarSize);
             }
             else
             {
