@@ -94,6 +94,7 @@ namespace IXRARIX.Design.Plates.Concrete
     public bool ClearTemplate(ConcreteSlabParameterBuilder original) {
       mOriginal = original;
       mTemplate = null;
+      mXDirectionType = SetRebarXDirection(mOriginal.RebarXVector);
       EnviroParameters.ResetTemplate(mOriginal.EnviroParameters, mOriginal.CodeType);
 
       var oldBars = Bars.Bars;
