@@ -92,7 +92,8 @@ namespace IXRARIX.UI.Utilities
                     continue;
                 }
 
-                string[] values = line1.Split("\t".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] values = line1.Split("\t".ToCharArray(), StringSplitOptions.None);
+                values = values.Take(1).Concat(values.Skip(1).Where(v => v.Length > 0)).ToArray();
                 // A line needs at least a name, a factor and a case; shorter lines are skipped
                 // silently and are not counted as failures.
                 if (values.Count() <= 2)
