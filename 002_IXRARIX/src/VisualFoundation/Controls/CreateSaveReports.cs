@@ -363,6 +363,7 @@ namespace IXRARIX.VisualFoundation.Controls
         {
             // set cursor back to normal...
             Cursor = Cursors.Arrow;
+            mReportTree.ReleaseMouseCapture();
 
             // tracking a drag operation?
             if (null != mDraggedItem)
