@@ -91,11 +91,12 @@ namespace IXRARIX.VisualFoundation.Controls
         }
 
         /// <summary>
-        /// No unity is stored here, so mUnity keeps its default of 0.0 rather than NaN.
+        /// No unity is stored here, so mUnity is set to NaN.
         /// </summary>
         public DesignItem(StatusType statusType, string name, string control, string toolTip, IReadOnlyList<IReportTable> tables = null)
             : base(name, control, toolTip, tables)
         {
+            mUnity = double.NaN;
             mStatusType = statusType;
             mStatusText = name;
             mToolTip = toolTip;
