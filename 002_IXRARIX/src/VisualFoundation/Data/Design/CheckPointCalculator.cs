@@ -131,9 +131,9 @@ namespace IXRARIX.VisualFoundation.Data.Design
                             bshear.Add(bshear1);
                         }
                     }
-                    else if ((nodeStatus[i] != Classification.WithinSupport
-                        && bshear1.IsPointContained(pt, false))
-                        || exactlyOnEdge && inShearPoly)
+                    else if (nodeStatus[i] != Classification.WithinSupport
+                        && (bshear1.IsPointContained(pt, false)
+                        || exactlyOnEdge && inShearPoly))
                     {
                         nodeStatus[i] = Classification.WithinCriticalShear;
                         if (!bshear.Contains(bshear1))
