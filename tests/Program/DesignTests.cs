@@ -208,6 +208,29 @@ namespace IXRARIX.Tests.Program
 		}
 
 		/// <summary>
+		/// The default 12 in pier under 1.4 x 250 kip, more than its axial strength, on a 48 in slab
+		/// that carries it: the pier alone fails, and the design says a unity check has failed.
+		/// </summary>
+		[Fact]
+		public void AnOverloadedPierFailsTheDesign()
+		{
+			var vf = Slab.New();
+			var p = vf.Project();
+			vf.SelfWeight("D");
+			var criteria = p.Criteria;
+			Assert.True(vf.ModifyCriteria(criteria, new VisualFoundation.Data.Criteria(criteria) { AllowableBearingPressure = 10 / 144.0 }));
+			var area = p.Areas.Single();
+			var bars = new UISlabReinforcement(area.SlabReinforcement);
+			bars.SetOptimization(SlabRebarPatterns.DB.Patterns.Where(s => !s.Size.IsMetric()));
+			Assert.True(vf.ModifyAreas(ModificationSet.Create(area, new Area(area) { Thickness = 48, SlabReinforcement = bars.ParametersFromSpecified() })));
+			Assert.True(vf.AddPier(new Point3D(0, 0, 0)));
+			Assert.True(vf.AddLoad(new PierLoad(p.Piers.Single()) { Fz = -250 }, vf.Case("D")));
+
+			Assert.True(p.Design.DesignPiers.Single().Check.WorstUnity > 1);
+			Assert.Contains("At least one unity check has failed.", p.DesignInfo.Warnings);
+		}
+
+		/// <summary>
 		/// The default pile, an HP10x42 of A572 Gr. 50 (A = 12.4 in², Iy = 71.7 in⁴) 48 in long
 		/// with K = 1, under the slab's weight: in 1.4D it takes the compression the analysis
 		/// gives it against phi Pn = 0.9 Fcr A (AISC 360 E3), and with no moment Pr / (2 Pc) is its

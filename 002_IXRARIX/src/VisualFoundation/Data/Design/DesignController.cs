@@ -110,9 +110,9 @@ namespace IXRARIX.VisualFoundation.Data.Design
 			{
 				if (TaskInfo.Error == null)
 				{
-					// Pier unity is computed but not part of this maximum, so pier checks do not
-					// raise the worst ratio reported here.
-					return MoreLinq.Enumerate(PlateUnity, BeamUnity, PunchingUnity, PileUnity, BearingUnity).Max();
+					// Pier unity is included in this maximum, so pier checks raise the worst
+					// ratio reported here.
+					return MoreLinq.Enumerate(PlateUnity, BeamUnity, PunchingUnity, PileUnity, BearingUnity, PierUnity).Max();
 				}
 				// An errored result reports 10, well above any passing ratio, so a failed run
 				// never looks acceptable when results are ranked by worst unity.
