@@ -268,9 +268,9 @@ namespace IXRARIX.VisualFoundation.Data.Design
             get => mOriginal.CheckFlexuralAsMin;
             set
             {
-                // Unlike the other setters, this clears only the pending copy and leaves the
-                // environmental editor unchanged.
-                mTemplate = null;
+                // Like the other setters, this clears the pending copy and resets the
+                // environmental editor.
+                ClearTemplate();
                 if (CheckFlexuralAsMin != value)
                 {
                     UpdateTemplate();
