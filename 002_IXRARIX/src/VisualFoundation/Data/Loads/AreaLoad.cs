@@ -105,7 +105,7 @@ namespace IXRARIX.VisualFoundation.Data.Loads
             // initialised load. This constructor sets no width, height, radius or thickness.
             IEnumerable<IMeshArea> passer = GeometryCalculator(this);
             Debugging.AssertCondition(passer != null,"no flat area");
-            if (passer != null)
+            if (passer != null && passer.Any())
             {
                 // The first mesh becomes the full area. Its centroid is set before the inertias
                 // because CalculateInertia reads FullAreaCentroid.
@@ -212,6 +212,7 @@ namespace IXRARIX.VisualFoundation.Data.Loads
             mPlateLoads = new List<GeneratedPlateLoad>();
             GeometryCalculator = toCopy.GeometryCalculator;
             Copy(toCopy);
+            mFullGeometry = null;
         }
 
         public override Load Clone()
