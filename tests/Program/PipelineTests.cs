@@ -46,6 +46,12 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(-q / k, service.Extremes.Plates.GlobalDisplacements.DZ.Max, 7);
 			var strength = p.Results.Single(r => r.Parent.EffectiveEquation == "1.4D");
 			Assert.Equal(1.4 * q, strength.Extremes.Plates.BearingPressure.Max, 9);
+
+			// Undoing a design step keeps the analysis, the generated loads too.
+			var slab = new UISlabParameters(p.Criteria.ConcreteCriteria, p.Model.Concrete) { HighSeismic = true };
+			Assert.True(vf.ModifyConcreteParameters(slab.Template));
+			vf.Undo();
+			Assert.Equal(-57.6, vf.Case("D").AreaLoads.Single().GeneratePlateLoads.Sum(g => g.Resultant(GlobalDOF.DZ)), 6);
 		}
 
 		/// <summary>

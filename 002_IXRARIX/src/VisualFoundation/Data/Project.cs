@@ -2826,7 +2826,7 @@ namespace IXRARIX.VisualFoundation.Data {
             var criteria = mCriteria.DeepClone();
             model = mModel.DeepClone(reference, criteria);
          }
-         return new MemberMeshInput(mModel.AllNodes, mModel.AllMembers, Enumerable.Empty<IXRARIX.Core.Engineering.MemberMesh.IPlate>(), mCriteria.NodalTolerance);
+         return new MemberMeshInput(model.AllNodes, model.AllMembers, Enumerable.Empty<IXRARIX.Core.Engineering.MemberMesh.IPlate>(), mCriteria.NodalTolerance);
       }
 
       internal LoadGenerationInput GetLoadGenerationInput(bool copy) {
@@ -3113,7 +3113,7 @@ namespace IXRARIX.VisualFoundation.Data {
          mModel.MemberMeshResults = other.Model.MemberMeshResults;
          mMemberMeshInfo = other.mMemberMeshInfo;
 
-         IXRARIX.VisualFoundation.Data.Loads.LoadManager.CloneGeneratedLoads(mLoadManager.ServiceCases, reference);
+         IXRARIX.VisualFoundation.Data.Loads.LoadManager.CloneGeneratedLoads(other.mLoadManager.ServiceCases, reference);
          mLoadGenerationInfo = other.mLoadGenerationInfo;
 
          mResults.AddRange(other.mResults.Select(r => r.DeepClone(reference)));
