@@ -8,7 +8,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 		/// Holds no image of its own; CloneDefault makes its copies by this form.
 		/// </summary>
 		public ClipboardGraphics()
-			: base(mName, TableGroup.Graphic)
+			: base("Clipboard Graphics", TableGroup.Graphic)
 		{
 		}
 	}

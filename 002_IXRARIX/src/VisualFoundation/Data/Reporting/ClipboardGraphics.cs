@@ -23,10 +23,9 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 		private Bitmap mBitmap;
 
 		/// <summary>
-		/// This field is static, so every instance shares it. Each constructor call overwrites the
-		/// name used by all instances, including CloneDefault.
+		/// The name given to this instance, used by CloneDefault.
 		/// </summary>
-		private static string mName = "Clipboard Graphics";
+		private string mName = "Clipboard Graphics";
 
 		/// <summary>
 		/// The source image is converted to a Bitmap once, when the table is created.
@@ -55,6 +54,7 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 			var toReturn = new ClipboardGraphics
 			{
 				Title = mName,
+				mName = mName,
 				mBitmap = mBitmap
 			};
 			return toReturn;
@@ -75,18 +75,19 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
 		}
 
 		/// <summary>
-		/// Content depends only on whether the clipboard holds an image now. The testOnly flag
-		/// makes no difference.
+		/// Content depends on the stored image, or, for a table without one such as the table
+		/// factory's, on whether the clipboard holds an image now. The testOnly flag makes no
+		/// difference.
 		/// </summary>
 		protected override bool GenerateTable(IProgramTextReport report, bool testOnly)
 		{
-			return IsAvailableForProject(report.Project) && HaveClipboardImage;
+			return IsAvailableForProject(report.Project);
 		}
 
-		public override bool IsAvailableForProject(IReadOnlyProject project) => HaveClipboardImage;
+		public override bool IsAvailableForProject(IReadOnlyProject project) => mBitmap != null || HaveClipboardImage;
 
-		public override bool WouldGenerateRows(ITextReport report) => HaveClipboardImage;
+		public override bool WouldGenerateRows(ITextReport report) => mBitmap != null || HaveClipboardImage;
 
-		public override Bitmap Bitmap => mBitmap;
+		public override Bitmap Bitmap => mBitmap == null ? null : new Bitmap(mBitmap);
 	}
 }
