@@ -78,7 +78,10 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 using (MemoryStream s = new MemoryStream())
                 {
                     png.Save(s);
-                    return new Bitmap(s);
+                    using (Bitmap b = new Bitmap(s))
+                    {
+                        return new Bitmap(b);
+                    }
                 }
             }
             return null;
