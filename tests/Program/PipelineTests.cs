@@ -106,6 +106,15 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(0.6 * (slab * 120 + pierWeight * 20), worst.Resistance, 6);
 			Assert.Equal(worst.Resistance / worst.Applied, worst.FactorOfSafety, 9);
 			Assert.StartsWith("V002->V003", worst.BoundaryVertex);
+
+			// Passive pressure acts across the width the foundation shows to the push: with a
+			// triangle on its +X side and pushed at 45 degrees, the slab shows 720 in / sqrt 2.
+			var criteria = p.Criteria;
+			Assert.True(vf.ModifyCriteria(criteria, new Criteria(criteria) { PassivePressure = 0.001 }));
+			Assert.True(vf.AddArea(new[] { new Point3D(120, -120, 0), new Point3D(360, -120, 0), new Point3D(120, 120, 0) }));
+			Assert.True(vf.AddLoad(new PierLoad(pier) { Fx = 10, Fy = 10 }, vf.Case("W+Y")));
+			check = p.Stability.OfType<StabilityResult>().Single().Checks.Single(c => c.Sliding.EffectiveEquationName == "0.6D + 0.6W+Y");
+			Assert.Equal(720 / Math.Sqrt(2) * 12 * 0.001, check.Sliding.ResistancePassive, 6);
 		}
 
 		/// <summary>

@@ -246,7 +246,7 @@ namespace IXRARIX.VisualFoundation.Data.Stability
     {
       //First get rotate the boundary by the sliding force angle
       var polyFoundation = new Polygon3D(mModel.Foundation.OutsideBoundary);
-      var boundary = RotateBoundary(polyFoundation, slidingForceAngle);
+      var boundary = RotateBoundary(polyFoundation, -slidingForceAngle);
 
       double minX = 1e99;
       double minY = 1e99;
