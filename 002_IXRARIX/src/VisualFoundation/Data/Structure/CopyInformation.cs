@@ -220,8 +220,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 {
                     mCopyWhatMap.Add("Copy model objects and selected loads.", WhatToCopy.ModelAndSelectedLoads);
                 }
-                // The two load-only choices are added together. Their shared condition is whether
-                // loads can reach other objects.
+                // Each load-only choice is added when loads can reach its kind of target.
                 if (hasLoads)
                 {
                     mCopyWhatMap.Add("Copy model objects and all related loads", WhatToCopy.ModelAndAllRelatedLoads);
@@ -229,6 +228,9 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                 if (canCopyLoadsToObjects)
                 {
                     mCopyWhatMap.Add("Copy loads only: to other objects", WhatToCopy.LoadsToOtherObjects);
+                }
+                if (hasCases)
+                {
                     mCopyWhatMap.Add("Copy loads only: to other cases", WhatToCopy.LoadsToOtherCases);
                 }
 
