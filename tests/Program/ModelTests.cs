@@ -37,16 +37,16 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(outline, slab.Vertices.Select(At));
 			Assert.Equal(120 * 60 + 60 * 60, slab.NetArea, 6);
 
-			// A slab drawn inside another becomes a hole through its inspector.
+			// A slab drawn inside another is a hole; its inspector turns it back into a slab.
 			Assert.True(vf.AddRectangleBoundary(new Point3D(30, 30, 0), 20, 20));
 			var inner = vf.Project.Areas[1];
-			Assert.False(inner.IsHole);
+			Assert.True(inner.IsHole);
+			Assert.True(vf.Project.Model.InAHole(new Point3D(30, 30, 0)));
 			Select(inner);
 			var inspector = AreaInspector.TryConstruct();
-			inspector.UIObjects.Single().IsHole = true;
+			inspector.UIObjects.Single().IsHole = false;
 			inspector.OnObjectsModified();
-			Assert.True(vf.Project.Areas[1].IsHole);
-			Assert.True(vf.Project.Model.InAHole(new Point3D(30, 30, 0)));
+			Assert.False(vf.Project.Areas[1].IsHole);
 
 			// Supports stay on the slab, its edges and corners included; off it they go.
 			Assert.True(vf.AddPier(new Point3D(90, 30, 0)));

@@ -544,12 +544,12 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                         }
                         if (nInOutsideBoundary == 0)
                         {
-                            // A fully covered area takes the opposite of nothing: it copies the
-                            // hole flag of the last added area. When there are no areas at all,
+                            // A fully covered area takes the opposite of the hole flag of the
+                            // last added area. When there are no areas at all,
                             // the flag is set to true.
                             bool trivialHole = true;    //this area is a trivial hole (one entirely contained by another) if its boundary lies within the mesh formed by previously added areas
                             if (mAreas.Count() > 0)     
-                                trivialHole = mAreas.Last().IsHole;
+                                trivialHole = !mAreas.Last().IsHole;
                             area.IsHole = trivialHole;
                         }
                         mAreas.Add(area);
