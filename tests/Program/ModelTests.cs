@@ -199,6 +199,12 @@ namespace IXRARIX.Tests.Program
 			// The Type 5 irregularity is asked in seismic design categories C to F (ASCE 7-16 12.5.4).
 			Assert.True(new UIProjectSettings(new VisualFoundation.Data.Criteria(vf.Project.Criteria) { SeismicDesignCategory = IXRARIX.Data.Load.SeismicDesignCategory.D }).Visible("Type5Irreg", null));
 			Assert.Equal(new[] { "Modify Criteria", "Modify Criteria", "Modify 1 Vertices", "Modify 1 Piles", "Modify 1 Compound Walls", "Modify 1 Walls", "Modify 1 Grade Beams", "Modify 1 piers", "Modify 1 Areas" }, vf.UndoItems.Take(9));
+			// A corner renamed in place leaves the rectangle where it is.
+			Select(p.Vertices.Single(v => At(v) == (48.0, 30.0)));
+			vertices = VertexInspector.TryConstruct();
+			vertices.UIObjects.Single().Name = "NE";
+			vertices.OnObjectsModified();
+			Assert.Equal("NE", p.Vertices.Single(v => At(v) == (48.0, 30.0)).Name);
 			Assert.Empty(ui.Failures);
 		}
 	}

@@ -119,7 +119,7 @@ namespace IXRARIX.VisualFoundation.Data.Structure
                         {
                             // Each area is recorded once. If several of its vertices changed, the
                             // offset of the first one seen is the one used.
-                            if (!tups.Any(tup => tup.Item1 == h))
+                            if (!orig.IsSameLocation(temp) && !tups.Any(tup => tup.Item1 == h))
                             {
                                 tups.Add(new Tuple<Area, IPoint3D>(h, mv));
                             }
