@@ -139,10 +139,10 @@ namespace IXRARIX.VisualFoundation.Data.Structure {
                 // One mat needs no top cover; with DefaultBottomCover at 1.5 and a 0.5 bar this
                 // gives 1 + 1.5 + 0.5 + 0.25 = 3.25.
                 if (UseOneLayer) return 1 + BottomCover + diameter + diameter / 2; // bar plus 1/2 bar for lap length (1500.TOE.023 Commentary C15.6.1)
-                // Two mats take the larger cover, so a 2.0 top and 1.5 bottom cover with a 0.5 bar
-                // give 1 + 2.0 + 0.75 = 3.75.
-                double maxCover = Math.Max(TwoMatTopCover, BottomCover);
-                return 1 + maxCover + diameter + diameter / 2;
+                // Two mats take both covers, so a 2.0 top and 1.5 bottom cover with a 0.5 bar
+                // give 1 + 3.5 + 0.75 = 5.25.
+                double totalCover = TwoMatTopCover + BottomCover;
+                return 1 + totalCover + diameter + diameter / 2;
             }
         }
         public double MinD(double thickness, bool bottomTension) {
