@@ -205,11 +205,12 @@ namespace IXRARIX.Tests.Program
 			var note = vf.Project.Notes.Single();
 
 			var moved = new StickeyNote(note) { Location = new Point3D(40, 50, 0) };
+			Assert.Equal((10.0, 20.0), At(note.Location));
 			Assert.True(vf.ModifyNote(note, moved));
-			var edited = new StickeyNote(note) { Text = "Soil report: 3 ksf" };
+			var edited = new StickeyNote(note) { Text = "Soil report: 3 ksf", ViewType = StickeyNote.NoteView.AllViewsNote };
 			Assert.True(vf.ModifyNote(note, edited));
 			note = vf.Project.Notes.Single();
-			Assert.Equal(("Soil report: 3 ksf", (40.0, 50.0)), (note.Text, At(note.Location)));
+			Assert.Equal(("Soil report: 3 ksf", (40.0, 50.0), StickeyNote.NoteView.AllViewsNote), (note.Text, At(note.Location), note.ViewType));
 			vf.Undo();
 			Assert.Equal(("Check the soil report", (40.0, 50.0)), (vf.Project.Notes.Single().Text, At(vf.Project.Notes.Single().Location)));
 		}

@@ -89,7 +89,8 @@ namespace IXRARIX.VisualFoundation.Data
 		{
 			mType = note.mType;
 			mText = note.mText;
-			mLocation = note.mLocation;
+			mLocation = new Point3D();
+			mLocation.MoveTo(note.mLocation);
 			mConnectedObject = note.mConnectedObject;
 			if (mConnectedObject != null)
 			{
@@ -228,6 +229,8 @@ namespace IXRARIX.VisualFoundation.Data
             mIsHighlighted = NoteObject.mIsHighlighted;
             
             mLocationInitialized = NoteObject.mLocationInitialized;
+
+            mViewType = NoteObject.mViewType;
 		}
         public override void Write(System.IO.BinaryWriter stream)
         {
