@@ -22,6 +22,7 @@ namespace IXRARIX.VisualFoundation.Dialogs
     #region Private Members
     private IReadonlyLoadManager mLoadCaseManager => VF.Controller.Project.LoadManager;
     private IEnumerable<string> mBuildingCodeNames;
+    private bool mClearingBuildingCodes;
     #endregion
 
     #region Public Constructor
@@ -83,7 +84,9 @@ namespace IXRARIX.VisualFoundation.Dialogs
     #region Private Methods
     private void SetupBuildingCodeList()
     {
+      mClearingBuildingCodes = true;
       BuildingCodeListBox.Items.Clear();
+      mClearingBuildingCodes = false;
       foreach (var bldgCode in mBuildingCodeNames)
       {
         if (!string.IsNullOrWhiteSpace(bldgCode))
@@ -209,6 +212,8 @@ namespace IXRARIX.VisualFoundation.Dialogs
 
     private void BuildingCodeListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
+      if (mClearingBuildingCodes)
+        return;
       var newlySelectedItems = e.AddedItems.Cast<string>();
       var deselectedItems = e.RemovedItems.Cast<string>();
 
