@@ -78,9 +78,9 @@ namespace IXRARIX.VisualFoundation.Dialogs
             // Treats the area as a square and turns the area step into an equal side step.
             // Example: NetArea 100 plus 21 gives sqrt(121) − sqrt(100) = 1, added to both width
             // and height.
-            var area = VF.Controller.Project.Areas.ElementAt(0);
-            var originalWidth = Math.Sqrt(area.NetArea);
-            var newWidth = Math.Sqrt(area.NetArea + mIncrementAreaBy.Value);
+            var area = VF.Controller.Project.Areas.FirstOrDefault();
+            var originalWidth = Math.Sqrt(area?.NetArea ?? 0);
+            var newWidth = Math.Sqrt((area?.NetArea ?? 0) + mIncrementAreaBy.Value);
             IncreaseDimensions(newWidth - originalWidth, newWidth - originalWidth);
         }
 
@@ -88,9 +88,13 @@ namespace IXRARIX.VisualFoundation.Dialogs
         {
             // Same square model as the plus case, with the area step subtracted before the square
             // root.
-            var area = VF.Controller.Project.Areas.ElementAt(0);
-            var originalWidth = Math.Sqrt(area.NetArea);
-            var newWidth = Math.Sqrt(area.NetArea - mIncrementAreaBy.Value);
+            var area = VF.Controller.Project.Areas.FirstOrDefault();
+            var originalWidth = Math.Sqrt(area?.NetArea ?? 0);
+            var newWidth = Math.Sqrt((area?.NetArea ?? 0) - mIncrementAreaBy.Value);
+            if (area != null && double.IsNaN(newWidth))
+            {
+                return;
+            }
             IncreaseDimensions(newWidth - originalWidth, newWidth - originalWidth);
         }
 
