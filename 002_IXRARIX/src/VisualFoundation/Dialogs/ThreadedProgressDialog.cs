@@ -112,6 +112,7 @@ namespace IXRARIX.VisualFoundation.Dialogs
       });
 
       pW.ShowDialog();
+      tcs.TrySetResult(0);
       });
 
       // WPF windows need an STA thread.
