@@ -318,6 +318,8 @@ namespace IXRARIX.VisualFoundation
                 }
                 mCurrentViewType = UI_Graphics.BaseGraphics.ActiveViewType;
                 mTabControl.SelectedItem = mCurrentTab;
+                // Cleared so the report below is bound to the chosen tab for this view.
+                mCurrentTab = null;
             }
             else
             {
