@@ -134,7 +134,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                                 // An edge is treated as a duplicate when its length matches and it
                                 // is parallel to an already drawn edge. It must also match end to
                                 // end, or have endpoints equally spaced from both ends of that
-                                // edge.
+                                // edge and share its midpoint.
                                 foreach (var dline in drawn)
                                 {
                                     if (DoubleUtility.Equals(dline.Length, line.Length))
@@ -156,7 +156,9 @@ namespace IXRARIX.VisualFoundation.Graphics
                                                 //check if it has the same midpoint and length ....
                                                 double distStart = line.StartPoint.DistanceSquaredTo(dline.StartPoint) + line.StartPoint.DistanceSquaredTo(dline.EndPoint);
                                                 double distEnd = line.EndPoint.DistanceSquaredTo(dline.StartPoint) + line.EndPoint.DistanceSquaredTo(dline.EndPoint);
-                                                if (DoubleUtility.Equals(distStart, distEnd))
+                                                if (DoubleUtility.Equals(distStart, distEnd)
+                                                    && DoubleUtility.Equals(line.MidPoint().X, dline.MidPoint().X)
+                                                    && DoubleUtility.Equals(line.MidPoint().Y, dline.MidPoint().Y))
                                                 {
                                                     isDupe = true;
                                                     break;
