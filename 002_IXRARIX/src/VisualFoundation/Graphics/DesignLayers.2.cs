@@ -194,8 +194,8 @@ namespace IXRARIX.VisualFoundation.Graphics
                     // Each check can give several required values, and all of them set the range.
                     var values = VF.Controller.Project.Design.DesignPlates.Select(dp => dp.Check).Where(ck => ck != null).SelectMany(c => c.AsRequired(isTop, isX));
 
-                    var wMax = values.Max(c => c.Item2);
-                    var wMin = values.Min(c => c.Item2);
+                    var wMax = values.Select(c => c.Item2).DefaultIfEmpty(0).Max();
+                    var wMin = values.Select(c => c.Item2).DefaultIfEmpty(0).Min();
                     legend = "Steel Required" + unitText;
                     results = new ResultRange(VF.Controller.Project.Criteria.ConcreteCriteria.QuantityPerUnitWidth(wMax), VF.Controller.Project.Criteria.ConcreteCriteria.QuantityPerUnitWidth(wMin), ETUnit.AREA_SMALL_UNIT, legend);
                     // User-defined bands are used only for steel required. Steel suggested always
