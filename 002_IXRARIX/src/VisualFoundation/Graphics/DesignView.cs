@@ -105,6 +105,8 @@ namespace IXRARIX.VisualFoundation.Graphics
                 mRubberBanding.EndRubberBanding();
                 CreatePlateDesignDiagram(l);
             }
+            else if (mRubberBanding.DraggingLine)
+                mRubberBanding.EndRubberBanding();
 
         }
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

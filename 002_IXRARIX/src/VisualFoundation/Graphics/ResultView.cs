@@ -165,6 +165,8 @@ namespace IXRARIX.VisualFoundation.Graphics
                 mRubberBanding.EndRubberBanding();
                 CreatePlateMomentShearDiagram(l);
             }
+            else if (mRubberBanding.DraggingLine)
+                mRubberBanding.EndRubberBanding();
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
