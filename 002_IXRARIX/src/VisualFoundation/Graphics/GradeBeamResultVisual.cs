@@ -280,12 +280,12 @@ namespace IXRARIX.VisualFoundation.Graphics
                                     normals.Add(normal);
                                     normals.Add(normal);
 
-                                    // The indices reuse the source position 3*j, not the count of
-                                    // vertices added so far. They match the new vertex list only
-                                    // while no triangle before this one was dropped.
-                                    indices.Add(index);
-                                    indices.Add(index + 1);
-                                    indices.Add(index + 2);
+                                    // The indices point at the three vertices just added, so they
+                                    // match the new vertex list even when earlier triangles were
+                                    // dropped.
+                                    indices.Add(vertices.Count - 3);
+                                    indices.Add(vertices.Count - 2);
+                                    indices.Add(vertices.Count - 1);
                                 }
                             }
                             final.TriangleIndices = indices;
