@@ -210,7 +210,7 @@ public class GradeBeamVisual : VFBaseVisual3D
                     break;
                 }
             case BaseVisual3D.ETGraphicChangeType.Shape:
-                if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.LINE_VIEW_QUALITY && !refreshing)
+                if (DrawingQuality == GraphicObjectLayer.DrawingQualityType.PICTURE_VIEW_QUALITY && !refreshing)
                 {
                     SetupCrossSection();
                 }
