@@ -282,7 +282,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 				{
 					for (int l = 0; l < pr.Locations; l++)
 					{
-						double xval = pr.Offset(l);
+						double xval = mf.GraphMember.IsReversed(pr.ModelObject) ? (pr.Length - pr.Offset(pr.Locations - l - 1)) : pr.Offset(l);
 						x[index] = (Unit.unitFactor(ETUnit.LENGTH_LARGE_UNIT) * (xval + offset));
 						index++;
 					}
