@@ -136,7 +136,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                 {
                     if (sc == l.Parent)
                     {
-						(l.Visual as VFBaseVisual3D).Update();
+						(l.Visual as VFBaseVisual3D)?.Update();
 						
 					}
 				}
