@@ -672,7 +672,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                     }
                 }
             }
-            else if (mDrawMode == DrawMode.DRAW_CIRCLE_LOAD)
+            else if (mDrawMode == DrawMode.DRAW_CIRCLE_LOAD && mRubberBanding.DraggingPolygon)
             {
                 double radius;
                 IPoint3D center;
@@ -712,7 +712,7 @@ namespace IXRARIX.VisualFoundation.Graphics
                         MessageBoxImage.Exclamation);
                 }
             }
-            else if (mDrawMode == DrawMode.DRAW_CIRCULAR_WALLS)
+            else if (mDrawMode == DrawMode.DRAW_CIRCULAR_WALLS && mRubberBanding.DraggingPolygon)
             {
                 double radius;
                 IPoint3D center;
