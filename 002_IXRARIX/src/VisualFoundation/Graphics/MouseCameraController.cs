@@ -316,9 +316,9 @@ namespace IXRARIX.VisualFoundation.Graphics
 			// Each pixel of drag turns the view 0.125 degrees, so an 8 pixel drag turns it 1
 			// degree. Horizontal drag turns about the screen-vertical axis and vertical drag about
 			// the screen-horizontal axis. A zero-length axis skips that turn.
-			if (yAxis.Value.Length > 0)
+			if (yAxis.HasValue && yAxis.Value.Length > 0)
 				RotateAboutAxis(sphericalCamera, p, yAxis.Value, mouseDx * 0.125);
-			if (xAxis.Value.Length > 0)
+			if (xAxis.HasValue && xAxis.Value.Length > 0)
 				RotateAboutAxis(sphericalCamera, p, xAxis.Value, -mouseDy * 0.125);
 		}
 
