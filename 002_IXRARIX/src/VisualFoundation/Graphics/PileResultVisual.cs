@@ -269,13 +269,13 @@ namespace IXRARIX.VisualFoundation.Graphics
 
 		/// <summary>
 		/// The pile is lengthened by the thickest area mesh in the project so it reaches up into
-		/// any slab. Max throws when the project has no areas.
+		/// any slab. With no areas in the project it is not lengthened.
 		/// </summary>
 		private double PileLength
 		{
 			get
 			{
-				double maxThickness = VF.Controller.Project.Areas.Max(a => a.Mesh.Thickness);
+				double maxThickness = VF.Controller.Project.Areas.Select(a => a.Mesh.Thickness).DefaultIfEmpty(0.0).Max();
 				return mPile.Length + maxThickness;
 			}
 		}
