@@ -161,9 +161,9 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             get
             {
-                // Areas must not be empty, because Max throws on an empty sequence. For example, a
-                // pile length of 10 with a thickest area of 0.5 gives 10.5.
-                var maxThickness = VF.Controller.Project.Areas.Max(a => a.Mesh.Thickness);
+                // With no areas the pile is not lengthened. For example, a pile length of 10
+                // with a thickest area of 0.5 gives 10.5.
+                var maxThickness = VF.Controller.Project.Areas.Select(a => a.Mesh.Thickness).DefaultIfEmpty(0.0).Max();
                 return this.mPile.Length + maxThickness;
             }
         }

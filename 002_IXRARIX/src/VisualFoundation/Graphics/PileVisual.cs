@@ -345,10 +345,10 @@ namespace IXRARIX.VisualFoundation.Graphics
         }
         /// <summary>
         /// The drawn length is the pile length plus the thickest area mesh in the project, so a
-        /// pile under a thinner area still reaches below the deepest slab. Max throws when there
-        /// are no areas.
+        /// pile under a thinner area still reaches below the deepest slab. With no areas the
+        /// added thickness is zero.
         /// </summary>
-        private double PileLength => VF.Controller.Project.Areas.Max(a => a.Mesh.Thickness) + this.mPile.Length;
+        private double PileLength => VF.Controller.Project.Areas.Select(a => a.Mesh.Thickness).DefaultIfEmpty(0).Max() + this.mPile.Length;
         private void GetMemberPropertyBuffers(out string buf1, out string buf2)
         {
             buf1 = "";
