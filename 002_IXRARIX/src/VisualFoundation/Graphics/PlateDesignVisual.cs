@@ -815,7 +815,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 				{
 					var concreteParameters = VF.Controller.Project.Criteria.ConcreteCriteria;
 					SlabRebarSet steel = check.MomentSteel(positiveMoment, isXDirection);
-					tip = steel.Text(true) + "(" + concreteParameters.ShowQuantityPerUnitWidth(steel.AreaPerInch) + ")";
+					tip = steel != null ? steel.Text(true) + "(" + concreteParameters.ShowQuantityPerUnitWidth(steel.AreaPerInch) + ")" : "";
 					// Uses zero when no required-steel sections exist.
 					double asRequired = check.AsRequired(positiveMoment, isXDirection).MaxOrZero(x => x.Item2);
 					tip += "\nAs Required = " + concreteParameters.ShowQuantityPerUnitWidth(asRequired);
