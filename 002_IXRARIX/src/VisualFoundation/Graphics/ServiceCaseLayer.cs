@@ -43,7 +43,7 @@ namespace IXRARIX.VisualFoundation.Graphics
 
         public void UpdateChildVisibility()
         {
-			this.mGradeBeamLoadLayer.UpdateFilterVisiblity(ModelFilter.Filter);
+			this.mPierLoadLayer.UpdateFilterVisiblity(ModelFilter.Filter);
 			this.mGradeBeamLoadLayer.UpdateFilterVisiblity(ModelFilter.Filter);
             this.mWallLoadLayer.UpdateFilterVisiblity(ModelFilter.Filter);
             this.mAreaLoadLayer.UpdateFilterVisiblity(ModelFilter.Filter);
