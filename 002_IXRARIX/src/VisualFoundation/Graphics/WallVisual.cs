@@ -150,8 +150,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             get
             {
-                // The label material here comes from the wall, but Gamma still reads the project
-                // concrete.
+                // The label material and Gamma both come from the wall.
                 return mWall.WallMaterial;
             }
         }
@@ -429,7 +428,7 @@ namespace IXRARIX.VisualFoundation.Graphics
         {
             get
             {
-                return VF.Controller.Project.Model.Concrete.Gamma;
+                return ConcreteMaterial.Gamma;
             }
         }
     }

@@ -100,8 +100,8 @@
       foreach (UIWall member in mObjects)
       {
         totalLength += member.WrappedMember.Length;
-        // Each weight uses the project concrete gamma, not the wall's own material.
-        totalWeight += member.WrappedMember.Weight(VF.Controller.Project.Model.Concrete.Gamma);
+        // Each weight uses the wall's own material gamma.
+        totalWeight += member.WrappedMember.Weight(member.WrappedMember.WallMaterial.Gamma);
       }
 
       var totalLengthStr = Unit.show(ETUnit.LENGTH_LARGE_UNIT, totalLength, ETUnitFormat.NICE_UNIT, -1, ETShowUnit.SHOW_UNIT);

@@ -84,9 +84,8 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
                 row.AddCell(col++, m.ModifySubgrade ? m.SubgradeIncrement : 0d);
 
                 row.AddCell(col++, m.Length);
-                // The weight uses the report concrete's Gamma, not the wall's own material shown
-                // in the material column.
-                row.AddCell(col++, m.Weight(report.Concrete.Gamma));
+                // The weight uses the wall's own material, shown in the material column.
+                row.AddCell(col++, m.Weight(m.WallMaterial.Gamma));
 
                 // The coordinate columns are added as not shown by default. They repeat the start
                 // and end points as separate numbers.

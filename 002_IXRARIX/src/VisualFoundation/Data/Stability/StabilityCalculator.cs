@@ -691,7 +691,7 @@ namespace IXRARIX.VisualFoundation.Data.Stability
         else
         {
           Line3D line = new Line3D(member.StartPoint, member.EndPoint);
-          val = -1.0 * member.Weight(mModel.Concrete.Gamma);
+          val = -1.0 * member.Weight(member.Source == MemberSource.GradeBeam ? mModel.Concrete.Gamma : member.WallMaterial.Gamma);
           loc = line.MidPoint();
         }
       }
