@@ -90,8 +90,8 @@ namespace IXRARIX.VisualFoundation.Inspectors
             if (mObjects.Any())
             {
                 UIAreaLoad first = mObjects[0];
-                // Objects count as alike when they match the first one on either Type or LoadType.
-                return mObjects.All(o => o.Type == first.Type || o.LoadType == first.LoadType);
+                // Objects count as alike when they match the first one on both Type and LoadType.
+                return mObjects.All(o => o.Type == first.Type && o.LoadType == first.LoadType);
             }
             return true;
         }
