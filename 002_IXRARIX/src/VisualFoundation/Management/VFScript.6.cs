@@ -259,6 +259,7 @@ namespace IXRARIX.VisualFoundation.Management
         {
             // The members are picked here, before the edit runs, so the edit sees the members
             // chosen at call time.
+            filter = filter ?? (t => true);
             var members = Model.Members.Where(filter);
 
             EditModel(m => members.ForEach(t =>
@@ -316,6 +317,7 @@ namespace IXRARIX.VisualFoundation.Management
         {
             // The loads are built before the edit, one per matching slab, and all are added in a
             // single edit.
+            filter = filter ?? (t => true);
             var areaLoad = Model.Areas.Where(filter).Select(p => Build(p, w, mx, my)).ToArray();
 
             EditModel(t => areaLoad.ForEach(t.Loads.Add));
@@ -364,6 +366,7 @@ namespace IXRARIX.VisualFoundation.Management
 
         public void MemberLoad(double fx, double fy, double fz, double mx, double my, bool distributed, bool local, Func<Member, bool> filter=null)
         {
+            filter = filter ?? (t => true);
             var loads = Model.Members.Where(filter).Select(p => Build(p, fx, fy, fz, mx, my, distributed, local)).ToArray();
 
             EditModel(t => loads.ForEach(t.Loads.Add));
