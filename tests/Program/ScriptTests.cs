@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using IXRARIX.Data.Management;
+using IXRARIX.VisualFoundation.Data;
 using IXRARIX.VisualFoundation.Data.Loads;
 using IXRARIX.VisualFoundation.Data.Reporting;
 using IXRARIX.VisualFoundation.Data.Results;
@@ -43,6 +44,7 @@ namespace IXRARIX.Tests.Program
 			var vf = ProgramStart.Controller;
 			vf.CloseProject(ProjectFile.CloseOption.Discard);
 			vf.NewProject();
+			using var ui = UserUI.Use();
 			var script = new VFScript(new Window());
 			Task<string> Run(string line) => script.Evaluate(line);
 
@@ -50,6 +52,10 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(0.4, vf.Project.Criteria.SlidingCoefficientOfFriction);
 			Assert.Equal(2000.0 / 144000, vf.Project.Criteria.AllowableBearingPressure, 12);
 			Assert.Equal("A001", await Run("AddRectangleSlab(0, 0, 20, 20)"));
+			// A name that matches nothing deletes nothing, whatever is selected.
+			Assert.True(vf.AddNote(new StickeyNote()));
+			await Run("Select(\"SN001\"); Delete(\"SN002\")");
+			Assert.Single(vf.Project.Notes);
 			Assert.Equal("Self weight set to vertical.", await Run("VerticalSelfWeight(\"D\")"));
 			Assert.Equal("Loaded", await Run("LoadFullBoundary(\"D\", -144, 0, 0)"));
 			Assert.Equal("Unrecognized combination type 'Service'. Please enter one of the following: Strength, Allowable, No Design.",

@@ -181,8 +181,8 @@ namespace IXRARIX.VisualFoundation.Management {
       return "Object(s) selected."; }
 
     public void Delete(params string[] names) {
-      Select(names);
-      Delete();
+      if (Select(names) == "Object(s) selected.") {
+        Delete(); }
     }
 
     public void Delete() {
