@@ -285,7 +285,7 @@ namespace IXRARIX.VisualFoundation
             {
                 // If rendering at the chosen dpi throws, it retries once at 96 dpi with a 1:1
                 // pixel size. If that also throws, only the control snapshot is taken and the
-                // target bitmap stays null.
+                // target bitmap stays null, so the snapshot is returned as it is.
                 try
                 {
                     _bitmap = mGraphicController.mDXViewportView.RenderToBitmap(
@@ -305,6 +305,11 @@ namespace IXRARIX.VisualFoundation
                 }
             }
 
+            if (bitmap == null)
+            {
+                Mouse.OverrideCursor = atWait;
+                return (RenderTargetBitmap)_bitmap;
+            }
             // The DirectX viewport is hidden while the WPF overlay layer (title block, view cube
             // and other WPF content) is rendered, then shown again. This keeps its surface out of
             // that pass. The 3D image is drawn on top afterwards as an Image.
