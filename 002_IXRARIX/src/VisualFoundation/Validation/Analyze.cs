@@ -59,8 +59,13 @@ namespace IXRARIX.VisualFoundation.Validation
 
             ValidationUI.Instance.MessageEvent += handler;
 
-            // The timeout argument is never applied; if no final change arrives, the returned task
-            // never completes.
+            // If no final change arrives within the timeout, the returned task completes with a
+            // failure message.
+            Task.Delay(TimeSpan.FromMinutes(timeOutMinutes)).ContinueWith(_ =>
+            {
+                if (tcs.TrySetResult("Analysis timed out."))
+                    ValidationUI.Instance.MessageEvent -= handler;
+            });
             return tcs.Task;
         }
 
