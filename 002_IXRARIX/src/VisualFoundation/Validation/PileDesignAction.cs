@@ -57,9 +57,9 @@ namespace IXRARIX.VisualFoundation.Validation
 				return Fail($"Expecting Geotechnical or Strength, but got {tokens[2]}");
 			}
 
-			// Geotechnical reads the soil unity directly; Strength falls back to 10 when no check
+			// Geotechnical reads the soil unity directly; both forms fall back to 10 when no check
 			// result exists, so a missing check shows up as a failing ratio rather than a null.
-			double actual = wantStrength.Value ? pile.Check.SoilUnity : GetSingleCheckResult(pile, tokens[3])?.Unity.Ratio ?? 10d;
+			double actual = wantStrength.Value ? (pile.Check?.SoilUnity ?? 10d) : GetSingleCheckResult(pile, tokens[3])?.Unity.Ratio ?? 10d;
 			// Both forms pass validate as true.
 			return ValidateOrStore(tokens[4], validate: true, actual: actual);
 		}
