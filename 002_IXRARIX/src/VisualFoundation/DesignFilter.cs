@@ -252,7 +252,7 @@ namespace IXRARIX.VisualFoundation
 		public void OnChange(Change change)
 		{
 			// Automatically switch the boundary to ByPlates if the Areas
-			// are changed such that Reinforcement would now vary (issue #4234).
+			// are changed such that Reinforcement would now vary.
 			if (change.Type == ChangeType.Data && change.AddedModifiedOrRemoved.OfType<Area>().Any())
 			{
 				UpdatePlatePatternBoundary();
@@ -261,7 +261,7 @@ namespace IXRARIX.VisualFoundation
 
 		/// <summary>
 		/// Updates the boundary to ByPlates in the case when 
-		/// reinforcement varies over the non-hole Areas (issue #4234).
+		/// reinforcement varies over the non-hole Areas.
 		/// </summary>
 		private void UpdatePlatePatternBoundary()
 		{
