@@ -827,7 +827,7 @@ namespace IXRARIX.VisualFoundation
             stream.Write(mUseAreaSideColorBands);
             stream.Write(mAreaSideResultColorBands);
             // Written a second time so Read can confirm the whole block was consumed.
-            stream.Write((int)20170918);// VAResultFilter::mcurrentVersion
+            stream.Write(20170918);// VAResultFilter::mcurrentVersion
         }
 
 

@@ -163,7 +163,7 @@ namespace IXRARIX.VisualFoundation.Data
         #region IReadWrite Implementation
         public override void Write(System.IO.BinaryWriter stream)
         {
-            stream.Write((int)20141006);//version
+            stream.Write(20141006);//version
             base.Write(stream);
             stream.Write((Int32)mData.Count);
             foreach (T dataItem in mData)
@@ -171,12 +171,12 @@ namespace IXRARIX.VisualFoundation.Data
                 dataItem.Write(stream);
             }
             // Write it twice so we know we're done writing this data
-            stream.Write((int)20141006);
+            stream.Write(20141006);
         }
 
         public override void Read(System.IO.BinaryReader stream, IReadReference project)
         {
-            int version = ReadFile.CheckVersion(stream, "DataCollection of T", (int)20141006);
+            int version = ReadFile.CheckVersion(stream, "DataCollection of T", 20141006);
             base.Read(stream, project);
             // Clearing before the read lets the same collection be loaded again without keeping or
             // staying subscribed to old items.

@@ -109,19 +109,19 @@ namespace IXRARIX.VisualFoundation.Data
         #region IReadWrite Implementation
         public override void Write(System.IO.BinaryWriter stream)
         {
-            stream.Write((int)20160620);//version
+            stream.Write(20160620);//version
             base.Write(stream);
             stream.Write(mThickness);
             stream.Write(mIncludeSelfWeight);
             stream.Write(mMembraneOnly);
             stream.Write(mOverrideSize);
             stream.Write(mMaxElementArea);
-            stream.Write((int)20160620);
+            stream.Write(20160620);
         }
 
         public override void Read(System.IO.BinaryReader stream, IReadReference project)
         {
-            int version = ReadFile.CheckVersion(stream, "MeshSettings", (int)20160620);
+            int version = ReadFile.CheckVersion(stream, "MeshSettings", 20160620);
             base.Read(stream, project);
             mThickness = stream.ReadDouble();
             // Older files store a material after the thickness; it is read and thrown away to keep

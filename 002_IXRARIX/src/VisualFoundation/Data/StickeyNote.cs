@@ -234,7 +234,7 @@ namespace IXRARIX.VisualFoundation.Data
 		}
         public override void Write(System.IO.BinaryWriter stream)
         {
-            stream.Write((int)20160808);//verion
+            stream.Write(20160808);//verion
             base.Write(stream);
             stream.Write(mText);
             stream.Write((UInt16)mType);
@@ -250,14 +250,14 @@ namespace IXRARIX.VisualFoundation.Data
             // versions.
             stream.Write((UInt16)mViewType);//this is after the id so that I wouldn't have to change
             // how we read that.
-            stream.Write((int)20160808);//make sure that no one messed with the file
+            stream.Write(20160808);//make sure that no one messed with the file
         }
 
         public override void Read(System.IO.BinaryReader stream, IReadReference project)
         {
             // Files older than this version have no view type after the connected object id, so
             // those notes fall back to showing in all views.
-            int version = ReadFile.CheckVersion(stream, "StickeyNote", (int)20160808);
+            int version = ReadFile.CheckVersion(stream, "StickeyNote", 20160808);
             base.Read(stream, project);
             mText = stream.ReadString();
             mType = (NoteType)stream.ReadUInt16();
