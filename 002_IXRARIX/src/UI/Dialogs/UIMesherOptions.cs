@@ -73,7 +73,7 @@ namespace IXRARIX.UI.Dialogs
 
 		[DisplayName("Max Element Angle"), Category("Advanced Options"),
 		 Description("The maximum angle (approximate) for an individual triangular plate element within the mesh."),
-		 Units(ETUnit.ANGLE_UNIT, ETUnitRange.SPECIFIED_RANGE, 0.010, 3.141592653589793)]
+		 Units(ETUnit.ANGLE_UNIT, ETUnitRange.SPECIFIED_RANGE, 0.010, System.Math.PI)]
 		public double MaximumAngle {
 			// When no value is stored, the default is shown so the row still has a number. Visible
 			// hides this row in that case.
