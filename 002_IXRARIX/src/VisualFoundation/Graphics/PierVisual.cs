@@ -11,7 +11,7 @@ using IXRARIX.VisualFoundation.Data.Structure;
 using IXRARIX.Core.Units;
 
 using Shape = IXRARIX.VisualFoundation.Data.Structure.PierShape;
-using VisualFun = IXRARIX.UI.Graphics.VisualTransform.ETTransformType;
+using TransformType = IXRARIX.UI.Graphics.VisualTransform.ETTransformType;
 using Vector3D = System.Windows.Media.Media3D.Vector3D;
 
 using IXRARIX.VisualFoundation.Management;
@@ -84,9 +84,9 @@ namespace IXRARIX.VisualFoundation.Graphics
 
 		private void Construct()
 		{
-			lineViewTransform = new VisualTransform((VisualFun.PIXEL_XY_TRANSFORM | VisualFun.LINE_TRANSFORM | VisualFun.OFFSET_TRANSFORM));
+			lineViewTransform = new VisualTransform((TransformType.PIXEL_XY_TRANSFORM | TransformType.LINE_TRANSFORM | TransformType.OFFSET_TRANSFORM));
 			pictureViewTransform = new VisualTransform(
-				(VisualFun.SHAPE_LINE_TRANSFORM | VisualFun.OFFSET_TRANSFORM));
+				(TransformType.SHAPE_LINE_TRANSFORM | TransformType.OFFSET_TRANSFORM));
 		}
 
 		#region Properties
