@@ -73,11 +73,11 @@ namespace IXRARIX.VisualFoundation.Data.Design
         MemberCheck InternalDesign(DesignMember beam)
         {
             var member = BuildMember(beam);
-            var pengo = BuildFinalParameters(beam);
+            var parameters = BuildFinalParameters(beam);
 
             // A non-null emergency message takes precedence and becomes the check result;
             // otherwise design may still be null, and then null is returned.
-            var design = ConcreteBeamCheckProcess.TryConstruct(member, pengo, new System.Threading.CancellationToken(), out var emergency);
+            var design = ConcreteBeamCheckProcess.TryConstruct(member, parameters, new System.Threading.CancellationToken(), out var emergency);
             if(emergency is { })
                 return new MemberCheck(member.ID, emergency);
             try
