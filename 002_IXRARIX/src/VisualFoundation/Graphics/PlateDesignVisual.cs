@@ -378,10 +378,10 @@ namespace IXRARIX.VisualFoundation.Graphics
 				if (transformPoints.Count() < 3)
 					return;
 
-				var watch = new CoreGraphics.Convex2DHull(0);
+				var hull = new CoreGraphics.Convex2DHull(0);
 				foreach (var p in transformPoints)
-					watch.AddPoint(p.X, p.Y);
-				bounding = watch.TryGetHull();
+					hull.AddPoint(p.X, p.Y);
+				bounding = hull.TryGetHull();
 				if (bounding == null)
 					return;
 
