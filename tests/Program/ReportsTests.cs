@@ -344,6 +344,13 @@ namespace IXRARIX.Tests.Program
 			Assert.Equal(new[] { "-20.00", "-50.00" }, Column(vf.ActiveTextReport.GetGeneratedReportTables()[1], 4));
 			Assert.True(vf.ActiveReportSortTableColumn("Piers", 0));
 			Assert.Equal(new[] { "C002", "C001" }, Column(vf.ActiveTextReport.GetGeneratedReportTables()[0], 0));
+
+			// The inspector's sort column is the header chosen, not an earlier one within it.
+			Assert.True(vf.ActiveReportAddTable(Factory("PunchingShearDesignTable")));
+			var punching = vf.ActiveTextReport.IncludedTables.Last();
+			Assert.True(vf.SetActiveReportTable(punching.GetFullName()));
+			Assert.True(vf.ActiveReportSortColumn("Combination Name"));
+			Assert.Equal("Combination Name", punching.IncludedColumns.ElementAt(punching.SortColumn).Header);
 		}
 
 		/// <summary>

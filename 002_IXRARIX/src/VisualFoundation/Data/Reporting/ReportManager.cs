@@ -372,11 +372,10 @@ namespace IXRARIX.VisualFoundation.Data.Reporting
             int i = 0;
             foreach (var column in ActiveTable.IncludedColumns)
             {
-                // Matches the exact header or any header contained in the value, taking the first
-                // such column; for example, with headers "Node" and "Node X" and value "Node X",
-                // the "Node" column at index 0 is chosen. No match leaves the sort unchanged and
-                // the change unfinished.
-                if (column.Header == value || value.Contains(column.Header))
+                // Matches the exact header, or else the first header contained in the value; for
+                // example, with headers "Node" and "Node X" and value "Node X", the "Node X"
+                // column is chosen. No match leaves the sort unchanged and the change unfinished.
+                if (column.Header == value || (value.Contains(column.Header) && !ActiveTable.IncludedColumns.Any(c => c.Header == value)))
                 {
                     ActiveTable.SortColumn = i;
                     FinishChange(change, ActiveTable);
