@@ -153,7 +153,7 @@ namespace IXRARIX.VisualFoundation
 			{
 				var name = MakeCaseName(caseName);
 				mLoads[name] = new ColumnReaction();
-				return mLoads[caseName];
+				return mLoads[name];
 			}
 
 			public void Transform(double theta)

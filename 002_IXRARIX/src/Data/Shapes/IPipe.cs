@@ -40,11 +40,7 @@ namespace IXRARIX.Data.Shapes {
 		[Category("Cross-Section Properties")]
 		double C { get; }
 
-		/// <summary>
-		/// Ratio of two lengths, yet declared with a section modulus unit. Changing the unit
-		/// attribute changes how the value is shown.
-		/// </summary>
-		[Units(ETUnit.SECTION_MODULUS_UNIT)]
+		[Units(ETUnit.UNITLESS_UNIT)]
 		[Description("Slenderness ratio, diameter / thickness")]
 		[DisplayName("D/t")]
 		[Category("Cross-Section Properties")]

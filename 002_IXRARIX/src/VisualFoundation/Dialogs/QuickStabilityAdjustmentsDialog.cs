@@ -159,6 +159,7 @@ namespace IXRARIX.VisualFoundation.Dialogs
                     // each by half the step, so the overall width grows by the full step. A vertex
                     // exactly on a centroid line stays put on that axis.
                     var centroid = area.Centroid;
+                    int moved = 0;
                     foreach (var v in area.Vertices)
                     {
                         var newX = v.X;
@@ -187,16 +188,18 @@ namespace IXRARIX.VisualFoundation.Dialogs
                             Y = newY
                         };
 
-                        // Each vertex goes to the controller on its own. The loop stops at the
-                        // first vertex it refuses.
+                        // Each vertex goes to the controller on its own. At the first vertex it
+                        // refuses, the vertices already moved are undone and the loop stops.
                         if (!VF.Controller.ModifyVertex(v, updatedVertex))
                         {
+                            VF.Controller.Undo(moved);
                             MessageBox.Show(@"Sorry, we could not automatically resize your slab. Please manually change your slab boundaries as necessary.",
                                 Controller<global::IXRARIX.VisualFoundation.Data.Project, global::IXRARIX.VisualFoundation.Data.Change>.ProductName,
                                 MessageBoxButton.OK,
                                 MessageBoxImage.Warning);
                             break;
                         }
+                        moved++;
                     }
                 }
                     break;

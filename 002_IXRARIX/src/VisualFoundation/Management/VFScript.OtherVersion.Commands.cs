@@ -153,8 +153,7 @@ namespace IXRARIX.VisualFoundation.Management
 
         public void SetWidth(Area slab, double width)
         {
-            // For a rectangle the width is written to Height, the same property SetHeight uses.
-            EditModel(MeshSensitivity1(circle: t => t.Radius = ConvLL(width) / 2, rectangle: t => t.Height = ConvLL(width)));
+            EditModel(MeshSensitivity1(circle: t => t.Radius = ConvLL(width) / 2, rectangle: t => t.Width = ConvLL(width)));
         }
 
         public void SetTheta(Area slab, double theta)
